@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models;
+
+using CTSModel.Models.Indicators;
+namespace BConstructor.UserControls.Constructor.Osciliators
+{
+    /// <summary>
+    /// Логика взаимодействия для BcDeMarker.xaml
+    /// </summary>
+    public partial class BcDeMarker
+    {
+        #region variables
+
+        /// <summary>
+        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// </summary>
+        List<int> _tep = new List<int>();
+        #endregion
+
+        #region CallBack
+        private readonly System.Action<CTSModel.Models.Indicators.DeMarker> _callback = null;
+        CTSModel.Models.Indicators.DeMarker _temp = null;
+        #endregion
+
+        CTSModel.Models.Indicators.DeMarker _callbackRsi = null;
+
+        public BcDeMarker(CTSModel.Models.Indicators.DeMarker ichimoku, System.Action<CTSModel.Models.Indicators.DeMarker> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new CTSModel.Models.Indicators.DeMarker();
+        }
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                // No defaults are set for BarBox or Period here, so a fresh dialog starts with
+                // them empty.
+                if (_temp.SettingsParam == null)
+                {
+                    UserName.Text = "DeMarker";
+                }
+                else
+                {
+                    // Parses "tf;bar;period", e.g. "5;1;14" gives [5,1,14]; bar precedes period.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        BarBox.Text = _tep[1].ToString();
+                        Period.Text = _tep[2].ToString();
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+
+
+                        if (!string.IsNullOrEmpty(_temp.UserName))
+                            UserName.Text = _temp.UserName;
+                        else
+                            UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// withSave false builds the settings without invoking the callback.
+        /// </summary>
+        private void Save(bool withSave = true)
+        {
+            string set = "";
+            int barid, period;
+
+            // The parse results are not checked; failed fields are written as 0, keeping three
+            // positions.
+            bool isNumeric1 = int.TryParse(BarBox.Text, out barid);
+            bool isNumeric2 = int.TryParse(Period.Text, out period);
+
+            var iTimeIndex = PeriodBox.SelectedIndex;
+
+            TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
+
+            set = ParserHelper.GetTradeTimeInt(time) + ";";
+
+            set += barid + ";";
+            set += period;
+
+            _callbackRsi.TimeFrame = time;
+            // Without a name the callback is skipped but the click handler still closes the
+            // window.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = set;
+
+                if (withSave)
+                    _callback?.Invoke(_callbackRsi);
+
+            }
+            else
+                MessageBox.Show("Введите имя", "Ошибка");
+        }
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

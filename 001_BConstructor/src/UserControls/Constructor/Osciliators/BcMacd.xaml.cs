@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Osciliators
+{
+    /// <summary>
+    /// Логика взаимодействия для BcMacd.xaml
+    /// </summary>
+    public partial class BcMacd : Window
+    {
+        Action<MACD> _callback = null;
+        MACD _temp = null;
+        MACD _callbackRsi = null;
+        List<int> _tep;
+
+        /// <summary>
+        /// Settings are loaded before _callbackRsi exists, so SetSettings must not touch it; a
+        /// fresh MACD is returned on save rather than the passed-in one.
+        /// </summary>
+        public BcMacd(CTSModel.Models.Indicators.MACD ichimoku, Action<MACD> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new MACD();
+        }
+
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    Shift.Text = "0";
+                    FastEMA.Text = "1";
+                    SlowEMA.Text = "26";
+                    MacdEMA.Text = "12";
+                    UserName.Text = "MACD";
+                }
+                else
+                {
+                    // Splitting on runs of non-digits turns "a;b;c" into integers; index 0 is the
+                    // timeframe code, so fields start at 1. A minus sign is dropped, so a negative
+                    // shift comes back positive.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        // Indices 1 to 6 must match the order Save writes: fast, slow, signal,
+                        // price, line, shift.
+                        FastEMA.Text = _tep[1].ToString();
+                        SlowEMA.Text = _tep[2].ToString();
+                        MacdEMA.Text = _tep[3].ToString();
+                        Price.SelectedIndex = _tep[4];
+                        Line.SelectedIndex = _tep[5];
+                        Shift.Text = _tep[6].ToString();
+                        // Timeframe is taken from the model, not from _tep[0], so the combo index
+                        // relies on the enum value matching the list position.
+                        PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
+                        if (!String.IsNullOrEmpty(_temp.UserName)) UserName.Text = _temp.UserName;
+                        else UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Text that does not parse leaves the value at zero, which is then written as 0; withSave
+        /// is not read here.
+        /// </summary>
+        private void Save(bool withSave = true)
+        {
+            string save = "";
+            int speriod;
+            int peerperiod;
+            int trigger;
+            int shift;
+            bool speriodF = Int32.TryParse(FastEMA.Text, out speriod);
+            bool peerPeriodF = Int32.TryParse(SlowEMA.Text, out peerperiod);
+            bool triggerF = Int32.TryParse(MacdEMA.Text, out trigger);
+            bool shiftF = Int32.TryParse(Shift.Text, out shift);
+            int periodBoxSelectIndex = PeriodBox.SelectedIndex;
+            TimeFrameType Period = periodBoxSelectIndex.GetTradeTime();
+            _callbackRsi.TimeFrame = Period;
+            // Field order is fixed; SetSettings reads by position, so reordering breaks reloading.
+            save = "" + Period.GetTradeTimeInt() + ";";
+            save += "" + speriod + ";";
+            save += "" + peerperiod + ";";
+            save += "" + trigger + ";";
+            save += "" + Price.SelectedIndex + ";";
+            save += "" + Line.SelectedIndex + ";";
+            save += "" + shift;
+            // With an empty name nothing is returned, but the click handler still closes the
+            // window.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = save;
+                _callback?.Invoke(_callbackRsi);
+            }
+            else MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

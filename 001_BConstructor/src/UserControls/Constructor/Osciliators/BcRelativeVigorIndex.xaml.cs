@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Osciliators
+{
+    /// <summary>
+    /// Логика взаимодействия для BcRelativeVigorIndex.xaml
+    /// </summary>
+    public partial class BcRelativeVigorIndex : Window
+    {
+        Action<RelativeVigorIndex> _callback = null;
+        RelativeVigorIndex _temp = null;
+        RelativeVigorIndex _callbackRsi = null;
+        List<int> _tep;
+
+        /// <summary>
+        /// As with MACD, the returned object is new and the argument is only read for initial
+        /// values.
+        /// </summary>
+        public BcRelativeVigorIndex(CTSModel.Models.Indicators.RelativeVigorIndex ichimoku, Action<RelativeVigorIndex> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new RelativeVigorIndex();
+        }
+
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    Period.Text = "5";
+                    Shift.Text = "0";
+                    UserName.Text = "Relative Vigor Index";
+                }
+                else
+                {
+                    // Index 0 is the timeframe code; positions 1, 2, 3 hold period, shift and line
+                    // as written by Save.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        Period.Text = _tep[1].ToString();
+                        Shift.Text = _tep[2].ToString();
+                        // Index comes from the enum value of the stored TimeFrame, not from the
+                        // string.
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+                        Line.SelectedIndex = _tep[3];
+                        if (!String.IsNullOrEmpty(_temp.UserName)) UserName.Text = _temp.UserName;
+                        else UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unparsable period or shift is saved as 0; withSave is not read here.
+        /// </summary>
+        private void Save(bool withSave = true)
+        {
+            string save = "";
+            int period;
+            int shift;
+            bool speriod = Int32.TryParse(Period.Text, out period);
+            bool shiftF = Int32.TryParse(Shift.Text, out shift);
+            int periodBoxSelectIndex = PeriodBox.SelectedIndex;
+            TimeFrameType timeFrame = periodBoxSelectIndex.GetTradeTime();
+            _callbackRsi.TimeFrame = timeFrame;
+            // Layout: timeframe;period;shift;line. Order must stay in step with SetSettings.
+            save = "" + timeFrame.GetTradeTimeInt() + ";";
+            save += period + ";";
+            save += "" + shift + ";";
+            save += "" + Line.SelectedIndex;
+            // An empty name only shows a message; the window still closes after Save returns.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = save;
+                _callback?.Invoke(_callbackRsi);
+            }
+            else MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Price
+{
+    public partial class BCBars
+    {
+        #region variables
+
+        /// <summary>
+        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// </summary>
+        List<int> _tep = new List<int>();
+        #endregion
+
+        #region CallBack
+        private System.Action<CTSModel.Models.Indicators.Bars> _callback = null;
+        CTSModel.Models.Indicators.Bars _temp = null;
+        #endregion
+
+        CTSModel.Models.Indicators.Bars _callbackRsi = null;
+
+        public BCBars(CTSModel.Models.Indicators.Bars ichimoku, System.Action<CTSModel.Models.Indicators.Bars> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new CTSModel.Models.Indicators.Bars();
+        }
+
+        /// <summary>
+        /// The optional parameter is not read here.
+        /// </summary>
+        private void SetSettings(IndicatorValue set = null)
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    BarNum.Text = "50";
+                    UserName.Text = "Bars";
+                }
+                else
+                {
+                    // Parses "tf;price;bars", e.g. "5;0;50" gives [5,0,50]; index 1 is the price
+                    // combo index, index 2 the bar count.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        BarNum.Text = _tep[2].ToString();
+                        Price.SelectedIndex = _tep[1];
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+
+
+
+                        if (!string.IsNullOrEmpty(_temp.UserName))
+                            UserName.Text = _temp.UserName;
+                        else
+                            UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// withSave false fills _callbackRsi without invoking the callback.
+        /// </summary>
+        private void Save(bool withSave = true)
+        {
+            string set = "";
+            // On parse failure deviation is 0 and is still written, so the string always has three
+            // fields.
+            int deviation; bool isNumeric1 = int.TryParse(BarNum.Text, out deviation);
+
+            var iTimeIndex = PeriodBox.SelectedIndex;
+
+            TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
+
+            set = ParserHelper.GetTradeTimeInt(time) + ";";
+
+            set += Price.SelectedIndex + ";";
+            set += deviation;
+            _callbackRsi.TimeFrame = time;
+            // Without a name nothing is stored or returned, but the window still closes.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = set;
+                if (withSave)
+                    _callback?.Invoke(_callbackRsi);
+            }
+            else
+                MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Trands
+{
+    public partial class BcEnvelopes
+    {
+        private Action<Envelopes> _callback = null;
+        private Envelopes _temp = null;
+        private Envelopes _callbackStohastic = null;
+        private List<string> _tep;
+
+        public BcEnvelopes(Envelopes stohastic, Action<Envelopes> callbackAction)
+        {
+            _temp = stohastic;
+            _callback = callbackAction;
+            InitializeComponent();
+
+
+            SetSettings();
+            // Built after SetSettings, which only fills controls from _temp.
+            _callbackStohastic = new Envelopes();
+
+        }
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    Period.Text = "14";
+                    Bar.Text = "0";
+                    shift.Text = "0";
+                    deviation.Text = "0.1";
+                    UserName.Text = "Envelopes";
+                }
+                else
+                {
+                    // This dialog splits on ';' instead of non-digits because the deviation value
+                    // contains a decimal point.
+                    _tep = _temp.SettingsParam.Split(';').ToList();
+                    if (_tep != null)
+                    {
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+                        // Order used by Save: 0 time frame, 1 bar shift, 2 period, 3 price, 4
+                        // line, 5 shift, 6 deviation, 7 method.
+                        Price.SelectedIndex = Convert.ToInt32(_tep[3]);
+                        Line.SelectedIndex = Convert.ToInt32(_tep[4]);
+
+                        shift.Text = _tep[5];
+                        deviation.Text = _tep[6];
+
+                        method.SelectedIndex = Convert.ToInt32(_tep[7]);
+                        Period.Text = _tep[2];
+                        Bar.Text = _tep[1];
+
+                        if (!string.IsNullOrEmpty(_temp.UserName))
+                            UserName.Text = _temp.UserName;
+                        else UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        private void Save()
+        {
+  
+            int period;
+            int shift1;
+            double deviation;
+           
+            var perParse = int.TryParse(Period.Text, out period);
+            var shiftParse = int.TryParse(shift.Text, out shift1);
+            // A comma is turned into a point and read with en-US rules, so "0,1" and "0.1" both
+            // give 0.1. Text that is not a number throws here.
+            string strValue = this.deviation.Text.Replace(",", ".");
+            deviation = Double.Parse(strValue, CultureInfo.GetCultureInfo("en-Us"));
+            int barShift;
+            var barParse = int.TryParse(Bar.Text, out barShift);
+            var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
+            _temp.TimeFrame = per;
+            _callbackStohastic.TimeFrame = per;
+            var param = "";
+          
+            param = ParserHelper.GetTradeTimeInt(per) + ";";
+            param += barShift + ";";
+            param += period + ";";
+            param += Price.SelectedIndex + ";";
+            param += Line.SelectedIndex + ";";
+            param += shift1 + ";";
+            // Written with en-US rules so the stored value always uses a point, whatever the
+            // system culture.
+            param += deviation.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
+            param += method.SelectedIndex;
+           
+
+            // With an empty name nothing is returned, but the window still closes after the
+            // message.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackStohastic.UserName = UserName.Text;
+                _callbackStohastic.SettingsParam = param;
+                if (_callback != null)
+                    _callback(_callbackStohastic);
+            }
+            else MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using BConstructor.Helpers;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Users
+{
+    public partial class BCUserIndicator
+    {
+        /// <summary>
+        /// The callback receives _callbackMa, a new object built from _temp, so the caller's
+        /// instance is not edited in place except for its ParamsDictionary.
+        /// </summary>
+        private Action<UserIndicator> _callback = null;
+        private UserIndicator _temp = null;
+        private UserIndicator _callbackMa = null;
+        private List<string> _tep;
+
+        public BCUserIndicator(UserIndicator ma, Action<UserIndicator> callbackAction)
+        {
+            _temp = ma;
+            _callback = callbackAction;
+            InitializeComponent();
+
+            // Created before SetSettings because SetSettings writes lines, names and parameters
+            // into it.
+            _callbackMa = new UserIndicator();
+
+            
+            SetSettings();
+
+        }
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    shift.Text = "1";
+
+                }
+                else
+                {
+                    // Splitting on runs of non-digits keeps only digit groups, so "5;2;1;3" gives
+                    // 5, 2, 1 and 3, while "0.5" gives 0 and 5 and breaks the position of every
+                    // later field.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+
+                    if (_tep != null)
+                    {
+                        var observabl = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
+                        if (_temp.Lines != null)
+                        {
+                            observabl = _temp.Lines;
+                            line.ItemsSource = observabl;
+                            var observabl2 = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
+
+                            // Lines are copied one by one so the result does not share line
+                            // objects with the saved indicator.
+                            foreach (var item in observabl)
+                            {
+                                observabl2.Add(new CTSModel.Models.Line.IndicatorLine()
+                                {
+                                    Color = item.Color,
+                                    Type = item.Type,
+                                    Name = item.Name,
+                                    Weigth = item.Weigth
+                                });
+                            }
+
+                            _callbackMa.Lines = observabl2;
+
+                            
+                        }
+                        else
+                        {
+                            line.ItemsSource = observabl;
+                            // The bound is inclusive, so LineCount 2 creates three entries, "линия
+                            // 0" to "линия 2".
+                            for (int i = 0; i <= _temp.LineCount; i++)
+                            {
+                                if (i == 0)
+                                    line.SelectedIndex = 0;
+                                observabl.Add(new CTSModel.Models.Line.IndicatorLine()
+                                {
+                                    Name = "линия " + i
+                                });
+                            }
+
+                            _callbackMa.Lines = observabl;
+                        }
+                        // Position 0 holds the time frame, 1 the selected line and 2 the shift,
+                        // matching the order written by Save.
+                        line.Text = _tep[1].ToString();
+                        shift.Text = _tep[2].ToString();
+
+                        // This replaces the text set above, and it must stay within the line list
+                        // or the selection becomes -1.
+                        line.SelectedIndex = Convert.ToInt32(_tep[1]);
+
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+
+                        name.Text = _temp.ScreenName;
+
+                        _callbackMa.UserName = _temp.UserName;
+                        _callbackMa.Name = _temp.Name;
+
+                        _callbackMa.LineCount = _temp.LineCount;
+                        _callbackMa.Path = _temp.Path;
+
+                        if (_temp.ParamsDictionary.Count != 0)
+                        {
+                            var observableCollection = new ObservableCollection<CTSModel.Models.Template.TplDataType>();
+
+                            // Only entries with both a key and a value are kept, and the filtered
+                            // list replaces _temp.ParamsDictionary, so the caller's object is
+                            // changed too.
+                            for (int i = 0; i < _temp.ParamsDictionary.Count; i++)
+                            {
+                                var param = _temp.ParamsDictionary[i];
+
+                                if (param.Key != null && param.Value != null)
+                                {
+                                    observableCollection.Add(_temp.ParamsDictionary[i]);
+                                }
+                            }
+                            _temp.ParamsDictionary = observableCollection;
+
+                            _callbackMa.ParamsDictionary = _temp.ParamsDictionary;
+
+                            // Always true here, since this block runs only when the dictionary was
+                            // non-empty, unless every entry was filtered out.
+                            if (_temp.ParamsDictionary.Count > 0)
+                                Windo.Height = 400;
+                            else Windo.Height = 250;
+
+                            Param.ItemsSource = _temp.ParamsDictionary;
+                        }
+                    }
+                }
+            }
+        }
+
+        private void Save()
+        {
+            var periodParamId = PeriodBox.SelectedIndex;
+            int shiftMaInt;
+            var parsePeriodK = Int32.TryParse(shift.Text, out shiftMaInt);
+
+            var per = ParserHelper.GetTradeTime(periodParamId);
+            _callbackMa.TimeFrame = per;
+            var param = "";
+           
+            _callbackMa.ScreenName = name.Text;
+
+            param = ParserHelper.GetTradeTimeInt(per) + ";";
+            param += line.SelectedIndex + ";";
+            // When the shift text is not a number the field is left out completely and the
+            // parameters move one position forward.
+            if (parsePeriodK) param += shiftMaInt + ";";
+
+            if (_callbackMa.ParamsDictionary != null)
+            {
+                // The last value has no trailing separator, so an empty dictionary leaves the
+                // string ending in ";".
+                for (int i = 0; i < _callbackMa.ParamsDictionary.Count; i++)
+                {
+                    if (i != _callbackMa.ParamsDictionary.Count - 1)
+                        param += _callbackMa.ParamsDictionary[i].Value + ";";
+                    else param += _callbackMa.ParamsDictionary[i].Value;
+                }
+            }
+
+            _callbackMa.SelectedLine = line.SelectedIndex;
+
+            _callbackMa.SettingsParam = param;
+
+            if (_callback != null)
+                _callback(_callbackMa);
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            // Save runs only when a name and a signal line are given; otherwise the window stays
+            // open.
+            if (string.IsNullOrEmpty(name.Text))
+            {
+                MessageBox.Show("Введите имя индикатора", "Ошибка");
+            }
+            else if (line.SelectedIndex < 0)
+            {
+                MessageBox.Show("Выберите сигнальную линию", "Ошибка");
+            }
+            else
+            {
+                Save();
+                Cancel();
+            }
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Volumes
+{
+    public partial class BcAccumulationDistribution : Window
+    {
+        private Action<AccumulationDistribution> _callback;
+        private AccumulationDistribution _temp;
+        private List<int> _tep;
+        private AccumulationDistribution _callbackRsi;
+
+        public BcAccumulationDistribution(AccumulationDistribution ichimoku, Action<AccumulationDistribution> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new AccumulationDistribution();
+        }
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    UserName.Text = "Accumulation/Distribution";
+                }
+                else
+                {
+                    // Index 0 is the timeframe code and is ignored; the timeframe comes from
+                    // _temp.TimeFrame.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        // The bar value sits at index 1, matching the "timeframe;bars" format
+                        // produced by Save.
+                        BarBox.Text = _tep[1].ToString();
+                        PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
+                        if (!string.IsNullOrEmpty(_temp.UserName)) UserName.Text = _temp.UserName;
+                        else UserName.Text = _temp.Name;
+                    }
+                }
+            }
+
+        }
+
+        private void Save(bool withSave = true)
+        {
+            string settingsParam = "";
+            int val;
+            // A non-numeric bar count is saved as 0.
+            bool res = int.TryParse(BarBox.Text, out val);
+            int index = PeriodBox.SelectedIndex;
+            TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
+            // Writes the format "timeframe;bars". The order must match what SetSettings reads
+            // back.
+            settingsParam = ParserHelper.GetTradeTimeInt(typePeriod) + ";";
+            settingsParam = settingsParam + val;
+
+            _callbackRsi.TimeFrame = typePeriod;
+
+            // An empty name skips the callback; SaveButton_OnClick closes the window regardless.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = settingsParam;
+
+                if (withSave)
+                    _callback?.Invoke(_callbackRsi);
+            }
+            else MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save(true);
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Williams
+{
+    public partial class BCAcceleratorOscillator : Window
+    {
+        private Action<AcceleratorOscillator> _callback = null;
+        private AcceleratorOscillator _temp = null;
+        private AcceleratorOscillator _callbackRsi = null;
+        private List<int> _tep;
+
+        public BCAcceleratorOscillator(AcceleratorOscillator ichimoku, Action<AcceleratorOscillator> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new AcceleratorOscillator();
+        }
+
+        /// <summary>
+        /// A null SettingsParam sets only the default name. Otherwise the string is split on runs
+        /// of non-digits: index 0 is the timeframe code and index 1 is the bar.
+        /// </summary>
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    UserName.Text = "Volumes";
+                }
+                else
+                {
+                    // A minus sign counts as a separator, so "5;-3" becomes [5, 3]. A leading
+                    // non-digit produces an empty first item, and Convert.ToInt32 throws on it.
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        BarBox.Text = _tep[1].ToString();
+                        // The combo index comes straight from the TimeFrame enum value, not from
+                        // field 0.
+                        PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+                        if (!string.IsNullOrEmpty(_temp.UserName))
+                            UserName.Text = _temp.UserName;
+                        else
+                            UserName.Text = _temp.Name;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Unparsable bar text is saved as 0. TimeFrame is set even when the name check fails.
+        /// </summary>
+        private void Save(bool withSave = true)
+        {
+            string settings = "";
+            int bar;
+            bool b = Int32.TryParse(BarBox.Text, out bar);
+
+            int indexPer = PeriodBox.SelectedIndex;
+            TimeFrameType period = ParserHelper.GetTradeTime(indexPer);
+
+            settings = $"{ParserHelper.GetTradeTimeInt(period)};" +
+                       $"{bar}";
+
+            _callbackRsi.TimeFrame = period;
+
+            // An empty name shows a message and skips the callback.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = settings;
+                if (withSave) _callback?.Invoke(_callbackRsi);
+            }
+            else
+                MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            this.Close();
+        }
+
+        /// <summary>
+        /// Cancel always follows Save, so the window closes even after the empty-name message.
+        /// </summary>
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using BConstructor.Helpers;
+using CTSModel.Enums;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Constructor.Williams
+{
+    public partial class BcGatorOscillator : Window
+    {
+        private Action<GatorOscillator> _callback;
+        private GatorOscillator _temp;
+        private List<int> _tep;
+        private GatorOscillator _callbackRsi;
+
+        public BcGatorOscillator(GatorOscillator ichimoku, Action<GatorOscillator> callbackAction)
+        {
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            _callbackRsi = new GatorOscillator();
+        }
+
+        private void SetSettings()
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    // These defaults are used only when no settings exist yet. The Line combo and
+                    // BarBox are left at their XAML state.
+                    jawperiod.Text = "13";
+                    jawshift.Text = "8";
+                    teethperiod.Text = "8";
+                    teethshift.Text = "5";
+                    lipsperiod.Text = "5";
+                    lipsshift.Text = "3";
+                    fmethod.SelectedIndex = 2;
+                    fPrice.SelectedIndex = 4;
+                    UserName.Text = "Gator Oscillator";
+                }
+                else
+                {
+                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    if (_tep != null)
+                    {
+                        // Index 0 is the timeframe code and is skipped. Indices 1–6 are jaw, teeth
+                        // and lips period/shift pairs, matching the write order in Save.
+                        jawperiod.Text = _tep[1].ToString();
+                        jawshift.Text = _tep[2].ToString();
+                        teethperiod.Text = _tep[3].ToString();
+                        teethshift.Text = _tep[4].ToString();
+                        lipsperiod.Text = _tep[5].ToString();
+                        lipsshift.Text = _tep[6].ToString();
+                        // The method, price and line values are stored as combo indices, so
+                        // reordering the items in the XAML changes the meaning of saved data.
+                        fmethod.SelectedIndex = _tep[7];
+                        fPrice.SelectedIndex = _tep[8];
+                        Line.SelectedIndex = _tep[9];
+                        BarBox.Text = _tep[10].ToString();
+                        PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
+                        if (!string.IsNullOrEmpty(_temp.UserName)) UserName.Text = _temp.UserName;
+                        else UserName.Text = _temp.Name;
+                    }
+                }
+
+            }
+
+        }
+
+        private void Save(bool withSave = true)
+        {
+            string settingsParam = "";
+            int valueP1;
+            int valueP2;
+            int valueP3;
+            int valueP4;
+            int valueP5;
+            int valueP6;
+            int valueP7;
+
+            // The P numbers do not follow the write order below. P2 (jaw period) is written first,
+            // then P5, P1, P4, P3, P6. Changing the order breaks SetSettings.
+            bool resP1 = Int32.TryParse(teethperiod.Text, out valueP1);
+            bool resP2 = Int32.TryParse(jawperiod.Text, out valueP2);
+            bool resP3 = Int32.TryParse(lipsperiod.Text, out valueP3);
+            bool resP4 = Int32.TryParse(teethshift.Text, out valueP4);
+            bool resP5 = Int32.TryParse(jawshift.Text, out valueP5);
+            bool resP6 = Int32.TryParse(lipsshift.Text, out valueP6);
+            bool resP7 = Int32.TryParse(BarBox.Text, out valueP7);
+
+            int index = PeriodBox.SelectedIndex;
+            TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
+            // Writes the format "tf;jawP;jawS;teethP;teethS;lipsP;lipsS;method;price;line;bars",
+            // which is 11 values with bars at index 10.
+            settingsParam = ParserHelper.GetTradeTimeInt(typePeriod) + ";";
+            settingsParam = settingsParam + valueP2 + ";";
+            settingsParam = settingsParam + valueP5 + ";";
+            settingsParam = settingsParam + valueP1 + ";";
+            settingsParam = settingsParam + valueP4 + ";";
+            settingsParam = settingsParam + valueP3 + ";";
+            settingsParam = settingsParam + valueP6 + ";";
+            // An unselected combo writes -1. Its "-" counts as a separator on reload, so the
+            // fields shift and the element count changes.
+            settingsParam = settingsParam + fmethod.SelectedIndex + ";";
+            settingsParam = settingsParam + fPrice.SelectedIndex + ";";
+            settingsParam = settingsParam + Line.SelectedIndex + ";";
+            settingsParam += valueP7;
+
+            _callbackRsi.TimeFrame = typePeriod;
+
+            // An empty name skips the callback, but the click handler still closes the window.
+            if (!string.IsNullOrEmpty(UserName.Text))
+            {
+                _callbackRsi.UserName = UserName.Text;
+                _callbackRsi.SettingsParam = settingsParam;
+
+                if (withSave)
+                    _callback?.Invoke(_callbackRsi);
+            }
+            else MessageBox.Show("Введите имя", "Ошибка");
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save(true);
+            Cancel();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using BConstructor.Helpers;
+using BConstructor.UserControls.User;
+using CTSModel.Enums;
+using CTSModel.Models.Exit;
+using CTSModel.Models.Indicators;
+
+namespace BConstructor.UserControls.Exit
+{
+    /// <summary>
+    /// Логика взаимодействия для CLotClosePrecent.xaml
+    /// </summary>
+    public partial class CLotClosePrecent : CWindow
+    {
+        /// <summary>
+        /// Receives the result on save; null is allowed, since it is only called through ?.Invoke.
+        /// </summary>
+        private Action<ExitParamsBlock> _callback;
+        private ExitParamsBlock _temp;
+        private List<int> _tep;
+        private ExitParamsBlock _callbackRsi;
+
+        public CLotClosePrecent(ExitParamsBlock ichimoku, Action<ExitParamsBlock> callbackAction)
+        {
+            // May be null; SetSettings then replaces it with an empty ExitParamsBlock so the
+            // defaults are shown.
+            _temp = ichimoku;
+            _callback = callbackAction;
+            InitializeComponent();
+            SetSettings();
+            // Created after SetSettings, so reading saved settings never touches the block that
+            // Save fills in.
+            _callbackRsi = new ExitParamsBlock();
+        }
+
+        private void SetSettings(ExitParamsBlock set = null)
+        {
+            if (_temp == null)
+            {
+                _temp = new ExitParamsBlock();
+            }
+            if (_temp != null)
+            {
+                if(_temp.SettingsParam==null)
+                {
+                    FullRadio.IsChecked = true;
+                    PrecentBox.SelectedIndex = 0;
+                }
+                else
+                {
+                    try
+                    {
+                        BlockNameBox.Text = _temp.ScreenName;
+                        // Splits on any run of non-digits, so "1;25;0" gives [1, 25, 0]. A leading
+                        // separator would give an empty first piece, and Convert.ToInt32 would
+                        // throw on it.
+                        _tep = System.Text.RegularExpressions.Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                        if (_tep != null)
+                        {
+                            // Index 0 is the close mode: 0 for the whole order, 1 for part of it.
+                            // Any other value leaves both radios unset.
+                            if (_tep[0] == 0) FullRadio.IsChecked = true;
+                            if (_tep[0] == 1) PartRadio.IsChecked = true;
+                            int k = 0;
+                            var i = PrecentBox.Items;
+                            if (i.Count > 0)
+                            {
+                                for (int j = 0; j < i.Count; j++)
+                                {
+                                    ComboBoxItem ox = i[j] as ComboBoxItem;
+                                    // Items are matched by their displayed text "N %", for example
+                                    // "25 %" for a stored 25. If no item matches, k stays 0 and
+                                    // the first item is selected.
+                                    string sx = string.Format("{0} %", _tep[1]);
+                                    if (ox.Content.ToString().Trim() == sx.Trim())
+                                    {
+                                        k = j;
+                                        break;
+                                    }
+                                }
+                            }
+                            if (_tep[2] == 0) CloseNew.IsChecked = false;
+                            if (_tep[2] == 1) CloseNew.IsChecked = true;
+                            PrecentBox.SelectedIndex = k;
+                            // Assumes the TimeFrame enum value equals the combo position in
+                            // PeriodBox.
+                            PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        // A malformed string or a list shorter than 3 values lands here. The
+                        // settings are reset to an empty block, whose SettingsParam is null, so
+                        // the recursive call takes the defaults branch and does not loop.
+                        _temp = new ExitParamsBlock();
+                        SetSettings();
+                    }
+                }
+            }
+        }
+
+        protected override void Save(bool withSave = true)
+        {
+            string settingsParam = "";
+            string text = PrecentBox.Text;
+            // Strips the "%" so that "25 %" parses as 25. If parsing fails, val stays 0 and 0 is
+            // stored.
+            string replace = text.Replace('%',' ');
+            replace = replace.Trim();
+            int val = 0;
+            bool res = Int32.TryParse(replace, out val);
+
+            int index = PeriodBox.SelectedIndex;
+            TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
+            _callbackRsi.TimeFrame = typePeriod;
+
+            int k = 0;
+            if (FullRadio.IsChecked == true)
+            {
+                k = 0;
+                _callbackRsi.ScreenName = "Закрыть ордер";
+            }
+            if (PartRadio.IsChecked == true)
+            {
+                k = 1;
+                // The screen name embeds the raw combo text including "%", for example "Закрыть 25
+                // % от ордера".
+                _callbackRsi.ScreenName = "Закрыть " + text + " от ордера";
+            }
+            // Writes the format "mode;percent;closeNew", which SetSettings reads back as indices
+            // 0, 1 and 2. Unlike the indicator dialogs, no timeframe is written here.
+            settingsParam = k.ToString() + ";";
+            settingsParam = settingsParam + val.ToString() + ";";
+
+            int l = 0;
+            if (CloseNew.IsChecked == true) l = 1;
+            // If IsChecked is null (indeterminate), l stays 0.
+            if (CloseNew.IsChecked == false) l = 0;
+            settingsParam += l.ToString();
+
+            _callbackRsi.SettingsParam = settingsParam;
+
+            
+            if (withSave)
+            {
+                _callback?.Invoke(_callbackRsi);
+                // The dialog closes only when saving; Save(false) just rebuilds the block.
+                Cancel();
+            }
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save(true); 
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+    }
+}

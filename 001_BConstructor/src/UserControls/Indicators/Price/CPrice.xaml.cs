@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using BConstructor.UserControls.User;
+using BConstructor.Controllers;
+using CTSModel.Models.Blocks;
+using CTSModel.Models.Indicators;
+using System.Text.RegularExpressions;
+using BConstructor.Connector;
+using BConstructor.Constructor;
+using BConstructor.Controllers.InteractController;
+using CTSModel.Enums;
+using CTSModel.Models.UserSetting;
+using CRUD.Core;
+using BConstructor.Helpers;
+using System.Collections.ObjectModel;
+using BConstructor.UserControls.User.Notification;
+
+namespace BConstructor.UserControls.Indicators.Price
+{
+    /// <summary>
+    /// Логика взаимодействия для CPrice.xaml
+    /// </summary>
+    public partial class CPrice : CWindow
+    {
+        List<int> _tep;
+
+        private Action<PriceLevel> _callback = null;
+        private PriceLevel _temp = null;
+        private PriceLevel _callbackRsi = null;
+
+        private ObservableCollection<PriceLevel> SaveCollection = null;
+
+        /// <summary>
+        /// _temp must be assigned before SetSettings runs, and the controls must exist before the
+        /// preset list is bound and filled.
+        /// </summary>
+        public CPrice(PriceLevel ichimoku, Action<PriceLevel> callbackAction)
+        {
+            _temp = ichimoku;
+            SaveCollection = new ObservableCollection<PriceLevel>();
+            _callback = callbackAction;
+            InitializeComponent();
+            SaveItemsControls.ItemsSource = SaveCollection;
+            LoadSavedSettings();
+            SetSettings();
+            // _callbackRsi is created after SetSettings, so every Save writes into this one
+            // instance, including preset saves.
+            _callbackRsi = new PriceLevel();
+        }
+
+        private void SetSettings(PriceLevel set = null)
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    ArmTopLevel.Text = "10";
+                    ArmLowLevel.Text = "10";
+                    ExtCandle.Text = "5";
+                    ExtTopLevel.Text = "10";
+                    ExtLowLevel.Text = "10";
+                    levelmax.Text = "5000";
+                    levelmin.Text = "0";
+                }
+                else
+                {
+                    try
+                    {
+                        // Regex.Split on runs of non-digits turns the stored string into integers,
+                        // so a minus sign is dropped and a negative value comes back positive. A
+                        // trailing separator yields an empty last piece that Convert.ToInt32
+                        // rejects, which lands in the catch below.
+                        _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select<string, int>(t => Convert.ToInt32(t)).ToList();
+                        if (_tep != null)
+                        {
+                            WorkModeBox1.SelectedIndex = (int)_temp.WorkMode;
+                            PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
+
+                            // Index 0 holds the time frame, which is restored from _temp.TimeFrame
+                            // rather than from the string.
+                            Shift.Text = _tep[1].ToString();
+
+                            PriceModeBox.SelectedIndex = _tep[2];
+                            IntersectionBox.SelectedIndex = _tep[9];
+                            // Index 13 is written by Save as a converted time value, so it is
+                            // turned back into a combo index here.
+                            GraphPeriodBox.SelectedIndex = ParserHelper.GetTradeTimeInt(_tep[13]);
+
+
+                            ArmTopLevel.Text = _tep[3].ToString();
+                            ArmLowLevel.Text = _tep[4].ToString();
+
+                            ExtCandle.Text = _tep[5].ToString();
+
+                            ExtTopLevel.Text = _tep[6].ToString();
+                            ExtLowLevel.Text = _tep[7].ToString();
+                            levelmax.Text = _tep[11].ToString();
+                            levelmin.Text = _tep[12].ToString();
+
+
+                            // Values other than 0 or 1 leave the check box unchanged.
+                            if (_tep[14] == 0)
+                                CancelSignalBox.IsChecked = false;
+                            else if (_tep[14] == 1)
+                                CancelSignalBox.IsChecked = true;
+
+                            if (_tep[15] == 0)
+                                TransferBox.IsChecked = false;
+                            else if (_tep[15] == 1)
+                                TransferBox.IsChecked = true;
+
+                            // Index 8 is written as 1 when Intersection is checked. Index 10 (the
+                            // Locating flag) is never read; Locating is inferred from index 8
+                            // being zero.
+                            if (_tep[8] == 0)
+                                Locating.IsChecked = true;
+                            else Intersection.IsChecked = true;
+                        }
+
+                    }
+                    catch (Exception)
+                    {
+                        // Any parse or index failure falls back to a fresh PriceLevel with null
+                        // SettingsParam, so the recursive call takes the defaults branch and
+                        // cannot loop.
+                        _temp = new PriceLevel();
+                        SetSettings();
+                        return;
+                    }
+
+                }
+
+            }
+        }
+
+        /// <summary>
+        /// Builds the 16-field string read by SetSettings, in this order: time frame, shift, price
+        /// mode, arm top, arm low, candles, extremum top, extremum low, intersection flag,
+        /// intersection index, locating flag, level max, level min, graph period, cancel flag,
+        /// transfer flag. The field positions must match the _tep indexes used there. With withSave
+        /// false, only _callbackRsi is filled and the window stays open.
+        /// </summary>
+        protected override void Save(bool withSave = true)
+        {
+            string def = "";
+
+            int t1, t2, t3, t4, freq, levelM, levelm, shift;
+            // A failed TryParse leaves the out value at 0, so a non-numeric box is stored as 0.
+            bool tt1 = int.TryParse(ArmTopLevel.Text, out t1);
+            bool tt2 = int.TryParse(ArmLowLevel.Text, out t2);
+
+            bool tt3 = int.TryParse(ExtTopLevel.Text, out t3);
+            bool tt4 = int.TryParse(ExtLowLevel.Text, out t4);
+
+            bool tt5 = int.TryParse(ExtCandle.Text, out freq);
+
+            bool tt6 = int.TryParse(levelmax.Text, out levelM);
+            bool tt7 = int.TryParse(levelmin.Text, out levelm);
+            bool tt8 = int.TryParse(Shift.Text, out shift);
+
+            int period = PeriodBox.SelectedIndex;
+            var trPeriod = ParserHelper.GetTradeTime(period);
+            var trPerType = ParserHelper.GetWorkMode(WorkModeBox1.SelectedIndex);
+            var grPeriod = ParserHelper.GetTradeTimeInt(ParserHelper.GetTradeTime(GraphPeriodBox.SelectedIndex));
+
+            _callbackRsi.WorkMode = trPerType;
+
+            _callbackRsi.TimeFrame = trPeriod;
+            def = ParserHelper.GetTradeTimeInt(trPeriod) + ";";
+
+            def += shift + ";";
+
+            def += PriceModeBox.SelectedIndex + ";";
+
+            def += t1 + ";";
+            def += t2 + ";";
+
+            def += freq + ";";
+
+            def += t3 + ";";
+            def += t4 + ";";
+
+            if (Intersection.IsChecked == true) def += "1;";
+            else def += "0;";
+
+            def += IntersectionBox.SelectedIndex + ";";
+            if (Locating.IsChecked == true) def += "1;";
+            else def += "0;";
+
+            def += levelM + ";";
+            def += levelm + ";";
+
+            def += grPeriod + ";";
+
+            // A null IsChecked writes nothing here, which shifts or drops the remaining fields.
+            if (CancelSignalBox.IsChecked == true) def += "1;";
+            else if (CancelSignalBox.IsChecked == false) def += "0;";
+            if (TransferBox.IsChecked == true) def += "1";
+            else if (TransferBox.IsChecked == false) def += "0";
+
+
+            _callbackRsi.SettingsParam = def;
+            if (withSave)
+            {
+                _callback?.Invoke(_callbackRsi);
+                Cancel();
+
+            }
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Save();
+        }
+
+        private void CancelButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            Cancel();
+        }
+
+        private void LoadButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            // SelectionBoxItem is the item currently shown in the closed combo box.
+            var item = SaveItemsControls.SelectionBoxItem as PriceLevel;
+            if (item != null)
+            {
+                NameBox.Text = item.UserName;
+                _temp = item;
+                SetSettings();
+            }
+
+        }
+        private void LoadSavedSettings()
+        {
+            List<PriceLevel> t = null;
+
+            t = FileHelper.LoadIndicatorSettingsITS<PriceLevel>(new PriceLevel());
+
+            SaveCollection.Clear();
+            if (t != null)
+            {
+                foreach (var item in t)
+                {
+                    SaveCollection.Add(item);
+                }
+            }
+        }
+
+        private void SaveSetting()
+        {
+            if (String.IsNullOrEmpty(NameBox.Text))
+            {
+                MessageBox.Show("Введите имя настройки", "Ошибка");
+            }
+            else
+            {
+                Save(false);
+                FileHelper.SaveIndicatorSettingITS<PriceLevel>(_callbackRsi, NameBox.Text);
+                LoadSavedSettings();
+            }
+        }
+
+        private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
+        {
+            SaveSetting();
+        }
+
+        private void MenuItem_OnClick(object sender, RoutedEventArgs e)
+        {
+            var item = SaveItemsControls.SelectionBoxItem as PriceLevel;
+            if (item != null)
+            {
+                var t = false;
+
+                // The entry is removed from the list only when the file helper reports a
+                // successful delete.
+                t = FileHelper.DeleteIndicatorSettingsITS<PriceLevel>(item.UserName, new PriceLevel());
+                if (t)
+                    SaveCollection.Remove(item);
+            }
+        }
+
+        private void Reset_OnClick(object sender, RoutedEventArgs e)
+        {
+            _temp = new PriceLevel();
+            SetSettings();
+
+        }
+        void SetIndicatorSettings(Block block)
+        {
+            if (block != null && block.Indicator != null)
+            {
+                SetSettings(block.Indicator as PriceLevel);
+            }
+        }
+
+        private void ArmItem_OnSelected(object sender, RoutedEventArgs e)
+        {
+            // The arm and extremum modes use different fixed window heights.
+            Windo.Height = 360;
+        }
+
+        private void ExtrItem_OnSelected(object sender, RoutedEventArgs e)
+        {
+            Windo.Height = 600;
+        }
+
+        /// <summary>
+        /// Index 2 of IntersectionBox hides the cancel-signal option. The null check covers calls
+        /// made before the check box is created.
+        /// </summary>
+        private void IntersectionBox_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if(IntersectionBox.SelectedIndex == 2)
+            {
+                CancelSignalBox?.SetValue(VisibilityProperty, Visibility.Collapsed);
+            } else CancelSignalBox?.SetValue(VisibilityProperty, Visibility.Visible);
+        }
+    }
+}

@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows;
+using CRUD.Core;
+using CTSModel.Enums;
+using CTSModel.Models.Blocks;
+using CTSModel.Models.Indicators;
+using BConstructor.Helpers;
+using BConstructor.UserControls.User;
+
+namespace BConstructor.UserControls.Indicators.Trands
+{
+    /// <summary>
+    /// Логика взаимодействия для CGenesisMatrix.xaml
+    /// </summary>
+    public partial class CGenesisMatrix : CWindow
+    {
+        private List<int> _tep;
+        private Action<Genesis> _callback = null;
+        private Genesis _temp = null;
+        private Genesis _callbackRsi = null;
+        private bool is_cts = false;
+
+        private ObservableCollection<Genesis> SaveCollection = null;
+
+        public CGenesisMatrix( Genesis ichimoku, System.Action<Genesis> callbackAction, bool is_cts = false)
+        {
+            InitializeComponent();
+
+            if(!is_cts)
+                CTSPanel.Visibility = Visibility.Collapsed;
+
+            SaveCollection = new ObservableCollection<Genesis>();
+
+            LoadSavedSettings();
+
+            SaveItemsControls.ItemsSource = SaveCollection;
+            this.is_cts = is_cts;
+            _temp = ichimoku;
+            _callback = callbackAction;
+            SetSettings();
+            _callbackRsi = new Genesis();
+        }
+
+        private void SetSettings(Genesis set = null)
+        {
+            if (_temp != null)
+            {
+                if (_temp.SettingsParam == null)
+                {
+                    Tvir.Text = "12";
+                    Tvis.Text = "12";
+                    Tviu.Text = "5";
+                    CciPeriod.Text = "20";
+                    CciLimit.Text = "60";
+                    T3Period.Text = "8";
+                    T3BarsCount.Text = "1500";
+                    GannPeriod.Text = "10";
+                    
+
+                }
+                else
+                        try
+                        {
+                            BlockNameBox.Text = _temp.ScreenName;
+                            _tep = Regex.Split(_temp.SettingsParam, "\\D+").Select(t => Convert.ToInt32(t)).ToList();
+
+                            if (_tep != null)
+                            {
+                                WorkModeBox.SelectedIndex = (int) _temp.WorkMode;
+                                PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
+                                Tvir.Text = _tep[1].ToString();
+                                Tvis.Text = _tep[2].ToString();
+                                Tviu.Text = _tep[3].ToString();
+                                CciPeriod.Text = _tep[4].ToString();
+                                CciLimit.Text = _tep[5].ToString();
+                                T3Period.Text = _tep[6].ToString();
+                                T3BarsCount.Text = _tep[7].ToString();
+                                GannPeriod.Text = _tep[8].ToString();
+
+                                if(_tep[10] == 0)
+                                    FlatStart.IsChecked = true;
+                                else
+                                {
+                                    TrendStart.IsChecked = true;
+                                    TrendStartBox.SelectedIndex = _tep[11];
+                                }
+                            }
+                        }
+                        catch (Exception )
+                        {
+                            Reset_OnClick(null, null);
+                        }
+            }
+        }
+
+        protected override void Save(bool withSave = true)
+        {
+            string val = "";
+            int tvir, tvis, tviu, cciPeriod, cciLimit, t3Period, t3BarsCount, gannPeriod;
+            bool res = int.TryParse(Tvir.Text, out tvir);
+            bool res1 = int.TryParse(Tvis.Text, out tvis);
+            bool res2 = int.TryParse(Tviu.Text, out tviu);
+            bool res3 = int.TryParse(CciPeriod.Text, out cciPeriod);
+            bool res4 = int.TryParse(CciLimit.Text, out cciLimit);
+            bool res5 = int.TryParse(T3Period.Text, out t3Period);
+            bool res6 = int.TryParse(T3BarsCount.Text, out t3BarsCount);
+            bool res7 = int.TryParse(GannPeriod.Text, out gannPeriod);
+
+            
+            var timeFrame = PeriodBox.SelectedIndex;
+            TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
+            var tfm = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
+
+            _callbackRsi.WorkMode = tfm;
+            _callbackRsi.TimeFrame = tf;
+
+            if (!string.IsNullOrEmpty(BlockNameBox.Text))
+                _callbackRsi.ScreenName = BlockNameBox.Text;
+            else
+            {
+                MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
+
+          
+
+
+            val += ParserHelper.GetTradeTimeInt(tf) + ";";
+            val += tvir + ";";
+            val += tvis + ";";
+            val += tviu + ";";
+            val += cciPeriod + ";";
+            val += cciLimit + ";";
+            val += t3Period +";";
+            val += t3BarsCount +";";
+            val += gannPeriod +";";
+
+            val += WorkModeBox.SelectedIndex + ";";
+
+            if(FlatStart.IsChecked == true)
+                val += "0;";
+            if (TrendStart.IsChecked == true)
+                val += "1;";
+
+            val += TrendStartBox.SelectedIndex;
+
+            _callbackRsi.SettingsParam = val;
+
+            if (withSave)
+            {
+                _callback?.Invoke(_callbackRsi);
+                Cancel();
+            }
+        }
+
+        private void Cancel()
+        {
+            Close();
+        }
+
+
+
+        private void SaveButton_OnClick( object sender, RoutedEventArgs e )
+        {
+            Save();
+        }
+
+        private void CancelButton_OnClick( object sender, RoutedEventArgs e )
+        {
+            Cancel();
+        }
+
+        // Редакировать существуйщий
+        private void SetIndicatorSettings( Block block )
+        {
+            if (block != null && block.Indicator != null)
+            {
+                SetSettings(block.Indicator as Genesis);
+            }
+        }
+
+        private void SaveSetting()
+        {
+            if (string.IsNullOrEmpty(NameBox.Text))
+                MessageBox.Show("Введите имя настройки", "Ошибка");
+            else
+            {
+                Save(false);
+                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                LoadSavedSettings();
+            }
+        }
+
+        private void ButtonBase_OnClick( object sender, RoutedEventArgs e )
+        {
+            SaveSetting();
+        }
+
+        private void LoadSavedSettings()
+        {
+            List<Genesis> blocks = null;
+            blocks = FileHelper.LoadIndicatorSettingsITS(new Genesis());
+            SaveCollection.Clear();
+            foreach (Genesis block in blocks)
+            {
+                SaveCollection.Add(block);
+            }
+        }
+
+        private void LoadButton_OnClick( object sender, RoutedEventArgs e )
+        {
+            Genesis genesis;
+            if ((genesis = SaveItemsControls.SelectionBoxItem as Genesis) != null)
+            {
+                NameBox.Text = genesis.UserName;
+                _temp = genesis;
+                SetSettings();
+            }
+        }
+
+        private void MenuItem_OnClick( object sender, RoutedEventArgs e )
+        {
+            Genesis genesis;
+            if ((genesis = SaveItemsControls.SelectionBoxItem as Genesis) != null)
+            {
+                bool result = false;
+                result = FileHelper.DeleteIndicatorSettingsITS(genesis.UserName, new Genesis());
+                if (result)
+                    SaveCollection.Remove(genesis);
+            }
+        }
+
+        private void Reset_OnClick( object sender, RoutedEventArgs e )
+        {
+            _temp = new Genesis();
+            SetSettings();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CRUD.Core
+{
+    /// <summary>
+    /// Iso file helper.
+    /// </summary>
+    internal class IsoFileHelper
+    {
+    }
+}

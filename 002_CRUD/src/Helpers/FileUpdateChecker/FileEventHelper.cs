@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using CRUD.Core;
+
+namespace CRUD.Helpers.FileUpdateChecker
+{
+    public class FileEventHelper
+    {
+        public event CreateFile Create;
+        public event RemoveFile Remove;
+        public event RenameFile Rename;
+        public event UpdateFile Update;
+
+        private static object _lock = new object();
+        private string _filecontent = "";
+
+        private static string FileFormat { get; set; }
+        private static string FileName { get; set; }
+
+        private static FileEventHelper _instance;
+        private static FileSystemWatcher _watcher;
+
+
+        public static FileEventHelper Instatce
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    lock (_lock)
+                    {
+                        if (_instance == null)
+                        {
+                            _instance = new FileEventHelper();
+                        }
+                    }
+                }
+                return _instance;
+            }
+        }
+
+        public FileEventHelper()
+        {
+        }
+
+
+        /// <summary>
+        /// Runs when either name or format is non-empty. Each call replaces the shared watcher, and
+        /// the earlier one is not disposed.
+        /// </summary>
+        public void CheckFileChange(string name, string format, string path = "")
+        {
+            if (string.IsNullOrEmpty(name) == false ||
+                string.IsNullOrEmpty(format) == false)
+            {
+                FileName = name;
+                FileFormat = format;
+                // The filter joins name, a dot and format, so format must not begin with a dot:
+                // "config" and "cfn" watch "config.cfn".
+                _watcher = new FileSystemWatcher(
+                    string.IsNullOrEmpty(path) ? Environment.CurrentDirectory + "\\" : path,
+                    name + "." + FileFormat)
+                {
+                    NotifyFilter = NotifyFilters.LastAccess | NotifyFilters.LastWrite |
+                                   NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.CreationTime
+                };
+                _watcher.Changed += OnChanged;
+                // Renamed is not wired here, so the Rename event is never raised by this watcher.
+                _watcher.Created += OnChanged;
+                _watcher.Deleted += OnChanged;
+                _watcher.EnableRaisingEvents = true;
+            }
+        }
+
+        /// <summary>
+        /// Runs on a watcher thread, not the UI thread, so handlers touching controls need to
+        /// marshal back.
+        /// </summary>
+        private void OnChanged(object source, FileSystemEventArgs e)
+        {
+            var filecont = FileHelper.ReadStringFile(e.FullPath);
+            // Editors often raise several Changed events per save; identical content is skipped so
+            // subscribers get one event per real change.
+            if (filecont == _filecontent) return;
+            // Because empty content returns early, a deleted or unreadable file usually raises no
+            // Remove event.
+            if (string.IsNullOrEmpty(filecont)) return;
+            // e.Name includes the extension while FileName does not, so this log line appears only
+            // when they happen to match.
+            if (e.Name == FileName)
+            {
+                System.Console.WriteLine(@"File: " + e.FullPath + @" " + e.ChangeType);
+            }
+            switch (e.ChangeType)
+            {
+                case WatcherChangeTypes.Created:
+                    // The full path is passed as the directory argument, so the args' FullPath is
+                    // the path joined with the name again.
+                    Create?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    break;
+                case WatcherChangeTypes.Deleted:
+                    Remove?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    break;
+                case WatcherChangeTypes.Changed:
+                    Update?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name)
+                    {
+                        Content = filecont
+                    });
+                    break;
+                case WatcherChangeTypes.Renamed:
+                    Rename?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    break;
+                default:
+                    break;
+            }
+            // Remembered only after dispatch, so a handler that throws leaves the old content and
+            // the same change can fire again.
+            _filecontent = filecont;
+        }
+    }
+}
