@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using BConstructor.Commands;
 using BConstructor.Helpers;
 using BConstructor.Helpers.BlockConstr;
 using BConstructor.Models;
@@ -586,19 +587,16 @@ namespace ITS.ViewModels.Base
                             {
                                 try
                                 {
-                                    // The result of GetMtFilesDirectoryITS(false) is joined
-                                    // without a separator, so it must end with a backslash. The
-                                    // tree entry is added only after the directory call succeeds.
-                                    // On an exception, the message is shown and the tree is
-                                    // unchanged.
+                                    // The new directory goes under the selected folder's own
+                                    // Path. The tree entry is added only after the directory call
+                                    // succeeds. On an exception, the message is shown and the tree
+                                    // is unchanged.
                                     System.IO.Directory.CreateDirectory(
-                                        FileHelper.GetMtFilesDirectoryITS(false) + "Save\\indicators\\" +
-                                        SelectedFolder.Name + "\\" + name);
+                                        SelectedFolder.Path + "\\" + name);
                                     SelectedFolder.Folders.Add(new Folder()
                                     {
                                         Name = name,
-                                        Path = FileHelper.GetMtFilesDirectoryITS(false) + "Save\\indicators\\" +
-                                               SelectedFolder.Name + "\\" + name
+                                        Path = SelectedFolder.Path + "\\" + name
                                     });
                                 }
                                 catch (Exception ex)
@@ -935,9 +933,9 @@ namespace ITS.ViewModels.Base
                             }
                             else
                             {
-                                for (int i = 0; i < NewSaveCollection.Folders.Count; i++)
+                                for (int i = 0; i < SelectedFolder.Folders.Count; i++)
                                 {
-                                    var folder = NewSaveCollection.Folders[i];
+                                    var folder = SelectedFolder.Folders[i];
                                     if (folder.Path == CupCopyFolder.Path)
                                     {
                                         string message = BConstructor.Helpers.SourceHelper.GetStringSource("add_folder_name_warning");
@@ -950,9 +948,9 @@ namespace ITS.ViewModels.Base
                                             break;
                                         }
                                     }
-                                    else
-                                        SelectedFolder.Folders.Add(CupCopyFolder);
                                 }
+                                if (SelectedFolder.Folders.All(f => f.Path != CupCopyFolder.Path))
+                                    SelectedFolder.Folders.Add(CupCopyFolder);
                             }
                         }
                         else
@@ -979,9 +977,9 @@ namespace ITS.ViewModels.Base
                                             break;
                                         }
                                     }
-                                    else
-                                        NewSaveCollection.Folders.Add(CupCopyFolder);
                                 }
+                                if (NewSaveCollection.Folders.All(f => f.Path != CupCopyFolder.Path))
+                                    NewSaveCollection.Folders.Add(CupCopyFolder);
                             }
                         }
                     }
@@ -1168,14 +1166,42 @@ namespace ITS.ViewModels.Base
         }
 
         /// <summary>
-        /// Copies the four condition lists and their power settings into SavedCollection and sets
-        /// its Name. It then returns false with an error message if all four lists are empty. The
-        /// copying happens before the check, so SavedCollection is filled even when false is
-        /// returned.
+        /// Completes a rename marked by RenameFolderCommand: clears the mark, moves the directory
+        /// to the new name and reads the folder again from its new place, so the paths of its
+        /// files and sub-folders follow. An empty or unchanged name only clears the mark.
+        /// </summary>
+        public void RenameFolder(Folder folder, string name)
+        {
+            folder.IsNewFolder = false;
+            if (string.IsNullOrEmpty(name) || name == folder.Name || folder.Path == null)
+                return;
+
+            try
+            {
+                string path = folder.Path.Substring(0, folder.Path.LastIndexOf('\\') + 1) + name;
+                System.IO.Directory.Move(folder.Path, path);
+                var moved = FileHelper.GetITSSavedIndicatoFolders(path);
+                folder.Name = name;
+                folder.Path = path;
+                folder.Folders = moved.Folders;
+                folder.Files = moved.Files;
+            }
+            catch (Exception ex)
+            {
+                System.Windows.Forms.MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Copies the four condition lists and their power settings into a new SavedCollection
+        /// and sets its Name. It then returns false with an error message if all four lists are
+        /// empty. The copying happens before the check, so SavedCollection is filled even when
+        /// false is returned.
         /// </summary>
         private bool SetSavedCollection()
         {
             bool isSet = false;
+            SavedCollection = new SaveCollection();
             SavedCollection.ConditionLimitBuy.StartTotalPower = StartBuyCollection.Power;
             SavedCollection.ConditionLimitBuy.StartPowerEnabled = StartBuyCollection.PowerEnabled;
             foreach (var lm in StartBuyCollection.Limits)

@@ -27,14 +27,10 @@ namespace BConstructor.Helpers
 {
     /// <summary>
     /// Static helpers that open an indicator's settings dialog and convert between list positions
-    /// and model values. The instance constructor has no state to set up.
+    /// and model values.
     /// </summary>
-    public class ParserHelper
+    public static class ParserHelper
     {
-        public ParserHelper()
-        {
-        }
-
         /// <summary>
         /// Метод заполняет настройки нужными данными
         /// </summary>
@@ -78,14 +74,14 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as DoubleMa, is_cts);
                     break;
-                case BlockType.TimeBlock:
+                case BlockType.Time:
                     SetTimeBlockSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as TimeBlock);
                     break;
-                case BlockType.PriceLevelBlock:
+                case BlockType.PriceLevel:
                     SetPriceLevelBlockSettings(t =>
                     {
                         block.Indicator = t;
@@ -144,21 +140,21 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Levels, is_cts);
                     break;
-                case BlockType.Trend:
+                case BlockType.Trand:
                     SetTrandRettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Trend, is_cts);
                     break;
-                case BlockType.Ao:
+                case BlockType.AO:
                     SetAORettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as AcceleratorOscillator, is_cts);
                     break;
-                case BlockType.Macd:
+                case BlockType.MACD:
                     SetMACDRettings(t =>
                     {
                         block.Indicator = t;
@@ -186,7 +182,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Genesis, is_cts);
                     break;
-                case BlockType.Adx:
+                case BlockType.ADX:
                     SetAdxRettings(t =>
                     {
                         block.Indicator = t;
@@ -240,14 +236,14 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as DoubleMa, is_cts);
                     break;
-                case BlockType.TimeBlock:
+                case BlockType.Time:
                     SetTimeBlockSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as TimeBlock);
                     break;
-                case BlockType.PriceLevelBlock:
+                case BlockType.PriceLevel:
                     SetPriceLevelBlockSettings(t =>
                     {
                         block = t;
@@ -304,21 +300,21 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Levels, is_cts);
                     break;
-                case BlockType.Trend:
+                case BlockType.Trand:
                     SetTrandRettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Trend, is_cts);
                     break;
-                case BlockType.Ao:
+                case BlockType.AO:
                     SetAORettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as AcceleratorOscillator, is_cts);
                     break;
-                case BlockType.Macd:
+                case BlockType.MACD:
                     SetMACDRettings(t =>
                     {
                         block = t;
@@ -346,7 +342,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Genesis, is_cts);
                     break;
-                case BlockType.Adx:
+                case BlockType.ADX:
                     SetAdxRettings(t =>
                     {
                         block = t;
@@ -418,7 +414,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Bars);
                     break;
-                case BlockType.UserIndicator:
+                case BlockType.User:
                     SetBCUserIndicatorSettings(t =>
                     {
                         block.Indicator = t;
@@ -496,7 +492,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Bars);
                     break;
-                case BlockType.UserIndicator:
+                case BlockType.User:
                     SetBCUserIndicatorSettings(t =>
                     {
                         block = t;
@@ -517,7 +513,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Fractals);
                     break;
-                case BlockType.Adx:
+                case BlockType.ADX:
                     SetBCADXSettings(t =>
                     {
                         block = t;
@@ -601,7 +597,7 @@ namespace BConstructor.Helpers
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as StandartDeviation);
                     break;
-                case BlockType.Macd:
+                case BlockType.MACD:
                     SetBCMACDSettings(t =>
                     {
                         block = t;
@@ -623,7 +619,7 @@ namespace BConstructor.Helpers
         /// <summary>
         /// Метод возвращает выбранное значение таймфрейма
         /// </summary>
-        public static TimeFrameType GetTradeTime(int a)
+        public static TimeFrameType GetTradeTime(this int a)
         {
             // Maps a list position (0-9) to a timeframe. Any position outside 0-9, including
             // negative ones, falls through to None, the same as position 0, so a bad index can't
@@ -664,7 +660,7 @@ namespace BConstructor.Helpers
             return time;
         }
 
-        public static int GetTradeTimeInt(TimeFrameType tf)
+        public static int GetTradeTimeInt(this TimeFrameType tf)
         {
             // Converts a timeframe into its length in minutes: m240 gives 240, d1 gives 24*60 =
             // 1440, w1 gives 7*1440 = 10080, and m1month is counted as 30 days, 30*1440 = 43200.
@@ -684,12 +680,12 @@ namespace BConstructor.Helpers
             return time;
         }
 
-        public static IndicatorWorkMode GetWorkMode(int t)
+        public static IndicatorWorkMode GetWorkMode(this int t)
         {
             // Only position 1 selects SimpleBlockInput; 0 and every other value, including
             // out-of-range ones, give SafeBlockInput.
-            var time = IndicatorWorkMode.SafeBlockInput;
-            if (t == 1) time = IndicatorWorkMode.SimpleBlockInput;
+            var time = IndicatorWorkMode.OnTick;
+            if (t == 1) time = IndicatorWorkMode.OnBar;
 
             return time;
         }
@@ -698,7 +694,7 @@ namespace BConstructor.Helpers
         {
             // Inverse of GetWorkMode: SimpleBlockInput maps to 1 and every other mode maps to 0.
             var time = 0;
-            if (t == IndicatorWorkMode.SimpleBlockInput) time = 1;
+            if (t == IndicatorWorkMode.OnBar) time = 1;
 
             return time;
         }

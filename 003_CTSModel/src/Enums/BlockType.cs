@@ -58,5 +58,9 @@ namespace CTSModel.Enums
         Levels = 41,
         Profit = 42,
         OpenOrder = 43,
+        /// <summary>
+        /// A trailing stop; no Name maps to it.
+        /// </summary>
+        Trall = 44,
     }
 }

@@ -11,6 +11,10 @@ namespace CTSModel.Enums
         AddCancelBlock,
         EditCancelBlock,
         InsertStepBefore,
-        InsertStepAfter
+        InsertStepAfter,
+        /// <summary>
+        /// Picks a single indicator for a limit.
+        /// </summary>
+        Indicator
     }
 }

@@ -15,7 +15,6 @@ using CTSModel.Models.Template;
 using Newtonsoft.Json;
 using CTSModel.Models.Tralls;
 using System.Collections.ObjectModel;
-using BConstructor.Windows;
 
 namespace BConstructor.Helpers.BlockConstr
 {
@@ -49,7 +48,7 @@ namespace BConstructor.Helpers.BlockConstr
             string con = "";
             switch (condition)
             {
-                case ConditionType.Equals:
+                case ConditionType.Equal:
                     return "==";
                 case ConditionType.Less:
                     return "<";
@@ -59,7 +58,7 @@ namespace BConstructor.Helpers.BlockConstr
                     return ">";
                 case ConditionType.MoreOrEqual:
                     return ">=";
-                case ConditionType.NoEquals:
+                case ConditionType.NotEqual:
                     return "!=";
             }
             return con;
@@ -225,7 +224,7 @@ namespace BConstructor.Helpers.BlockConstr
             //перебираем текущие блоки
             //если есть нестед блок то проверяем их
             //проверка будет рекурсивная 
-            BlockUsageType type = BlockUsageType.Free;
+            BlockUsageType type = BlockUsageType.None;
 
             if (block != null)
             {
@@ -235,7 +234,7 @@ namespace BConstructor.Helpers.BlockConstr
                     foreach (var nestedBlock in block.NestedBlock)
                     {
                         BlockUsageType nestedType = GetBlockUsage(nestedBlock,name);
-                        if (nestedType != BlockUsageType.Free)
+                        if (nestedType != BlockUsageType.None)
                             return nestedType;
                     }
                 }
@@ -246,7 +245,7 @@ namespace BConstructor.Helpers.BlockConstr
                 {
                     if (block.Indicator.Name == name)
                     {
-                        return BlockUsageType.True;
+                        return BlockUsageType.Indicator;
                     }
                 }
 
@@ -258,8 +257,8 @@ namespace BConstructor.Helpers.BlockConstr
                        // than True, so that level is not treated as a hit here. Only True inside
                        // the cancel branch is mapped to Cancel.
                        BlockUsageType NestType= GetBlockUsage(block.CancelBlock, name);
-                        if (NestType == BlockUsageType.True)
-                            return BlockUsageType.Cancel;
+                        if (NestType == BlockUsageType.Indicator)
+                            return BlockUsageType.CancelBlock;
                     }
             }
 
@@ -289,14 +288,14 @@ namespace BConstructor.Helpers.BlockConstr
                             for (int i = 0; i < openBuy.Count; i++)
                             {
                                 var blockUsageType = GetBlockUsage(openBuy[i], name);
-                                if (blockUsageType == BlockUsageType.True)
+                                if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     buy += "Советник "+CutPath(saveCollection.Patn)+" цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + "\n";
                                     // The continue statements only skip the second check for this
                                     // block. Scanning goes on, so every use is listed.
                                     continue;
                                 }
-                                if (blockUsageType == BlockUsageType.Cancel)
+                                if (blockUsageType == BlockUsageType.CancelBlock)
                                 {
                                     buy += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1 + 1).ToString() + " блок № " + (i + 1).ToString() + " отменяющий блок \n";
                                     continue;
@@ -317,12 +316,12 @@ namespace BConstructor.Helpers.BlockConstr
                             for (int i = 0; i < openSell.Count; i++)
                             {
                                 var blockUsageType = GetBlockUsage(openSell[i], name);
-                                if (blockUsageType == BlockUsageType.True)
+                                if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     sell += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + "\n";
                                     continue;
                                 }
-                                if (blockUsageType == BlockUsageType.Cancel)
+                                if (blockUsageType == BlockUsageType.CancelBlock)
                                 {
                                     sell += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + " отменяющий блок \n";
                                     continue;
@@ -356,12 +355,12 @@ namespace BConstructor.Helpers.BlockConstr
                             for (int i = 0; i < openBuy.Count; i++)
                             {
                                 var blockUsageType = GetBlockUsage(openBuy[i], name);
-                                if (blockUsageType == BlockUsageType.True)
+                                if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     buy += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1 + 1).ToString() + " блок № " + (i + 1).ToString() + "\n";
                                     continue;
                                 }
-                                if (blockUsageType == BlockUsageType.Cancel)
+                                if (blockUsageType == BlockUsageType.CancelBlock)
                                 {
                                     buy += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1 + 1).ToString() + " блок № " + (i + 1).ToString() + " отменяющий блок \n";
                                     continue;
@@ -382,12 +381,12 @@ namespace BConstructor.Helpers.BlockConstr
                             for (int i = 0; i < openSell.Count; i++)
                             {
                                 var blockUsageType = GetBlockUsage(openSell[i], name);
-                                if (blockUsageType == BlockUsageType.True)
+                                if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     sell += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + "\n";
                                     continue;
                                 }
-                                if (blockUsageType == BlockUsageType.Cancel)
+                                if (blockUsageType == BlockUsageType.CancelBlock)
                                 {
                                     sell += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + " отменяющий блок \n";
                                     continue;
@@ -1076,6 +1075,7 @@ namespace BConstructor.Helpers.BlockConstr
         /// </summary>
         public static void CreateMq4FileITS(Action callbackStart,Action callbackEnd)
         {
+            callbackStart?.Invoke();
             string lll = $"\n\n\n{_copyright}\n{_strict}\n{CreateConditionFunction(false)}\n";
 
             // The library is regenerated three times here, and the ITS version is compared with
@@ -1101,6 +1101,7 @@ namespace BConstructor.Helpers.BlockConstr
                 }
                                                     
             }
+            callbackEnd?.Invoke();
         }
 
         /// <summary>
@@ -1324,19 +1325,19 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.Rsi:
                     function = RSISettings(BlockHelper.GetIndicator(indicator) as Rsi, is_cts);
                     break;
-                case BlockType.Stochastic:
+                case BlockType.Stohastic:
                     function = StochasticSettings(BlockHelper.GetIndicator(indicator) as Stohastic, is_cts);
                     break;
-                case BlockType.MovingAverange:
+                case BlockType.Ma:
                     function = MASettings(BlockHelper.GetIndicator(indicator) as MovingAverange, is_cts);
                     break;
                 case BlockType.Fractals:
                     function = FractalsSettings(BlockHelper.GetIndicator(indicator) as Fractals, is_cts);
                     break;
-                case BlockType.BolingerBands:
+                case BlockType.BollingerBands:
                     function = BollingerBandsSettings(BlockHelper.GetIndicator(indicator) as BollingerBands, is_cts);
                     break;
-                case BlockType.IndValue:
+                case BlockType.IndicatorValue:
                     function = IndicatorValueSettings(BlockHelper.GetIndicator(indicator) as IndicatorValue);
                     break;
                 case BlockType.Bars:
@@ -1348,7 +1349,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.EmptyValue:
                     function = EmptyValueSettings();
                     break;
-                case BlockType.Adx:
+                case BlockType.ADX:
                     function = ADXSettings(BlockHelper.GetIndicator(indicator) as Adx, is_cts);
                     break;
                 case BlockType.Envelopes:
@@ -1357,7 +1358,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.StandartDeviation:
                     function = StandartDeviationSettings(BlockHelper.GetIndicator(indicator) as StandartDeviation, is_cts);
                     break;
-                case BlockType.CBBand:
+                case BlockType.AccumulationDistribution:
                     function = ADSettings(BlockHelper.GetIndicator(indicator) as AccumulationDistribution, is_cts);
                     break;
                 case BlockType.Volumes:
@@ -1366,7 +1367,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.MarketFacilitationIndex:
                     function = MarketFacilitiationIndexSettings(BlockHelper.GetIndicator(indicator) as MarketFacilitationIndex, is_cts);
                     break;
-                case BlockType.UserIndicator:
+                case BlockType.User:
                     function = iCustomSettings(BlockHelper.GetIndicator(indicator) as UserIndicator, is_cts);
                     break;
                 case BlockType.OnBalanceVolume:
@@ -1378,7 +1379,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.DeMarker:
                     function = DeMarkerSettings(BlockHelper.GetIndicator(indicator) as DeMarker, is_cts);
                     break;
-                case BlockType.WilliamsPercentRange:
+                case BlockType.WilliamsPrecentRange:
                     function = WilliamsPrecentRangeSettings(BlockHelper.GetIndicator(indicator) as WilliamsPrecentRange, is_cts);
                     break;
                 case BlockType.RelativeVigorIndex:
@@ -1387,7 +1388,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case BlockType.ForceIndex:
                     function = ForceIndexSettings(BlockHelper.GetIndicator(indicator) as ForceIndex, is_cts);
                     break;
-                case BlockType.Macd:
+                case BlockType.MACD:
                     function = MACDSettings(BlockHelper.GetIndicator(indicator) as MACD, is_cts);
                     break;
                 case BlockType.GatorOscillator:
@@ -2090,19 +2091,19 @@ namespace BConstructor.Helpers.BlockConstr
                                 {
                                     if (nest.MathType != MathType.None)
                                     {
-                                        if (nest.MathType == MathType.Add)
+                                        if (nest.MathType == MathType.Plus)
                                         {
                                             separate += "+";
                                         }
-                                        if (nest.MathType == MathType.Sub)
+                                        if (nest.MathType == MathType.Minus)
                                         {
                                             separate += "-";
                                         }
-                                        if (nest.MathType == MathType.Mul)
+                                        if (nest.MathType == MathType.Multiply)
                                         {
                                             separate += "*";
                                         }
-                                        if (nest.MathType == MathType.Div)
+                                        if (nest.MathType == MathType.Divide)
                                         {
                                             separate += "/";
                                         }

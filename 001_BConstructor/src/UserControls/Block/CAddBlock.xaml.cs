@@ -12,6 +12,7 @@ namespace BConstructor.UserControls.Block
     using CTSModel.Models.Condition;
     using CTSModel.Models.Indicators;
     using Commands;
+    using Block = CTSModel.Models.Blocks.Block;
 
     /// <summary>
     /// Логика взаимодействия для CAddBlock.xaml

@@ -1,4 +1,3 @@
-using BConstructor.UserControls.RelationNew;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -95,8 +95,7 @@ namespace BConstructor.UserControls.Limits
 												   this.ShowDialog();
 											   },
 											   _callbackConditionLimit.StartBlock,
-											   CTSModel.Enums.CreateBlockType.Indicator,
-											   isIndicator: true);
+											   CTSModel.Enums.CreateBlockType.Indicator);
 
 			vw.ShowDialog();
 		}

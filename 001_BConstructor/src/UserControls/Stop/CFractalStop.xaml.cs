@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using BConstructor.Helpers;
 using CTSModel.Enums;
 using CTSModel.Models.Indicators;
-using CTSModel.Models.Params;
 using CTSModel.Models.Stops;
 
 namespace BConstructor.UserControls.Stop

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using BConstructor.Helpers;
 using CTSModel.Models.Indicators;
-using CTSModel.Models.Params;
 using CTSModel.Models.Stops;
 
 namespace BConstructor.UserControls.Stop

@@ -81,7 +81,7 @@ namespace BConstructor.Views.Main
                                                                  {
                                                                      if (t is Block block)
                                                                      {
-                                                                         ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.MoreEqual);
+                                                                         ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.MoreOrEqual);
                                                                      }
                                                                  });
 
@@ -97,7 +97,7 @@ namespace BConstructor.Views.Main
                                                                  {
                                                                      if (t is Block block)
                                                                      {
-                                                                         ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.LessEqual);
+                                                                         ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.LessOrEqual);
                                                                      }
                                                                  });
 
@@ -113,7 +113,7 @@ namespace BConstructor.Views.Main
                                                                 {
                                                                     if (t is Block block)
                                                                     {
-                                                                        ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.None_Equal);
+                                                                        ChangeBlockcondition(block, RelationType.None, MathType.None, ConditionType.NotEqual);
                                                                     }
                                                                 });
 
@@ -999,17 +999,17 @@ namespace BConstructor.Views.Main
 
         private void LessEqualButton_OnClick(object sender, RoutedEventArgs e)
         {
-            ConnectBlocks(ConditionType.LessEqual);
+            ConnectBlocks(ConditionType.LessOrEqual);
         }
 
         private void MoreEqualButton_OnClick(object sender, RoutedEventArgs e)
         {
-            ConnectBlocks(ConditionType.MoreEqual);
+            ConnectBlocks(ConditionType.MoreOrEqual);
         }
 
         private void NoneEqualButton_OnClick(object sender, RoutedEventArgs e)
         {
-            ConnectBlocks(ConditionType.None_Equal);
+            ConnectBlocks(ConditionType.NotEqual);
         }
 
         private void And_OnClick(object sender, RoutedEventArgs e)

@@ -13,7 +13,6 @@ using BConstructor.Helpers.BlockConstr;
 using BConstructor.UserControls.Constructor;
 using BConstructor.UserControls.Constructor.Code;
 using BConstructor.Utils;
-using BConstructor.Views.ReadOnly;
 using CRUD.Core;
 using CTSModel.Enums;
 using CTSModel.Models.Blocks;
@@ -21,6 +20,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.Views.Main
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для ConstructorView.xaml
     /// </summary>
@@ -40,7 +40,7 @@ namespace BConstructor.Views.Main
 
         private bool is_cts = false;
 
-        public ConstructorView(Action<Block> callbackAction = null, Block changeBlock = null, CreateBlockType type = CreateBlockType.Add, bool is_cts = false)
+        public ConstructorView(Action<Block> callbackAction = null, Block changeBlock = null, CreateBlockType type = CreateBlockType.AddNewStep, bool is_cts = false)
         {
             // Selection flags live on the Block objects themselves, and ChangeBlock is the
             // caller's own instance. Clearing them on close keeps a cancelled or closed window
@@ -64,12 +64,12 @@ namespace BConstructor.Views.Main
 
             switch (type)
             {
-                case CreateBlockType.Add: Constr.Title = "Добавить шаг"; break;
-                case CreateBlockType.Edit: Constr.Title = "Редактировать шаг"; break;
-                case CreateBlockType.AbortAdd: Constr.Title = "Добавить отменящий блок"; break;
-                case CreateBlockType.AbordEdit: Constr.Title = "Редактировать отменяющий блок"; break;
-                case CreateBlockType.StepLeftAdd: Constr.Title = "Вставить шаг слева"; break;
-                case CreateBlockType.StepRightAdd: Constr.Title = "Вставить шаг справа"; break;
+                case CreateBlockType.AddNewStep: Constr.Title = "Добавить шаг"; break;
+                case CreateBlockType.EditStep: Constr.Title = "Редактировать шаг"; break;
+                case CreateBlockType.AddCancelBlock: Constr.Title = "Добавить отменящий блок"; break;
+                case CreateBlockType.EditCancelBlock: Constr.Title = "Редактировать отменяющий блок"; break;
+                case CreateBlockType.InsertStepBefore: Constr.Title = "Вставить шаг слева"; break;
+                case CreateBlockType.InsertStepAfter: Constr.Title = "Вставить шаг справа"; break;
             }
             // This order is required. InitializeBlocks creates _blocks and binds it to BlockList,
             // and SetBlocks then adds ChangeBlock into that collection.
@@ -519,7 +519,7 @@ namespace BConstructor.Views.Main
             Console.WriteLine(muiltiplyType);
             switch (muiltiplyType)
             {
-                case MultipluType.Main:
+                case MultipluType.BlockByBlock:
                     // Main mode needs at least two top-level blocks. Combining one block is
                     // ignored without a message.
                     if (temp != null && temp.Count > 1)
@@ -551,7 +551,7 @@ namespace BConstructor.Views.Main
                         }
                     }
                     break;
-                case MultipluType.OrAnd:
+                case MultipluType.OrGroupByBlock:
                     // Most OrAnd paths edit existing groups in place and return an empty group.
                     // That empty result is only added if it received content or an indicator.
                     Block newBlock = MultipluOrAndBlocks(type, temp.ToList());
@@ -572,10 +572,10 @@ namespace BConstructor.Views.Main
                         }
                     }
                     break;
-                case MultipluType.AndOr:
+                case MultipluType.OrGroupByOrGroup:
                     MultipluOrAndOr();
                     break;
-                case MultipluType.None:
+                case MultipluType.Unknow:
                     System.Windows.MessageBox.Show("Ошибка группировки блоков", "Ошибка");
                     break;
             }
@@ -604,7 +604,7 @@ namespace BConstructor.Views.Main
         /// </summary>
         private MultipluType CheckMultipluType()
         {
-            MultipluType multipluType = MultipluType.None;
+            MultipluType multipluType = MultipluType.Unknow;
             ObservableCollection<Block> temp = BlockList.Items.SourceCollection as ObservableCollection<Block>;
             if (temp != null)
             {
@@ -613,14 +613,14 @@ namespace BConstructor.Views.Main
                 {
                     var temporary = temp.Where(t => t.IsSetected);
                     if (temporary.Count() > 1)
-                        return MultipluType.Main;
+                        return MultipluType.BlockByBlock;
                 }
                 // With one nested selection, this mode wins regardless of how many top-level
                 // blocks are also selected.
                 if (temp.Count >= 1 && selected.Count == 1)
-                    return MultipluType.OrAnd;
+                    return MultipluType.OrGroupByBlock;
                 if (temp.Count == selected.Count)
-                    return MultipluType.AndOr;
+                    return MultipluType.OrGroupByOrGroup;
             }
             return multipluType;
         }
@@ -871,29 +871,29 @@ namespace BConstructor.Views.Main
 
                             if (i == 0)
                             {
-                                var block = DuplicateBlock(tt);
+                                var copy = DuplicateBlock(tt);
 
                                 if (tt.NextRelationType != RelationType.None)
-                                    block.NextRelationType = tt.NextRelationType;
+                                    copy.NextRelationType = tt.NextRelationType;
                                 else
-                                    block.NextRelationType = type == RelationType.And
+                                    copy.NextRelationType = type == RelationType.And
                                         ? RelationType.And : RelationType.Or;
-                                outlier.NestedBlock.Add(block);
+                                outlier.NestedBlock.Add(copy);
                             }
                             else if (i == outliers.Count - 1)
                             {
-                                Block block = DuplicateBlock(tt);
-                                outlier.NestedBlock.Add(block);
+                                Block copy = DuplicateBlock(tt);
+                                outlier.NestedBlock.Add(copy);
                             }
                             else
                             {
-                                var block = DuplicateBlock(tt);
+                                var copy = DuplicateBlock(tt);
                                 if (tt.NextRelationType != RelationType.None)
-                                    block.NextRelationType = tt.NextRelationType;
+                                    copy.NextRelationType = tt.NextRelationType;
                                 else
-                                    block.NextRelationType = type == RelationType.And
+                                    copy.NextRelationType = type == RelationType.And
                                         ? RelationType.And : RelationType.Or;
-                                outlier.NestedBlock.Add(block);
+                                outlier.NestedBlock.Add(copy);
                             }
                         }
                     }

@@ -12,7 +12,7 @@ namespace CTSModel.Models.Blocks
         /// resolves to BlockType.None and returns null. An unrecognised name resolves to
         /// BlockType.User and yields a UserIndicator.
         /// </summary>
-        public static Indicators.Indicator GetIndicator(Indicators.Indicator indicator)
+        public static Indicators.Indicator GetIndicator(this Indicators.Indicator indicator)
         {
             // Names mapped to Ichimoku or EnterTime have no case here. They reach default and
             // return null, just as a null input does.
@@ -588,7 +588,7 @@ namespace CTSModel.Models.Blocks
         /// "rsi" does not match "RSI" and becomes User. Returns None only for a null block. Any
         /// other unmatched name, including an empty one, becomes User.
         /// </summary>
-        public static Enums.BlockType GetIndicatorType(Indicators.Indicator block)
+        public static Enums.BlockType GetIndicatorType(this Indicators.Indicator block)
         {
             Enums.BlockType type = Enums.BlockType.None;
             if (block != null)

@@ -11,6 +11,7 @@ namespace BConstructor.UserControls.Constructor.Code
     using System.Windows.Controls;
     using System.Windows.Documents;
     using System.Windows.Input;
+    using Block = CTSModel.Models.Blocks.Block;
 
     /// <summary>
     /// Логика взаимодействия для BCCodeEditor.xaml

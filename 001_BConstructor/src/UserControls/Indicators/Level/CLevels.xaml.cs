@@ -10,6 +10,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.UserControls.Indicators.Level
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для CLevels.xaml
     /// </summary>

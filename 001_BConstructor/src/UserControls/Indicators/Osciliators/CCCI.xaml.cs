@@ -12,6 +12,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.UserControls.Indicators.Osciliators
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для CCCI.xaml
     /// </summary>

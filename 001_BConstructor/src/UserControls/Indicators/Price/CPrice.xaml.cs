@@ -5,22 +5,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using BConstructor.UserControls.User;
-using BConstructor.Controllers;
 using CTSModel.Models.Blocks;
 using CTSModel.Models.Indicators;
 using System.Text.RegularExpressions;
-using BConstructor.Connector;
-using BConstructor.Constructor;
-using BConstructor.Controllers.InteractController;
 using CTSModel.Enums;
-using CTSModel.Models.UserSetting;
 using CRUD.Core;
 using BConstructor.Helpers;
 using System.Collections.ObjectModel;
-using BConstructor.UserControls.User.Notification;
 
 namespace BConstructor.UserControls.Indicators.Price
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для CPrice.xaml
     /// </summary>

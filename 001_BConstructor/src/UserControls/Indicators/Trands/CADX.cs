@@ -6,17 +6,15 @@ using System.Linq;
 using System.Windows;
 using BConstructor.UserControls.User;
 using CRUD.Core;
-using CTSModel.Entities;
 using CTSModel.Enums;
-using CTSModel.Models.ArbitraryAlgoritms;
 using CTSModel.Models.Blocks;
 using CTSModel.Models.Indicators;
-using CTSModel.Models.Scheme;
 using Newtonsoft.Json;
 using BConstructor.Helpers;
 
 namespace BConstructor.UserControls.Indicators.Trands
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     ///     Логика взаимодействия для CADX.xaml
     /// </summary>

@@ -13,6 +13,7 @@ using BConstructor.UserControls.User;
 
 namespace BConstructor.UserControls.Indicators.Trands
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для CGenesisMatrix.xaml
     /// </summary>

@@ -16,6 +16,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.UserControls.Indicators.Trands
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Interaction logic for CTrand.xaml
     /// </summary>

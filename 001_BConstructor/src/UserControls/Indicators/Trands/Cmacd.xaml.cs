@@ -11,6 +11,7 @@ using BConstructor.UserControls.User;
 
 namespace BConstructor.UserControls.Indicators.Trands
 {
+    using Block = CTSModel.Models.Blocks.Block;
     /// <summary>
     /// Логика взаимодействия для Cmacd.xaml
     /// </summary>

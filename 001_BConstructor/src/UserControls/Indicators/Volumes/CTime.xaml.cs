@@ -12,6 +12,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.UserControls.Indicators.Volumes
 {
+	using Block = CTSModel.Models.Blocks.Block;
 	/// <summary>
 	/// Interaction logic for CTime.xaml
 	/// </summary>

@@ -14,6 +14,7 @@ using CTSModel.Models.Indicators;
 
 namespace BConstructor.UserControls.Indicators.Williams
 {
+	using Block = CTSModel.Models.Blocks.Block;
 	/// <summary>
 	/// Interaction logic for CAO.xaml
 	/// </summary>
