@@ -1659,7 +1659,7 @@ namespace ITS.ViewModels.Base
                     var IsSaved1 = FileHelper.SaveITSIndicatorTesterFiles();
                     // For folder path "C:\T\Save\indicators\A" and Name "rsi", this is
                     // "C:\T\Save\indicators\A\rsi.its". It is set even when the writes fail.
-                    CurrentPath = path + "\\" + this.Name + ".its";
+                    CurrentPath = path.TrimEnd('\\') + "\\" + this.Name + ".its";
                     // The tree and the script are updated only when both the indicator file and
                     // the tester files were written.
                     if (IsSaved && IsSaved1)

@@ -561,12 +561,15 @@ namespace BConstructor.Helpers.BlockConstr
                 // Every saved strategy is loaded to search it for the block name.
                 var vals = FileHelper.GetNestedSettingsListITS();
 
+                // The lists name a user block by its Name ("blockN"); the file by its ScreenName.
+                string blockName = GetBlockITS(name)?.Name ?? name;
+
                 if (vals != null)
                 {
-                    EnterCheck(vals,name ,out sell_enter,out buy_enter);
-                   ExitCheck(vals,name,out  sell_exit,out  buy_exit);
-                    ConditionCheck(vals,name, out  sell_condition,out  buy_condition);
-                    TrallCheck(vals,name, out  trall);
+                    EnterCheck(vals,blockName ,out sell_enter,out buy_enter);
+                   ExitCheck(vals,blockName,out  sell_exit,out  buy_exit);
+                    ConditionCheck(vals,blockName, out  sell_condition,out  buy_condition);
+                    TrallCheck(vals,blockName, out  trall);
                     if (!string.IsNullOrEmpty(buy_enter))
                     {
                         isfind = true;

@@ -848,7 +848,7 @@ namespace BConstructor.Views.Main
         }
 
         /// <summary>
-        /// Persists only when is_cts is true and BcHelper.CanSaveITSSettings accepts the name. When
+        /// Persists only when is_cts is false and BcHelper.CanSaveITSSettings accepts the name. When
         /// old_name is set, the save replaces the entry stored under that name.
         /// </summary>
         private void Save(bool with_callback = true)
@@ -861,7 +861,7 @@ namespace BConstructor.Views.Main
             }
             else if (temp != null)
             {
-                if (is_cts)
+                if (!is_cts)
                 {
                     if (BcHelper.CanSaveITSSettings(BlockName.Text))
                     {

@@ -302,7 +302,7 @@ namespace BConstructor.UserControls.Indicators.Level
                 bool res = false;
                 // Only a true result removes the entry from the list, keeping the list in step
                 // with what is stored.
-                res = FileHelper.DeleteIndicatorSettingsITS(setItem.UserName, new AcceleratorOscillator());
+                res = FileHelper.DeleteIndicatorSettingsITS(setItem.UserName, new Levels());
 
                 if (res == true)
                     this.SaveCollection.Remove(setItem);

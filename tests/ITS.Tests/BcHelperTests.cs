@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Text.RegularExpressions;
+using BConstructor.Helpers.BlockConstr;
+using CRUD.Core;
+using CTSModel.Enums;
+using CTSModel.Models.Blocks;
+using CTSModel.Models.Condition;
+using CTSModel.Models.Indicators;
+using CTSModel.Models.Template;
+using Xunit;
+
+namespace ITS.Tests
+{
+    /// <summary>
+    /// User blocks and the MQL4 library generated from them, in a fresh temp folder laid out as a
+    /// terminal's data folder (&lt;tmp&gt;\MQL4\Files is the current directory).
+    /// </summary>
+    [Collection("cwd")]
+    public class BcHelperTests : IDisposable
+    {
+        readonly string _oldDirectory;
+        readonly string _root;
+        readonly string _blocks;
+        readonly string _libraries;
+
+        const string RsiCall = "iRSI(Symbol(),60,14,0,iBarShift(NULL,60, Time[ITS], false)+1)";
+
+        public BcHelperTests()
+        {
+            _oldDirectory = Environment.CurrentDirectory;
+            _root = Path.Combine(Path.GetTempPath(), "its-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(_root, "MQL4", "Files"));
+            Environment.CurrentDirectory = Path.Combine(_root, "MQL4", "Files");
+            _blocks = FileHelper.GetMtFilesDirectoryITS(false) + "Save\\blocks\\";
+            _libraries = FileHelper.GetMtLibraresDirectoryITS();
+            // The main window lists the user blocks when it starts, which creates Save\blocks.
+            BcHelper.GetITSBlocks();
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = _oldDirectory;
+            Directory.Delete(_root, true);
+        }
+
+        static Block Item(Indicator indicator, ConditionType condition = ConditionType.None, MathType math = MathType.None)
+        {
+            return new Block() { Indicator = indicator, Condition = condition, MathType = math };
+        }
+
+        static Block Group(params Block[] items)
+        {
+            return new Block() { NestedBlock = new ObservableCollection<Block>(items) };
+        }
+
+        /// <summary>
+        /// Saves as the block constructor and the code editor do.
+        /// </summary>
+        static void Save(string screenName, Block block)
+        {
+            block.ScreenName = screenName;
+            BcHelper.SaveITSBlock(block, screenName);
+        }
+
+        /// <summary>
+        /// RSI(H1, 14, close, shift 1) &gt; value, SettingsParam as BCRSI and BCIndicatorValue write them.
+        /// </summary>
+        static Block RsiAbove(string value)
+        {
+            return Group(Item(new Rsi() { SettingsParam = "60;14;0;0;0;0;0;0;1;0" }, ConditionType.More),
+                Item(new IndicatorValue() { SettingsParam = value }));
+        }
+
+        static string Function(int n, string body)
+        {
+            return $"\nbool block{n}(int ITS)\n{{\n\treturn {body}; \n}}";
+        }
+
+        [Fact]
+        public void Library_HasTheFunctionOfEachSavedBlockAndFalseForEmptySlots()
+        {
+            Save("rsi high", RsiAbove("70"));
+
+            // (MA + Close > ADX) && (RSI < 30.5) || (Open != EMPTY_VALUE), layouts of BCMAverage, BCBars, BCAdx.
+            var sum = Group(Item(new MovingAverange() { SettingsParam = "60;14;1;0;1;0" }, math: MathType.Plus),
+                Item(new Bars() { SettingsParam = "60;0;1" }));
+            sum.Condition = ConditionType.More;
+            var first = Group(sum, Item(new Adx() { SettingsParam = "240;1;14;0;1" }));
+            first.NextRelationType = RelationType.And;
+            var second = Group(Item(new Rsi() { SettingsParam = "60;14;0;0;0;0;0;0;1;0" }, ConditionType.Less),
+                Item(new IndicatorValue() { SettingsParam = "30.5" }));
+            second.NextRelationType = RelationType.Or;
+            var third = Group(Item(new Bars() { SettingsParam = "60;1;0" }, ConditionType.NotEqual), Item(new EmptyValue()));
+            Save("trend", Group(first, second, third));
+
+            Save("code", new Block()
+            {
+                Indicator = new UserIndicator() { Code = "return(Close[ITS]>Open[ITS]);", Methods = "double Mid(int i){return((High[i]+Low[i])/2);}" }
+            });
+
+            // A template's custom indicator (path escaped by TPLHelper) as BCUserIndicator writes it:
+            // time frame; line; shift; parameter values.
+            var custom = new UserIndicator()
+            {
+                UserName = "MyInd",
+                ScreenName = "MyInd",
+                Path = "Examples\\\\",
+                SettingsParam = "60;1;2;14;close",
+                SelectedLine = 1,
+                ParamsDictionary = new ObservableCollection<TplDataType>()
+                {
+                    new TplDataType() { Key = "period", Value = "14" },
+                    new TplDataType() { Key = "mode", Value = "close", IsString = true }
+                }
+            };
+            Save("custom", Group(Item(custom, ConditionType.More), Item(new IndicatorValue() { SettingsParam = "0" })));
+
+            string text = BcHelper.GetMq4FileITS();
+
+            Assert.StartsWith("\n\n\n#property copyright \"Copyright 2018, Constructor of Trading System\"\n#property library\n", text);
+            Assert.Contains(Function(1, "(" + RsiCall + ")>(70)"), text);
+            string ma = "iMA(Symbol(),60,14,0,1,0,iBarShift(NULL,60, Time[ITS], false)+1)";
+            string close = "iClose(Symbol(),60,iBarShift(NULL,60, Time[ITS], false)+1)";
+            string adx = "iADX(Symbol(),240,14,0,1,iBarShift(NULL,240, Time[ITS], false)+1)";
+            string open = "iOpen(Symbol(),60,iBarShift(NULL,60, Time[ITS], false)+0)";
+            Assert.Contains(Function(2, "(((" + ma + ")+(" + close + "))>(" + adx + "))&&((" + RsiCall + ")<(30.5))||((" + open + ")!=(EMPTY_VALUE))"), text);
+            Assert.Contains("double Mid(int i){return((High[i]+Low[i])/2);}\n\nbool block3(int ITS)\n{\n\t return(Close[ITS]>Open[ITS]); \n}", text);
+            Assert.Contains(Function(4, "(iCustom(Symbol(),60,\"Examples\\\\MyInd\",14,\"close\",1,iBarShift(NULL,60, Time[ITS], false)+2))>(0)"), text);
+            Assert.Contains(Function(5, "false"), text);
+            Assert.Contains(Function(50, "false"), text);
+            Assert.Equal(50, Regex.Matches(text, @"bool block\d+\(int ITS\)").Count);
+        }
+
+        [Fact]
+        public void Library_IsWrittenToTheTerminalOnlyWhenItsTextChanged()
+        {
+            var calls = new List<string>();
+            BcHelper.CreateMq4FileITS(() => calls.Add("start"), () => calls.Add("end"));
+            Assert.Equal(new[] { "start", "end" }, calls);
+            // No terminal: nothing is written.
+            Assert.False(Directory.Exists(_libraries));
+
+            Directory.CreateDirectory(_libraries);
+            string ats = _libraries + "ats.mq4";
+            string ex4 = _libraries + "lib.ex4";
+            BcHelper.CreateMq4FileITS(null, null);
+            string text = File.ReadAllText(ats);
+            Assert.Equal(BcHelper.GetMq4FileITS(), text);
+            Assert.Equal(50, Regex.Matches(text, @"bool block\d+\(int ITS\)\n\{\n\treturn false; \n\}").Count);
+
+            File.SetLastWriteTimeUtc(ats, new DateTime(2000, 1, 1));
+            File.WriteAllText(ex4, "");
+            Assert.False(BcHelper.DeleteATSFile());
+            BcHelper.CreateMq4FileITS(null, null);
+            Assert.Equal(2000, File.GetLastWriteTimeUtc(ats).Year);
+            Assert.True(File.Exists(ex4));
+
+            // Saving a block drops the compiled library; the source changes on the next generation.
+            Save("rsi high", RsiAbove("70"));
+            Assert.False(File.Exists(ex4));
+            File.WriteAllText(ex4, "");
+            Assert.True(BcHelper.DeleteATSFile());
+            Assert.False(File.Exists(ex4));
+            BcHelper.CreateMq4FileITS(null, null);
+            Assert.Contains(Function(1, "(" + RsiCall + ")>(70)"), File.ReadAllText(ats));
+        }
+
+        [Fact]
+        public void Blocks_TakeTheNextFreeName_AndOnlyUnusedOnesAreDeleted()
+        {
+            Save("a", RsiAbove("70"));
+            Save("b", RsiAbove("75"));
+            Save("c", RsiAbove("80"));
+            Assert.Equal("block2", BcHelper.GetBlockITS("b").Name);
+            Assert.Equal("block4", BcHelper.GetNextNameToSaveITS());
+
+            // Editing a block keeps its name (slot).
+            var c = BcHelper.GetBlockITS("c");
+            c.NestedBlock[1].Indicator.SettingsParam = "85";
+            BcHelper.SaveITSBlock(c, "c");
+            c = BcHelper.GetBlockITS("c");
+            Assert.Equal("block3", c.Name);
+            Assert.Equal("85", c.NestedBlock[1].Indicator.SettingsParam);
+
+            // A saved indicator uses block1 as CAddBlock adds it: first of the buy start list,
+            // second of the sell end list.
+            var collection = new SaveCollection();
+            Func<BlockLimit> limit = () => new BlockLimit()
+            {
+                StartBlock = new Block() { Indicator = new UserIndicator() { Name = "block1", ScreenName = "a" } }
+            };
+            collection.ConditionLimitBuy.BlockLimitStart.Add(limit());
+            collection.ConditionLimitSell.BlockLimitEnd.Add(new BlockLimit() { StartBlock = new Block() { Indicator = new Adx() } });
+            collection.ConditionLimitSell.BlockLimitEnd.Add(limit());
+            Assert.True(FileHelper.SaveITSIndicatorFile("ea", collection, FileHelper.GetMtFilesDirectoryITS(false) + "Save\\indicators\\"));
+
+            var saved = FileHelper.GetNestedSettingsListITS();
+            BcHelper.ConditionCheck(saved, "block1", out string sell, out string buy);
+            Assert.Equal("Советник /Save/indicators/ea.its блок № 1 начало \n", buy);
+            Assert.Equal("Советник /Save/indicators/ea.its блок № 2 конец \n", sell);
+            BcHelper.ConditionCheck(saved, "block2", out sell, out buy);
+            Assert.Equal("", buy + sell);
+
+            BcHelper.DeleteBlockITS("b");
+            Assert.False(File.Exists(_blocks + "b.bcf"));
+            Assert.True(File.Exists(_blocks + "a.bcf"));
+            Assert.Equal("block2", BcHelper.GetNextNameToSaveITS());
+        }
+    }
+}
