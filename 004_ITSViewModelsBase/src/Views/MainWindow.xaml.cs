@@ -19,15 +19,59 @@ namespace ITS.Views
 
         private ITSMainViewModel ViewModel => (ITSMainViewModel)DataContext;
 
+        private TreeViewItem _selectedItem;
+
         /// <summary>
-        /// A click on a folder makes it the target folder; a click on a file opens it.
+        /// A click on a folder makes it the target folder; a click on a file makes its folder the
+        /// target (delete, cut and save work on that folder's list) and opens the file. The tree
+        /// also moves the selection by itself when the selected item is removed, in the middle of
+        /// a command: that choice is applied after the command and opens no file.
         /// </summary>
         private void SavedTree_OnSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            if (e.NewValue is Folder)
-                ViewModel.SelectedFolderCommand.Execute(e.NewValue);
-            else if (e.NewValue is File)
-                ViewModel.SelectedFileCommand.Execute(e.NewValue);
+            bool byUser = SavedTree.IsKeyboardFocusWithin;
+            Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                if (e.NewValue is Folder)
+                    ViewModel.SelectedFolderCommand.Execute(e.NewValue);
+                else if (e.NewValue is File file)
+                {
+                    ViewModel.SelectedFolderCommand.Execute(FindFolder(ViewModel.NewSaveCollection, file));
+                    if (byUser)
+                        ViewModel.SelectedFileCommand.Execute(file);
+                }
+            }));
+        }
+
+        private static Folder FindFolder(Folder folder, File file)
+        {
+            if (folder.Files != null && folder.Files.Contains(file))
+                return folder;
+            if (folder.Folders != null)
+            {
+                foreach (var child in folder.Folders)
+                {
+                    var found = FindFolder(child, file);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
+        }
+
+        private void SavedTree_OnItemSelected(object sender, RoutedEventArgs e)
+        {
+            _selectedItem = e.OriginalSource as TreeViewItem;
+        }
+
+        /// <summary>
+        /// The root is not an item of the tree, so the tree item is unselected: the file and
+        /// folder buttons would otherwise still act on it while the root is the target.
+        /// </summary>
+        private void RootButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            if (_selectedItem != null)
+                _selectedItem.IsSelected = false;
         }
 
         /// <summary>

@@ -22,12 +22,36 @@ namespace CTSModel.Models.Blocks
 
         public string Name { get; set; }
         public string ScreenName { get; set; }
-        public Indicator Indicator { get; set; }
+        Indicator _indicator;
+        public Indicator Indicator
+        {
+            get { return _indicator; }
+            set { _indicator = value; NotifyPropertyChanged(); }
+        }
         public ObservableCollection<Block> NestedBlock { get; set; }
         public Block CancelBlock { get; set; }
-        public ConditionType Condition { get; set; }
-        public MathType MathType { get; set; }
-        public RelationType NextRelationType { get; set; }
+
+        ConditionType _condition;
+        /// <summary>
+        /// The operators after this block; the constructor's operator commands change them in place.
+        /// </summary>
+        public ConditionType Condition
+        {
+            get { return _condition; }
+            set { _condition = value; NotifyPropertyChanged(); }
+        }
+        MathType _mathType;
+        public MathType MathType
+        {
+            get { return _mathType; }
+            set { _mathType = value; NotifyPropertyChanged(); }
+        }
+        RelationType _nextRelationType;
+        public RelationType NextRelationType
+        {
+            get { return _nextRelationType; }
+            set { _nextRelationType = value; NotifyPropertyChanged(); }
+        }
 
         bool _isSetected;
         /// <summary>
