@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using BConstructor.Helpers.BlockConstr;
 using CRUD.Core;
@@ -208,6 +209,32 @@ namespace ITS.Tests
             Assert.False(File.Exists(_blocks + "b.bcf"));
             Assert.True(File.Exists(_blocks + "a.bcf"));
             Assert.Equal("block2", BcHelper.GetNextNameToSaveITS());
+        }
+        [Fact]
+        public void ChartTemplate_GivesItsCustomIndicatorsAsSavedUserIndicators()
+        {
+            // A chart template with a standard indicator and one custom indicator, as the
+            // block constructor's "from template" button imports it.
+            string tpl = string.Join("\r\n",
+                "<chart>", "<window>",
+                "<indicator>", "name=Moving Average", "period=14", "</indicator>",
+                "<indicator>", "name=Custom Indicator",
+                "<expert>", "name=Examples\\Trend Line", "flags=339",
+                "<inputs>", "Period=20", "Mode=fast", "</inputs>", "</expert>",
+                "style_0=2", "weight_0=1", "color_0=255", "style_1=0", "color_1=4294967295",
+                "</indicator>", "</window>", "</chart>");
+
+            var imported = BConstructor.Helpers.TPLHelper.Parse(tpl);
+            foreach (var indicator in imported)
+                BcHelper.SaveUserIndicatorsITS(indicator);
+
+            var user = Assert.Single(FileHelper.GetUserIndicatosITS());
+            Assert.Equal("Trend Line", user.ScreenName);
+            Assert.Equal("Examples\\\\", user.Path);
+            Assert.Equal(new[] { "Period=20:False", "Mode=fast:True" },
+                user.ParamsDictionary.Select(t => t.Key + "=" + t.Value + ":" + t.IsString));
+            Assert.Equal(1, user.LineCount);
+            Assert.Equal(new[] { "2/1/255", "0/0/-1" }, user.Lines.Select(l => l.Type + "/" + l.Weigth + "/" + l.Color));
         }
     }
 }

@@ -69,6 +69,8 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                     NegativePower.Text = "0";
                     BarsCount.Text = "300";
                     Shift.Text = "1";
+                    // Not in XAML: Up_OnChecked touches panels declared after the radio buttons.
+                    Up.IsChecked = true;
                 }
                 else
                 {

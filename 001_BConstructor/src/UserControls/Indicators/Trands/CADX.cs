@@ -63,6 +63,8 @@ namespace BConstructor.UserControls.Indicators.Trands
 
                     AutoBarsCount.Text = "10";
                     Shift.Text = "1";
+                    // Not in XAML: Down_OnChecked touches panels declared after the radio buttons.
+                    Down.IsChecked = true;
                 }
                 else
                 {
