@@ -291,8 +291,11 @@ namespace CRUD.Core
             string files = GetMtFilesDirectoryITS(false);
             try
             {
-                CopyDirectory(files + "Save\\indicators", tester + "Save\\indicators");
-                CopyDirectory(files + "Save\\blocks", tester + "Save\\blocks");
+                foreach (string folder in new[] { "Save\\indicators", "Save\\blocks" })
+                {
+                    if (Directory.Exists(files + folder))
+                        Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(files + folder, tester + folder, true);
+                }
                 return true;
             }
             catch (Exception e)
@@ -646,17 +649,6 @@ namespace CRUD.Core
                 });
             }
             return folder;
-        }
-
-        static void CopyDirectory(string source, string dest)
-        {
-            if (!Directory.Exists(source))
-                return;
-            Directory.CreateDirectory(dest);
-            foreach (string file in Directory.GetFiles(source))
-                System.IO.File.Copy(file, dest + "\\" + GetName(file), true);
-            foreach (string directory in Directory.GetDirectories(source))
-                CopyDirectory(directory, dest + "\\" + GetName(directory));
         }
 
         #endregion
