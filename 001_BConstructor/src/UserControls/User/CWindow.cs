@@ -1,11 +1,10 @@
 using System.Linq;
 using System.Windows;
-using System.Windows.Input;
 
 namespace BConstructor.UserControls.User
 {
     /// <summary>
-    /// Базовое окно настроек индикатора: Enter сохраняет, Escape закрывает
+    /// Базовое окно настроек индикатора
     /// </summary>
     public class CWindow : Window
     {
@@ -13,13 +12,6 @@ namespace BConstructor.UserControls.User
         {
             // The dialogs ask for CenterOwner, so the active window becomes the owner.
             Owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
-            KeyDown += (s, e) =>
-            {
-                if (e.Key == Key.Enter)
-                    Save();
-                else if (e.Key == Key.Escape)
-                    Close();
-            };
         }
 
         /// <summary>
