@@ -20,10 +20,8 @@ namespace ITS.Tests
     /// terminal's data folder (&lt;tmp&gt;\MQL4\Files is the current directory).
     /// </summary>
     [Collection("cwd")]
-    public class BcHelperTests : IDisposable
+    public class BcHelperTests : TerminalFolder
     {
-        readonly string _oldDirectory;
-        readonly string _root;
         readonly string _blocks;
         readonly string _libraries;
 
@@ -31,20 +29,10 @@ namespace ITS.Tests
 
         public BcHelperTests()
         {
-            _oldDirectory = Environment.CurrentDirectory;
-            _root = Path.Combine(Path.GetTempPath(), "its-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(_root, "MQL4", "Files"));
-            Environment.CurrentDirectory = Path.Combine(_root, "MQL4", "Files");
             _blocks = FileHelper.GetMtFilesDirectoryITS(false) + "Save\\blocks\\";
             _libraries = FileHelper.GetMtLibraresDirectoryITS();
             // The main window lists the user blocks when it starts, which creates Save\blocks.
             BcHelper.GetITSBlocks();
-        }
-
-        public void Dispose()
-        {
-            Environment.CurrentDirectory = _oldDirectory;
-            Directory.Delete(_root, true);
         }
 
         static Block Item(Indicator indicator, ConditionType condition = ConditionType.None, MathType math = MathType.None)

@@ -16,27 +16,15 @@ namespace ITS.Tests
     /// (&lt;tmp&gt;\MQL4\Files is the current directory).
     /// </summary>
     [Collection("cwd")]
-    public class FileHelperTests : IDisposable
+    public class FileHelperTests : TerminalFolder
     {
-        readonly string _oldDirectory;
-        readonly string _root;
         readonly string _files;
         readonly string _indicators;
 
         public FileHelperTests()
         {
-            _oldDirectory = Environment.CurrentDirectory;
-            _root = Path.Combine(Path.GetTempPath(), "its-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(_root, "MQL4", "Files"));
-            Environment.CurrentDirectory = Path.Combine(_root, "MQL4", "Files");
             _files = FileHelper.GetMtFilesDirectoryITS(false);
             _indicators = _files + "Save\\indicators";
-        }
-
-        public void Dispose()
-        {
-            Environment.CurrentDirectory = _oldDirectory;
-            Directory.Delete(_root, true);
         }
 
         static BlockLimit Limit(Indicator indicator, int power)
