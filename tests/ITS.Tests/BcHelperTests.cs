@@ -174,6 +174,10 @@ namespace ITS.Tests
             Assert.Equal("block3", c.Name);
             Assert.Equal("85", c.NestedBlock[1].Indicator.SettingsParam);
 
+            // A new code block saved under an existing block's name takes that block's name (slot).
+            Save("a", new Block() { Indicator = new UserIndicator() { Code = "return(true);" } });
+            Assert.Equal("block1", BcHelper.GetBlockITS("a").Name);
+
             // A saved indicator uses block1 as CAddBlock adds it: first of the buy start list,
             // second of the sell end list.
             var collection = new SaveCollection();

@@ -216,8 +216,8 @@ namespace BConstructor.Helpers.BlockConstr
 
         /// <summary>
         /// Checks recursively whether a block tree references the indicator named name. Nested
-        /// blocks are checked first and their first non-Free result wins. A direct indicator match
-        /// gives True. A match found only inside the cancel block is reported as Cancel.
+        /// blocks are checked first and their first non-None result wins. A direct indicator match
+        /// gives Indicator. A match found only inside the cancel block is reported as CancelBlock.
         /// </summary>
         private static BlockUsageType GetBlockUsage(Block block,string name)
         {
@@ -253,9 +253,9 @@ namespace BConstructor.Helpers.BlockConstr
                
                     if (block.CancelBlock != null)
                     {
-                       // A cancel block that itself contains a cancel match returns Cancel rather
-                       // than True, so that level is not treated as a hit here. Only True inside
-                       // the cancel branch is mapped to Cancel.
+                       // A cancel block that itself contains a cancel match returns CancelBlock rather
+                       // than Indicator, so that level is not treated as a hit here. Only Indicator inside
+                       // the cancel branch is mapped to CancelBlock.
                        BlockUsageType NestType= GetBlockUsage(block.CancelBlock, name);
                         if (NestType == BlockUsageType.Indicator)
                             return BlockUsageType.CancelBlock;
@@ -767,6 +767,7 @@ namespace BConstructor.Helpers.BlockConstr
                                 {
                                     if (block.ScreenName == name)
                                     {
+                                        set.Name = block.Name;
                                         data = ObjectConverter.TypeToString(set);
                                         FileHelper.SaveSafety(path + @"\blocks" + "\\" + name + ".bcf", data);
                                         FileHelper.DeleteSafety(FileHelper.GetMtLibraresDirectoryITS() + "lib.ex4");
