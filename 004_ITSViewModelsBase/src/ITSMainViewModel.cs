@@ -283,11 +283,11 @@ namespace ITS.ViewModels.Base
             }, null);
 
             CurrentFolder = FileHelper.GetITSSavedIndicatoFolders("");
-            SetRootFolder();
             SavedCollection = new SaveCollection();
 
             SaveCollection = new ObservableCollection<SaveCollection>();
             InitializeFoldersStructure();
+            SetRootFolder();
             UserCollection = new ObservableCollection<CTSModel.Models.Indicators.Indicator>();
 
             HelpOpenCommand = new DelegateCommand(t =>
@@ -537,8 +537,8 @@ namespace ITS.ViewModels.Base
                     null);
 
             // Expects an object array with the block at index 0 and the group at index 1; a
-            // shorter array throws. The group's Blocks is replaced by a list holding only this
-            // block, and nothing is written to storage here.
+            // shorter array throws. The block is added to the group's Blocks and the groups are
+            // stored.
             AddGroupItemCommand = new DelegateCommand(t =>
             {
                 if (t is object[] data)
@@ -548,10 +548,10 @@ namespace ITS.ViewModels.Base
                         {
                             indicator.GroupName = group.Name;
                             int index = BlockGroups.IndexOf(group);
-                            BlockGroups[index].Blocks = new ObservableCollection<string>()
-                            {
-                                indicator.ScreenName,
-                            };
+                            if (BlockGroups[index].Blocks == null)
+                                BlockGroups[index].Blocks = new ObservableCollection<string>();
+                            BlockGroups[index].Blocks.Add(indicator.ScreenName);
+                            SaveGroupBlocks();
                         }
                 }
             },
@@ -745,10 +745,12 @@ namespace ITS.ViewModels.Base
                 if (t is File file)
                 {
                     CupCopyFile = file;
+                    FileIsCut = false;
                 }
             }, null);
             // A cut removes the entry from the in-memory tree at once, searching from
-            // SelectedFolder. The file on disk is deleted only when InsertCommand runs the paste.
+            // SelectedFolder. The file on disk is deleted only when InsertCommand's paste copies
+            // it.
             CutFileCommand = new DelegateCommand(t =>
             {
                 if (t is File file)
@@ -767,6 +769,7 @@ namespace ITS.ViewModels.Base
                 {
                     if (CupCopyFile != null)
                     {
+                        bool insert = false;
                         if (SelectedFolder != null)
                         {
                             // A folder whose Files is null has no files. The list is created here
@@ -775,7 +778,7 @@ namespace ITS.ViewModels.Base
                             {
                                 SelectedFolder.Files = new ObservableCollection<File>();
                                 // The tree is changed only when the copy on disk reports success.
-                                var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
+                                insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
                                     CupCopyFile.Name);
 
                                 if (insert)
@@ -816,7 +819,7 @@ namespace ITS.ViewModels.Base
 
                                     if (result == MessageBoxResult.OK)
                                     {
-                                        var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
+                                        insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
                                         CupCopyFile.Name);
 
                                         if (insert)
@@ -831,7 +834,7 @@ namespace ITS.ViewModels.Base
                                 }
                                 else
                                 {
-                                    var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
+                                    insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, SelectedFolder.Path,
                                     CupCopyFile.Name);
 
                                     if (insert)
@@ -852,7 +855,7 @@ namespace ITS.ViewModels.Base
                             if (NewSaveCollection.Files == null)
                             {
                                 NewSaveCollection.Files = new ObservableCollection<File>();
-                                var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
+                                insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
                                     CupCopyFile.Name);
 
                                 if (insert)
@@ -884,7 +887,7 @@ namespace ITS.ViewModels.Base
 
                                     if (result == MessageBoxResult.OK)
                                     {
-                                        var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
+                                        insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
                                         CupCopyFile.Name);
 
                                         if (insert)
@@ -899,7 +902,7 @@ namespace ITS.ViewModels.Base
                                 }
                                 else
                                 {
-                                    var insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
+                                    insert = FileHelper.CopyITSFileToFolder(CupCopyFile.Path, NewSaveCollection.Path,
                                     CupCopyFile.Name);
 
                                     if (insert)
@@ -915,28 +918,28 @@ namespace ITS.ViewModels.Base
                             }
                         }
 
-                        // Completes a cut: the source file is deleted after the paste branch above
-                        // has run.
-                        if (FileIsCut)
+                        // Completes a cut: the source file is deleted once the paste branch above
+                        // has copied it.
+                        if (FileIsCut && insert)
                             FileHelper.DeleteSettingsITS(CupCopyFile.Path);
                     }
                     else
                     {
-                        // A folder paste only changes the in-memory tree; no directory is copied
-                        // on disk in this branch.
+                        // The folder is copied on disk (moved when it was cut) and the tree shows
+                        // the copy read from its new place.
                         if (SelectedFolder != null)
                         {
                             if (SelectedFolder.Folders == null)
                             {
                                 SelectedFolder.Folders = new ObservableCollection<Folder>();
-                                SelectedFolder.Folders.Add(CupCopyFolder);
+                                PasteFolder(SelectedFolder, -1);
                             }
                             else
                             {
                                 for (int i = 0; i < SelectedFolder.Folders.Count; i++)
                                 {
                                     var folder = SelectedFolder.Folders[i];
-                                    if (folder.Path == CupCopyFolder.Path)
+                                    if (folder.Name == CupCopyFolder.Name)
                                     {
                                         string message = BConstructor.Helpers.SourceHelper.GetStringSource("add_folder_name_warning");
                                         string title = BConstructor.Helpers.SourceHelper.GetStringSource("warning");
@@ -944,13 +947,13 @@ namespace ITS.ViewModels.Base
 
                                         if (result == MessageBoxResult.OK)
                                         {
-                                            SelectedFolder.Folders[i] = CupCopyFolder;
+                                            PasteFolder(SelectedFolder, i);
                                             break;
                                         }
                                     }
                                 }
-                                if (SelectedFolder.Folders.All(f => f.Path != CupCopyFolder.Path))
-                                    SelectedFolder.Folders.Add(CupCopyFolder);
+                                if (SelectedFolder.Folders.All(f => f.Name != CupCopyFolder.Name))
+                                    PasteFolder(SelectedFolder, -1);
                             }
                         }
                         else
@@ -958,14 +961,14 @@ namespace ITS.ViewModels.Base
                             if (NewSaveCollection.Folders == null)
                             {
                                 NewSaveCollection.Folders = new ObservableCollection<Folder>();
-                                NewSaveCollection.Folders.Add(CupCopyFolder);
+                                PasteFolder(NewSaveCollection, -1);
                             }
                             else
                             {
                                 for (int i = 0; i < NewSaveCollection.Folders.Count; i++)
                                 {
                                     var folder = NewSaveCollection.Folders[i];
-                                    if (folder.Path == CupCopyFolder.Path)
+                                    if (folder.Name == CupCopyFolder.Name)
                                     {
                                         string message = BConstructor.Helpers.SourceHelper.GetStringSource("add_folder_name_warning");
                                         string title = BConstructor.Helpers.SourceHelper.GetStringSource("warning");
@@ -973,13 +976,13 @@ namespace ITS.ViewModels.Base
 
                                         if (result == MessageBoxResult.OK)
                                         {
-                                            NewSaveCollection.Folders[i] = CupCopyFolder;
+                                            PasteFolder(NewSaveCollection, i);
                                             break;
                                         }
                                     }
                                 }
-                                if (NewSaveCollection.Folders.All(f => f.Path != CupCopyFolder.Path))
-                                    NewSaveCollection.Folders.Add(CupCopyFolder);
+                                if (NewSaveCollection.Folders.All(f => f.Name != CupCopyFolder.Name))
+                                    PasteFolder(NewSaveCollection, -1);
                             }
                         }
                     }
@@ -990,6 +993,7 @@ namespace ITS.ViewModels.Base
                     CupCopyFile = null;
                     CupCopyFolder = null;
                     FileIsCut = false;
+                    FolderIsCut = false;
                 }
             }, null);
             // The tree entry is removed only after the file is deleted on disk, and only from
@@ -1049,15 +1053,16 @@ namespace ITS.ViewModels.Base
                 if (t is Folder folder)
                 {
                     CupCopyFolder = folder;
+                    FolderIsCut = false;
                 }
             }, null);
-            // Cutting a folder records it just as copying does. FileIsCut stays false, so the
-            // source folder is not deleted on paste.
+            // Cutting a folder records it as copying does and marks it, so the paste moves it.
             CutFolderCommand = new DelegateCommand(t =>
             {
                 if (t is Folder folder)
                 {
                     CupCopyFolder = folder;
+                    FolderIsCut = true;
                 }
             }, null);
 
@@ -1144,11 +1149,11 @@ namespace ITS.ViewModels.Base
         }
 
         /// <summary>
-        /// The empty argument asks for the root folder.
+        /// Selects the root of the tree the window shows.
         /// </summary>
         private void SetRootFolder()
         {
-            SelectedFolder = FileHelper.GetITSSavedIndicatoFolders("");
+            SelectedFolder = NewSaveCollection;
         }
 
         /// <summary>
@@ -1188,7 +1193,7 @@ namespace ITS.ViewModels.Base
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -1255,10 +1260,14 @@ namespace ITS.ViewModels.Base
         private Folder _cupCopyFolder;
         private bool _loaderActive;
         /// <summary>
-        /// Set by CutFileCommand. InsertCommand deletes the source file while this is set, then
-        /// clears it.
+        /// Set by CutFileCommand. InsertCommand deletes the source file while this is set and the
+        /// paste copied it, then clears it.
         /// </summary>
         public bool FileIsCut { get; set; }
+        /// <summary>
+        /// Set by CutFolderCommand. InsertCommand then moves the folder instead of copying it.
+        /// </summary>
+        public bool FolderIsCut { get; set; }
 
         /// <summary>
         /// TemplatesFolder keeps its old value when storage returns null.
@@ -1298,6 +1307,39 @@ namespace ITS.ViewModels.Base
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Copies the pending folder on disk into the target folder (Save\indicators when its Path
+        /// is empty), or moves it when it was cut, and puts the copy read from its new place into
+        /// the target's list at index (added when -1). An error shows its message and changes
+        /// nothing.
+        /// </summary>
+        private void PasteFolder(Folder target, int index)
+        {
+            string path = (string.IsNullOrEmpty(target.Path)
+                ? FileHelper.GetMtFilesDirectoryITS(false) + "Save\\indicators"
+                : target.Path) + "\\" + CupCopyFolder.Name;
+            try
+            {
+                if (FolderIsCut)
+                    Microsoft.VisualBasic.FileIO.FileSystem.MoveDirectory(CupCopyFolder.Path, path, true);
+                else
+                    Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(CupCopyFolder.Path, path, true);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
+
+            if (FolderIsCut)
+                DeleteFolder(NewSaveCollection, CupCopyFolder.Path);
+            var copy = FileHelper.GetITSSavedIndicatoFolders(path);
+            if (index < 0)
+                target.Folders.Add(copy);
+            else
+                target.Folders[index] = copy;
         }
 
         private void DeleteFile(Folder folde, string path)
