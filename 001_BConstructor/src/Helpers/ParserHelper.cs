@@ -682,8 +682,8 @@ namespace BConstructor.Helpers
 
         public static IndicatorWorkMode GetWorkMode(this int t)
         {
-            // Only position 1 selects SimpleBlockInput; 0 and every other value, including
-            // out-of-range ones, give SafeBlockInput.
+            // Only position 1 selects OnBar; 0 and every other value, including
+            // out-of-range ones, give OnTick.
             var time = IndicatorWorkMode.OnTick;
             if (t == 1) time = IndicatorWorkMode.OnBar;
 
@@ -692,7 +692,7 @@ namespace BConstructor.Helpers
 
         public static int GetWorkModeInt(IndicatorWorkMode t)
         {
-            // Inverse of GetWorkMode: SimpleBlockInput maps to 1 and every other mode maps to 0.
+            // Inverse of GetWorkMode: OnBar maps to 1 and every other mode maps to 0.
             var time = 0;
             if (t == IndicatorWorkMode.OnBar) time = 1;
 

@@ -520,7 +520,7 @@ namespace BConstructor.Views.Main
             switch (muiltiplyType)
             {
                 case MultipluType.BlockByBlock:
-                    // Main mode needs at least two top-level blocks. Combining one block is
+                    // BlockByBlock mode needs at least two top-level blocks. Combining one block is
                     // ignored without a message.
                     if (temp != null && temp.Count > 1)
                     {
@@ -552,7 +552,7 @@ namespace BConstructor.Views.Main
                     }
                     break;
                 case MultipluType.OrGroupByBlock:
-                    // Most OrAnd paths edit existing groups in place and return an empty group.
+                    // Most OrGroupByBlock paths edit existing groups in place and return an empty group.
                     // That empty result is only added if it received content or an indicator.
                     Block newBlock = MultipluOrAndBlocks(type, temp.ToList());
                     if (newBlock != null)
@@ -597,10 +597,10 @@ namespace BConstructor.Views.Main
         }
 
         /// <summary>
-        /// The checks run in order, and the first match wins. Main: two or more top blocks, two or
-        /// more of them selected, none nested. OrAnd: exactly one nested block selected. AndOr: the
-        /// number of top blocks equals the number of selected nested blocks. Anything else gives
-        /// None and an error message.
+        /// The checks run in order, and the first match wins. BlockByBlock: two or more top blocks,
+        /// two or more of them selected, none nested. OrGroupByBlock: exactly one nested block
+        /// selected. OrGroupByOrGroup: the number of top blocks equals the number of selected nested
+        /// blocks. Anything else gives Unknow and an error message.
         /// </summary>
         private MultipluType CheckMultipluType()
         {
