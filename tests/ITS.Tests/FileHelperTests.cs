@@ -2,7 +2,9 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CRUD.Core;
+using CRUD.Helpers.FileUpdateChecker;
 using CTSModel.Models.App;
 using CTSModel.Models.Blocks;
 using CTSModel.Models.Condition;
@@ -132,6 +134,38 @@ namespace ITS.Tests
             Assert.True(FileHelper.DeleteSettingsFolderITS(_indicators + "\\A"));
             Assert.False(Directory.Exists(_indicators + "\\A"));
             Assert.False(FileHelper.DeleteSettingsFolderITS(null));
+        }
+
+        [Fact]
+        public void CopyFiles_CopiesEachFileUnderItsNameIntoTheFolder()
+        {
+            SaveIndicator(_indicators, "a");
+            SaveIndicator(_indicators, "b");
+            string target = Path.Combine(_root, "copy");
+            Directory.CreateDirectory(target);
+
+            FileCopyHelper.CopyFiles(new[] { _indicators + "\\a.its", _indicators + "\\b.its" }, target);
+
+            Assert.Equal(new[] { "a.its", "b.its" }, Directory.GetFiles(target).Select(Path.GetFileName).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void FileEvents_ReportRemoveWithTheFilePath()
+        {
+            string folder = Path.Combine(_root, "watch");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "config.cfn");
+            File.WriteAllText(file, "1");
+            var removed = new ManualResetEventSlim();
+            string removedPath = null;
+            var events = new FileEventHelper();
+            events.Remove += (s, e) => { removedPath = e.FullPath; removed.Set(); };
+            events.CheckFileChange("config", "cfn", folder);
+
+            File.Delete(file);
+
+            Assert.True(removed.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(file, removedPath);
         }
 
         [Fact]

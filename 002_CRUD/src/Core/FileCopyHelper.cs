@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.FileIO;
 
@@ -35,15 +36,14 @@ namespace CRUD.Core
         }
 
         /// <summary>
-        /// Every file is copied to the same dest, which CopyFile treats as a file path, so with
-        /// several sources each copy targets that same file.
+        /// Copies each file under its own name into the dest folder.
         /// </summary>
         public static void CopyFiles(string[] sourceFilesPath, string dest)
         {
             if (sourceFilesPath == null) return;
             foreach (string file in sourceFilesPath)
             {
-                CopyFile(file, dest);
+                CopyFile(file, Path.Combine(dest, Path.GetFileName(file)));
             }
         }
     }

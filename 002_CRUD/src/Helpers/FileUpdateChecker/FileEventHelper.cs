@@ -45,8 +45,7 @@ namespace CRUD.Helpers.FileUpdateChecker
 
 
         /// <summary>
-        /// Runs when either name or format is non-empty. Each call replaces the shared watcher, and
-        /// the earlier one is not disposed.
+        /// Runs when either name or format is non-empty. Each call replaces the shared watcher.
         /// </summary>
         public void CheckFileChange(string name, string format, string path = "")
         {
@@ -55,6 +54,7 @@ namespace CRUD.Helpers.FileUpdateChecker
             {
                 FileName = name;
                 FileFormat = format;
+                _watcher?.Dispose();
                 // The filter joins name, a dot and format, so format must not begin with a dot:
                 // "config" and "cfn" watch "config.cfn".
                 _watcher = new FileSystemWatcher(
@@ -65,7 +65,7 @@ namespace CRUD.Helpers.FileUpdateChecker
                                    NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.CreationTime
                 };
                 _watcher.Changed += OnChanged;
-                // Renamed is not wired here, so the Rename event is never raised by this watcher.
+                _watcher.Renamed += OnChanged;
                 _watcher.Created += OnChanged;
                 _watcher.Deleted += OnChanged;
                 _watcher.EnableRaisingEvents = true;
@@ -79,12 +79,10 @@ namespace CRUD.Helpers.FileUpdateChecker
         private void OnChanged(object source, FileSystemEventArgs e)
         {
             var filecont = FileHelper.ReadStringFile(e.FullPath);
-            // Editors often raise several Changed events per save; identical content is skipped so
-            // subscribers get one event per real change.
-            if (filecont == _filecontent) return;
-            // Because empty content returns early, a deleted or unreadable file usually raises no
-            // Remove event.
-            if (string.IsNullOrEmpty(filecont)) return;
+            // Editors often raise several Changed events per save; identical or empty content is
+            // skipped so subscribers get one event per real change.
+            if (e.ChangeType == WatcherChangeTypes.Changed && filecont == _filecontent) return;
+            if (e.ChangeType == WatcherChangeTypes.Changed && string.IsNullOrEmpty(filecont)) return;
             // e.Name includes the extension while FileName does not, so this log line appears only
             // when they happen to match.
             if (e.Name == FileName)
@@ -94,21 +92,19 @@ namespace CRUD.Helpers.FileUpdateChecker
             switch (e.ChangeType)
             {
                 case WatcherChangeTypes.Created:
-                    // The full path is passed as the directory argument, so the args' FullPath is
-                    // the path joined with the name again.
-                    Create?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    Create?.Invoke(source, new FileChangeEventArgs(e.ChangeType, Path.GetDirectoryName(e.FullPath), e.Name));
                     break;
                 case WatcherChangeTypes.Deleted:
-                    Remove?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    Remove?.Invoke(source, new FileChangeEventArgs(e.ChangeType, Path.GetDirectoryName(e.FullPath), e.Name));
                     break;
                 case WatcherChangeTypes.Changed:
-                    Update?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name)
+                    Update?.Invoke(source, new FileChangeEventArgs(e.ChangeType, Path.GetDirectoryName(e.FullPath), e.Name)
                     {
                         Content = filecont
                     });
                     break;
                 case WatcherChangeTypes.Renamed:
-                    Rename?.Invoke(source, new FileChangeEventArgs(e.ChangeType, e.FullPath, e.Name));
+                    Rename?.Invoke(source, new FileChangeEventArgs(e.ChangeType, Path.GetDirectoryName(e.FullPath), e.Name));
                     break;
                 default:
                     break;
