@@ -57,7 +57,16 @@ namespace ITS.ViewModels.Base
         public ICommand EditIndicatorCommand { get; set; }
         public ICommand SetIndicatorName { get; set; }
         public ICommand RemoveCBlockCommand { get; set; }
-        public bool SaveMenuEnabled { get; set; }
+        private bool _saveMenuEnabled;
+        public bool SaveMenuEnabled
+        {
+            get { return _saveMenuEnabled; }
+            set
+            {
+                _saveMenuEnabled = value;
+                RaisePropertyChanged("SaveMenuEnabled");
+            }
+        }
         public ICommand SaveMenuCommand { get; set; }
         public ICommand SaveAsMenuCommand { get; set; }
         public ICommand LoadMenuCommand { get; set; }
@@ -139,6 +148,7 @@ namespace ITS.ViewModels.Base
             {
                 _canInsert = value;
                 RaisePropertyChanged("CanInsert");
+                RaisePropertyChanged("CanCut");
             }
         }
         /// <summary>
@@ -996,8 +1006,8 @@ namespace ITS.ViewModels.Base
                     FolderIsCut = false;
                 }
             }, null);
-            // The tree entry is removed only after the file is deleted on disk, and only from
-            // SelectedFolder's own list.
+            // The tree entry is removed only after the file is deleted on disk: from SelectedFolder's
+            // own list when it holds the file, else from the folder of the tree that does.
             DeleteFileCommand = new DelegateCommand(t =>
             {
                 if (t is File file)
@@ -1006,7 +1016,7 @@ namespace ITS.ViewModels.Base
 
                     if (IsDelete)
                     {
-                        if (SelectedFolder != null)
+                        if (SelectedFolder?.Files != null && SelectedFolder.Files.Contains(file))
                         {
                             // Removing the last file sets Files back to null, keeping the rule
                             // that a folder without files has a null list.
@@ -1018,6 +1028,8 @@ namespace ITS.ViewModels.Base
                             else
                                 SelectedFolder.Files.Remove(file);
                         }
+                        else
+                            DeleteFile(NewSaveCollection, file.Path);
                     }
                 }
             }, null);
@@ -1364,7 +1376,6 @@ namespace ITS.ViewModels.Base
                         }
                     }
                 }
-                else
                 if (folde.Folders != null)
                 {
                     foreach (var tr in folde.Folders)
