@@ -45,7 +45,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 {
                     // Shift and price sit at positions 8 and 9, after the six zero placeholders
                     // Save writes.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         Period.Text = _tep[1].ToString();
@@ -64,7 +64,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// Unparsable period or shift is stored as 0; withSave is not read here.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string save = "";
             int rsiPeriod;
@@ -86,14 +86,19 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += "0;";
             save += "" + shift + ";";
             save += "" + Price.SelectedIndex;
-            // An empty name is rejected with a message, yet the window still closes.
+            // An empty name is rejected with a message and the window stays open.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
                 _callbackRsi.SettingsParam = save;
                 _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -103,8 +108,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -52,7 +52,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 {
                     // Positions follow the 21-field layout in Save: 1 slowing, 2 K, 3 D, 8 shift,
                     // 15 method, 16 price, 20 line.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         PeriodBox.SelectedIndex = (int) _temp.TimeFrame;
@@ -75,7 +75,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// Сохранение введенных данных
         /// </summary>
-        private void Save()
+        private bool Save()
         {
             int speriod;
             int peerperiod;
@@ -117,14 +117,18 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += "0;";
             save += "0;";
             save += "" + Line.SelectedIndex;
-            // With an empty name nothing is returned, but the save button still closes the window.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackStohastic.UserName = UserName.Text;
                 _callbackStohastic.SettingsParam = save;
                 _callback?.Invoke(_callbackStohastic);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
 
@@ -139,8 +143,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -20,7 +20,8 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         #region variables
 
         /// <summary>
-        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// Fields of the saved SettingsParam split on characters other than digits and '-'; index 0
+        /// is the timeframe code.
         /// </summary>
         List<int> _tep = new List<int>();
         #endregion
@@ -54,7 +55,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 else
                 {
                     // Parses "tf;bar;period", e.g. "5;1;14" gives [5,1,14]; bar precedes period.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarBox.Text = _tep[1].ToString();
@@ -74,7 +75,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// withSave false builds the settings without invoking the callback.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string set = "";
             int barid, period;
@@ -94,8 +95,6 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             set += period;
 
             _callbackRsi.TimeFrame = time;
-            // Without a name the callback is skipped but the click handler still closes the
-            // window.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -106,7 +105,11 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
         private void Cancel()
         {
@@ -115,8 +118,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
         {

@@ -15,7 +15,8 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         #region variables
 
         /// <summary>
-        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// Fields of the saved SettingsParam split on characters other than digits and '-'; index 0
+        /// is the timeframe code.
         /// </summary>
         List<int> _tep = new List<int>();
         #endregion
@@ -44,14 +45,13 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 {
                     Period.Text = "5";
                     Shift.Text = "0";
-                    // The default name here is "RSI", not the indicator's own.
-                    UserName.Text = "RSI";
+                    UserName.Text = "Force Index";
                 }
                 else
                 {
                     // Parses "tf;period;method;price;shift", e.g. "5;5;0;0;0" gives five ints;
                     // shift is last.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         Period.Text = _tep[1].ToString();
@@ -72,7 +72,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// withSave is ignored; the callback is always invoked when a name is present.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string set = "";
             int period;
@@ -91,7 +91,6 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             set += Price.SelectedIndex + ";";
             set += shift;
 
-            // Without a name only a message is shown; the window still closes after Save.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -100,8 +99,11 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
-
+                return false;
+            }
+            return true;
         }
         private void Cancel()
         {
@@ -110,8 +112,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
         {

@@ -47,10 +47,9 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 }
                 else
                 {
-                    // Splitting on runs of non-digits turns "a;b;c" into integers; index 0 is the
-                    // timeframe code, so fields start at 1. A minus sign is dropped, so a negative
-                    // shift comes back positive.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // Splitting on runs of characters other than digits and '-' turns "a;b;c" into
+                    // integers; index 0 is the timeframe code, so fields start at 1.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // Indices 1 to 6 must match the order Save writes: fast, slow, signal,
@@ -75,7 +74,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// Text that does not parse leaves the value at zero, which is then written as 0; withSave
         /// is not read here.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string save = "";
             int speriod;
@@ -97,15 +96,18 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += "" + Price.SelectedIndex + ";";
             save += "" + Line.SelectedIndex + ";";
             save += "" + shift;
-            // With an empty name nothing is returned, but the click handler still closes the
-            // window.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
                 _callbackRsi.SettingsParam = save;
                 _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -115,8 +117,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

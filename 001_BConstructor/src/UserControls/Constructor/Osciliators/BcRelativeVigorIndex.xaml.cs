@@ -47,7 +47,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 {
                     // Index 0 is the timeframe code; positions 1, 2, 3 hold period, shift and line
                     // as written by Save.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         Period.Text = _tep[1].ToString();
@@ -66,7 +66,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// Unparsable period or shift is saved as 0; withSave is not read here.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string save = "";
             int period;
@@ -81,14 +81,18 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += period + ";";
             save += "" + shift + ";";
             save += "" + Line.SelectedIndex;
-            // An empty name only shows a message; the window still closes after Save returns.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
                 _callbackRsi.SettingsParam = save;
                 _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -98,8 +102,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -47,7 +47,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 {
                     // Index 0 is the timeframe code; 1 is the bar value and 2 the period, matching
                     // Save.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarBox.Text = _tep[1].ToString();
@@ -63,7 +63,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// Non-numeric bar or period text is written as 0.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string save = "";
             int bar;
@@ -84,7 +84,12 @@ namespace BConstructor.UserControls.Constructor.Osciliators
                 // Only here does withSave gate the callback; the button passes the default true.
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -94,8 +99,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

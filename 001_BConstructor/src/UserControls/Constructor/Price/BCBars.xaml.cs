@@ -15,7 +15,8 @@ namespace BConstructor.UserControls.Constructor.Price
         #region variables
 
         /// <summary>
-        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// Fields of the saved SettingsParam split on characters other than digits and '-'; index 0
+        /// is the timeframe code.
         /// </summary>
         List<int> _tep = new List<int>();
         #endregion
@@ -52,7 +53,7 @@ namespace BConstructor.UserControls.Constructor.Price
                 {
                     // Parses "tf;price;bars", e.g. "5;0;50" gives [5,0,50]; index 1 is the price
                     // combo index, index 2 the bar count.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarNum.Text = _tep[2].ToString();
@@ -73,7 +74,7 @@ namespace BConstructor.UserControls.Constructor.Price
         /// <summary>
         /// withSave false fills _callbackRsi without invoking the callback.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string set = "";
             // On parse failure deviation is 0 and is still written, so the string always has three
@@ -89,7 +90,7 @@ namespace BConstructor.UserControls.Constructor.Price
             set += Price.SelectedIndex + ";";
             set += deviation;
             _callbackRsi.TimeFrame = time;
-            // Without a name nothing is stored or returned, but the window still closes.
+            // Without a name nothing is stored or returned and the window stays open.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -98,7 +99,11 @@ namespace BConstructor.UserControls.Constructor.Price
                     _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -108,8 +113,7 @@ namespace BConstructor.UserControls.Constructor.Price
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
         {

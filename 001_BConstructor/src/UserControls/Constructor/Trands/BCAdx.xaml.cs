@@ -40,9 +40,9 @@ namespace BConstructor.UserControls.Constructor.Trands
                 }
                 else
                 {
-                    // Fields are taken by position after splitting on non-digits, so the layout
-                    // written by Save must stay the same.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // Fields are taken by position after splitting on characters other than digits
+                    // and '-', so the layout written by Save must stay the same.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
 
                     if (_tep != null)
                     {
@@ -63,7 +63,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             }
         }
 
-        private void Save()
+        private bool Save()
         {
             int period;
             int shift;
@@ -85,8 +85,6 @@ namespace BConstructor.UserControls.Constructor.Trands
             param += Price.SelectedIndex + ";";
             param += Line.SelectedIndex;
 
-            // With an empty name no callback is made, and the window still closes after the
-            // message.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 
@@ -96,7 +94,12 @@ namespace BConstructor.UserControls.Constructor.Trands
                 if (_callback != null)
                     _callback(_callbackStohastic);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -110,8 +113,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

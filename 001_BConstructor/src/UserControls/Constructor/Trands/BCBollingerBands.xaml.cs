@@ -21,7 +21,8 @@ namespace BConstructor.UserControls.Constructor.Trands
         #region variables
 
         /// <summary>
-        /// Fields of the saved SettingsParam split on non-digits; index 0 is the timeframe code.
+        /// Fields of the saved SettingsParam split on characters other than digits and '-'; index 0
+        /// is the timeframe code.
         /// </summary>
         List<int> _tep = new List<int>();
         #endregion
@@ -61,7 +62,7 @@ namespace BConstructor.UserControls.Constructor.Trands
                     // Parses "tf;period;bar;shift;deviation;price;line", e.g. "5;20;1;0;2;0;0"
                     // gives seven ints. Deviation is integer-only because the split treats a
                     // decimal point as a separator.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // Indices are fixed; the string must hold at least seven fields or
@@ -86,7 +87,7 @@ namespace BConstructor.UserControls.Constructor.Trands
         /// Writes fields in the order tf, period, bar, shift, deviation, price, line; SetSettings
         /// depends on exactly this order.
         /// </summary>
-        private void Save()
+        private bool Save()
         {
             int period, shiftValue, barId, deviationValue;
             var iTimeIndex = PeriodBox.SelectedIndex;
@@ -94,12 +95,15 @@ namespace BConstructor.UserControls.Constructor.Trands
             bool isNumeric2 = int.TryParse(shift.Text, out shiftValue);
             bool isNumeric3 = int.TryParse(signalbar.Text, out barId);
             bool isNumeric4 = int.TryParse(deviation.Text, out deviationValue);
+            if (!isNumeric1 || !isNumeric2 || !isNumeric3 || !isNumeric4)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка");
+                return false;
+            }
             TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
             _callbackMa.TimeFrame = time;
             string set = "";
             set = ParserHelper.GetTradeTimeInt(time) + ";";
-            // Unparsable numeric fields are dropped, shifting every later index read by
-            // SetSettings.
             if (isNumeric1)
                 set += period + ";";
             if (isNumeric3)
@@ -113,7 +117,6 @@ namespace BConstructor.UserControls.Constructor.Trands
             set += Line.SelectedIndex;
 
 
-            // An empty name only shows a message; the window is closed by the caller regardless.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackMa.UserName = UserName.Text;
@@ -121,8 +124,11 @@ namespace BConstructor.UserControls.Constructor.Trands
                 _callback?.Invoke(_callbackMa);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
-
+                return false;
+            }
+            return true;
         }
         private void Cancel()
         {
@@ -131,8 +137,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
         {

@@ -16,8 +16,8 @@ namespace BConstructor.UserControls.Constructor.Trands
         #region variables
 
         /// <summary>
-        /// Fields of the saved SettingsParam, split on any run of non-digits; index 0 is the
-        /// timeframe code.
+        /// Fields of the saved SettingsParam, split on any run of characters other than digits and
+        /// '-'; index 0 is the timeframe code.
         /// </summary>
         List<int> _tep = new List<int>();
         #endregion
@@ -53,14 +53,12 @@ namespace BConstructor.UserControls.Constructor.Trands
                 }
                 else
                 {
-                    // Parses "tf;period;bar;shift;method;price", e.g. "5;7;1;0;0;0" gives
-                    // [5,7,1,0,0,0]. A leading non-digit yields an empty first field that
-                    // Convert.ToInt32 rejects.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // Parses "tf;period;bar;shift;method;price", e.g. "5;7;1;0;-1;0" gives
+                    // [5,7,1,0,-1,0].
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
-                        // Fixed positions assume Save wrote every field; a skipped non-numeric
-                        // field shifts later ones down.
+                        // Fixed positions; Save writes every field.
                         Period.Text = _tep[1].ToString();
                         mashift.Text = _tep[3].ToString();                       
                         signalbar.Text = _tep[2].ToString();
@@ -82,7 +80,7 @@ namespace BConstructor.UserControls.Constructor.Trands
         /// Builds "tf;period;bar;shift;method;price". Note bar is written before shift, matching
         /// SetSettings reading _tep[2] as bar.
         /// </summary>
-        private void Save()
+        private bool Save()
         {
             int period, shift, barId;
             var iTimeIndex = PeriodBox.SelectedIndex;
@@ -91,13 +89,17 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             bool isNumeric2 = int.TryParse(mashift.Text, out shift);
             bool isNumeric3 = int.TryParse(signalbar.Text, out barId);
+            if (!isNumeric1 || !isNumeric2 || !isNumeric3)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка");
+                return false;
+            }
 
             TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
             _callbackMa.TimeFrame = time;
             string set = "";
             set = ParserHelper.GetTradeTimeInt(time) + ";";
 
-            // A field that fails to parse is left out entirely, so the string loses a position.
             if (isNumeric1)
                 set += period + ";";
 
@@ -113,8 +115,6 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             set += fPrice.SelectedIndex;
 
-            // Without a name the callback is never invoked, yet the click handler still closes the
-            // window.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackMa.UserName = UserName.Text;
@@ -122,7 +122,11 @@ namespace BConstructor.UserControls.Constructor.Trands
                 _callback?.Invoke(_callbackMa);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
         private void Cancel()
         {
@@ -131,8 +135,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
         {

@@ -45,7 +45,7 @@ namespace BConstructor.UserControls.Constructor.Trands
                 {
                     // Every digit group must fit in an int; a value with a decimal point splits
                     // into two groups and moves the later fields.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
 
                     if (_tep != null)
                     {
@@ -68,7 +68,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             }
         }
 
-        private void Save()
+        private bool Save()
         {
             int shiftStohasticInt;
             int deviationInt;
@@ -92,8 +92,6 @@ namespace BConstructor.UserControls.Constructor.Trands
             param += Price.SelectedIndex + ";";
             param += shiftStohasticInt;
 
-            // When the name is empty the callback is not called, yet SaveButton_OnClick still
-            // closes the window after the message.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackStohastic.UserName = UserName.Text;
@@ -101,7 +99,12 @@ namespace BConstructor.UserControls.Constructor.Trands
                 if (_callback != null)
                     _callback(_callbackStohastic);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -117,9 +120,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Cancel always runs, so the window closes whether or not Save accepted the input.
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

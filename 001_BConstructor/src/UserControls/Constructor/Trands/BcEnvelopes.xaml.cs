@@ -70,7 +70,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             }
         }
 
-        private void Save()
+        private bool Save()
         {
   
             int period;
@@ -80,11 +80,16 @@ namespace BConstructor.UserControls.Constructor.Trands
             var perParse = int.TryParse(Period.Text, out period);
             var shiftParse = int.TryParse(shift.Text, out shift1);
             // A comma is turned into a point and read with en-US rules, so "0,1" and "0.1" both
-            // give 0.1. Text that is not a number throws here.
+            // give 0.1.
             string strValue = this.deviation.Text.Replace(",", ".");
-            deviation = Double.Parse(strValue, CultureInfo.GetCultureInfo("en-Us"));
+            var devParse = Double.TryParse(strValue, NumberStyles.Float, CultureInfo.GetCultureInfo("en-Us"), out deviation);
             int barShift;
             var barParse = int.TryParse(Bar.Text, out barShift);
+            if (!perParse || !shiftParse || !devParse || !barParse)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка");
+                return false;
+            }
             var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             _temp.TimeFrame = per;
             _callbackStohastic.TimeFrame = per;
@@ -102,8 +107,6 @@ namespace BConstructor.UserControls.Constructor.Trands
             param += method.SelectedIndex;
            
 
-            // With an empty name nothing is returned, but the window still closes after the
-            // message.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackStohastic.UserName = UserName.Text;
@@ -111,7 +114,12 @@ namespace BConstructor.UserControls.Constructor.Trands
                 if (_callback != null)
                     _callback(_callbackStohastic);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -121,8 +129,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

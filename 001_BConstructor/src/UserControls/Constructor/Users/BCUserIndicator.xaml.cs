@@ -51,10 +51,10 @@ namespace BConstructor.UserControls.Constructor.Users
                 }
                 else
                 {
-                    // Splitting on runs of non-digits keeps only digit groups, so "5;2;1;3" gives
-                    // 5, 2, 1 and 3, while "0.5" gives 0 and 5 and breaks the position of every
-                    // later field.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                    // Splits on runs of characters other than digits and '-', so "5;2;-1;3"
+                    // gives 5, 2, -1 and 3, while "0.5" gives 0 and 5 and breaks the position of
+                    // every later field.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
 
                     if (_tep != null)
                     {
@@ -151,11 +151,16 @@ namespace BConstructor.UserControls.Constructor.Users
             }
         }
 
-        private void Save()
+        private bool Save()
         {
             var periodParamId = PeriodBox.SelectedIndex;
             int shiftMaInt;
             var parsePeriodK = Int32.TryParse(shift.Text, out shiftMaInt);
+            if (!parsePeriodK)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка");
+                return false;
+            }
 
             var per = ParserHelper.GetTradeTime(periodParamId);
             _callbackMa.TimeFrame = per;
@@ -165,8 +170,6 @@ namespace BConstructor.UserControls.Constructor.Users
 
             param = ParserHelper.GetTradeTimeInt(per) + ";";
             param += line.SelectedIndex + ";";
-            // When the shift text is not a number the field is left out completely and the
-            // parameters move one position forward.
             if (parsePeriodK) param += shiftMaInt + ";";
 
             if (_callbackMa.ParamsDictionary != null)
@@ -187,6 +190,7 @@ namespace BConstructor.UserControls.Constructor.Users
 
             if (_callback != null)
                 _callback(_callbackMa);
+            return true;
         }
 
         private void Cancel()
@@ -208,8 +212,7 @@ namespace BConstructor.UserControls.Constructor.Users
             }
             else
             {
-                Save();
-                Cancel();
+                if (Save()) Cancel();
             }
         }
 

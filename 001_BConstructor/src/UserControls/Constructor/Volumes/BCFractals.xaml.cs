@@ -35,13 +35,13 @@ namespace BConstructor.UserControls.Constructor.Volumes
                     // Defaults shown for a model that has no settings yet. PeriodBox and Line stay
                     // unselected.
                     signalbar.Text = "50";
-                    UserName.Text = "Bars";
+                    UserName.Text = "Fractals";
                 }
                 else
                 {
                     // For "15;50;1" this yields [15, 50, 1]. Index 0 is ignored on load because
                     // the timeframe comes from TimeFrame.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         signalbar.Text = _tep[1].ToString();
@@ -59,7 +59,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
         }
 
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string setString = "";
             // An unparsable signal bar count becomes 0 in the saved string.
@@ -68,7 +68,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
             TimeFrameType timeFrm = ParserHelper.GetTradeTime(period);
 
             // The format is "<timeframe code>;<signal bars>;<line index>". With no line selected,
-            // -1 is written and reloads as 1.
+            // -1 is written and reloads as no selection.
             setString = ParserHelper.GetTradeTimeInt(timeFrm) + ";";
             setString += signal + ";";
             setString += Line.SelectedIndex;
@@ -81,7 +81,11 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -91,9 +95,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Closes even when Save showed the empty-name error.
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -38,7 +38,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 {
                     // Yields [timeframe code, bars, period] for a string such as "15;20;14". A
                     // shorter string throws on the index reads below.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarBox.Text = _tep[1].ToString();
@@ -57,7 +57,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
         }
 
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string setString = "";
             bool result = Int32.TryParse(BarBox.Text, out int barBox);
@@ -82,7 +82,11 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -92,9 +96,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Close follows Save unconditionally, including after the empty-name error.
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -36,9 +36,8 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 }
                 else
                 {
-                    // A leading non-digit or a negative value would break Convert.ToInt32, since
-                    // the minus sign is treated as a separator.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // A leading character other than a digit or '-' would break Convert.ToInt32.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarBox.Text = _tep[1].ToString();
@@ -57,7 +56,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
         }
 
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string setString = "";
             // If the text does not parse, barBox is 0, and that 0 is saved.
@@ -69,8 +68,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
             // indexes read in SetSettings.
             setString = ParserHelper.GetTradeTimeInt(timeFrm) + ";";
             setString += barBox + ";";
-            // With no price selected this writes -1. On reload, the minus sign is split off and
-            // the value reads back as 1.
+            // With no price selected this writes -1, which reloads as no selection.
             setString += Price.SelectedIndex;
             _callbackRsi.TimeFrame = timeFrm;
             if (!string.IsNullOrEmpty(UserName.Text))
@@ -82,7 +80,11 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -92,9 +94,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // The window closes even if Save rejected an empty name.
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

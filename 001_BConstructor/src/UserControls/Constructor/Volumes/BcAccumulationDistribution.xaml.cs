@@ -38,7 +38,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 {
                     // Index 0 is the timeframe code and is ignored; the timeframe comes from
                     // _temp.TimeFrame.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // The bar value sits at index 1, matching the "timeframe;bars" format
@@ -53,7 +53,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         }
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string settingsParam = "";
             int val;
@@ -68,7 +68,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
             _callbackRsi.TimeFrame = typePeriod;
 
-            // An empty name skips the callback; SaveButton_OnClick closes the window regardless.
+            // An empty name skips the callback and keeps the window open.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -77,7 +77,12 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 if (withSave)
                     _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -87,8 +92,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save(true);
-            Cancel();
+            if (Save(true)) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -36,10 +36,10 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 }
                 else
                 {
-                    // Splits on runs of non-digits, so a saved string like "15;20" yields [15,
-                    // 20]. A leading non-digit gives an empty first piece, which Convert.ToInt32
-                    // rejects.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // Splits on runs of characters other than digits and '-', so a saved string
+                    // like "15;20" yields [15, 20]. A leading separator gives an empty first
+                    // piece, which Convert.ToInt32 rejects.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // Index 0 holds the timeframe code, which is not read back from here; the
@@ -59,7 +59,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
         }
 
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string setString = "";
             // If the text does not parse, barBox is 0 and "0" is written into the settings string.
@@ -80,7 +80,11 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -90,10 +94,7 @@ namespace BConstructor.UserControls.Constructor.Volumes
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Close runs even when the name was empty and the error box was shown, so the edit is
-            // then discarded.
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -27,7 +27,8 @@ namespace BConstructor.UserControls.Constructor.Williams
 
         /// <summary>
         /// A null SettingsParam sets only the default name. Otherwise the string is split on runs
-        /// of non-digits: index 0 is the timeframe code and index 1 is the bar.
+        /// of characters other than digits and '-': index 0 is the timeframe code and index 1 is
+        /// the bar.
         /// </summary>
         private void SetSettings()
         {
@@ -35,13 +36,13 @@ namespace BConstructor.UserControls.Constructor.Williams
             {
                 if (_temp.SettingsParam == null)
                 {
-                    UserName.Text = "Volumes";
+                    UserName.Text = "AO";
                 }
                 else
                 {
-                    // A minus sign counts as a separator, so "5;-3" becomes [5, 3]. A leading
-                    // non-digit produces an empty first item, and Convert.ToInt32 throws on it.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // A minus sign is kept, so "5;-3" becomes [5, -3]. A leading separator produces
+                    // an empty first item, and Convert.ToInt32 throws on it.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         BarBox.Text = _tep[1].ToString();
@@ -60,7 +61,7 @@ namespace BConstructor.UserControls.Constructor.Williams
         /// <summary>
         /// Unparsable bar text is saved as 0. TimeFrame is set even when the name check fails.
         /// </summary>
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string settings = "";
             int bar;
@@ -82,7 +83,11 @@ namespace BConstructor.UserControls.Constructor.Williams
                 if (withSave) _callback?.Invoke(_callbackRsi);
             }
             else
+            {
                 MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -90,13 +95,9 @@ namespace BConstructor.UserControls.Constructor.Williams
             this.Close();
         }
 
-        /// <summary>
-        /// Cancel always follows Save, so the window closes even after the empty-name message.
-        /// </summary>
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save();
-            Cancel();
+            if (Save()) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -46,7 +46,7 @@ namespace BConstructor.UserControls.Constructor.Williams
                 }
                 else
                 {
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // Index 0 is the timeframe code and is skipped. Indices 1–6 are jaw, teeth
@@ -73,7 +73,7 @@ namespace BConstructor.UserControls.Constructor.Williams
 
         }
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string settingsParam = "";
             int valueP1;
@@ -105,8 +105,7 @@ namespace BConstructor.UserControls.Constructor.Williams
             settingsParam = settingsParam + valueP4 + ";";
             settingsParam = settingsParam + valueP3 + ";";
             settingsParam = settingsParam + valueP6 + ";";
-            // An unselected combo writes -1. Its "-" counts as a separator on reload, so the
-            // fields shift and the element count changes.
+            // An unselected combo writes -1, which reloads as no selection.
             settingsParam = settingsParam + fmethod.SelectedIndex + ";";
             settingsParam = settingsParam + fPrice.SelectedIndex + ";";
             settingsParam = settingsParam + Line.SelectedIndex + ";";
@@ -114,7 +113,6 @@ namespace BConstructor.UserControls.Constructor.Williams
 
             _callbackRsi.TimeFrame = typePeriod;
 
-            // An empty name skips the callback, but the click handler still closes the window.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -123,7 +121,12 @@ namespace BConstructor.UserControls.Constructor.Williams
                 if (withSave)
                     _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -133,8 +136,7 @@ namespace BConstructor.UserControls.Constructor.Williams
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save(true);
-            Cancel();
+            if (Save(true)) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)

@@ -32,13 +32,13 @@ namespace BConstructor.UserControls.Constructor.Williams
             {
                 if (_temp.SettingsParam == null)
                 {
-                    UserName.Text = "Volumes";
+                    UserName.Text = "Market Facilitation Index";
                 }
                 else
                 {
                     // Index 0 holds the timeframe code written by Save and is skipped here; the
                     // dialog takes the timeframe from _temp.TimeFrame instead.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         // The bar value sits at index 1, matching the "timeframe;bars" format
@@ -54,7 +54,7 @@ namespace BConstructor.UserControls.Constructor.Williams
 
         }
 
-        private void Save(bool withSave = true)
+        private bool Save(bool withSave = true)
         {
             string settingsParam = "";
             int val;
@@ -69,8 +69,7 @@ namespace BConstructor.UserControls.Constructor.Williams
 
             _callbackRsi.TimeFrame = typePeriod;
 
-            // An empty name blocks both the callback and the stored settings, but
-            // SaveButton_OnClick still closes the window afterwards.
+            // An empty name blocks both the callback and the stored settings.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 _callbackRsi.UserName = UserName.Text;
@@ -79,7 +78,12 @@ namespace BConstructor.UserControls.Constructor.Williams
                 if (withSave)
                     _callback?.Invoke(_callbackRsi);
             }
-            else MessageBox.Show("Введите имя", "Ошибка");
+            else
+            {
+                MessageBox.Show("Введите имя", "Ошибка");
+                return false;
+            }
+            return true;
         }
 
         private void Cancel()
@@ -89,8 +93,7 @@ namespace BConstructor.UserControls.Constructor.Williams
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
-            Save(true);
-            Cancel();
+            if (Save(true)) Cancel();
         }
 
         private void CancelButton_OnClick(object sender, RoutedEventArgs e)
