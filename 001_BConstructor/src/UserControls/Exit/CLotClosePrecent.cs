@@ -104,7 +104,7 @@ namespace BConstructor.UserControls.Exit
             }
         }
 
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string settingsParam = "";
             string text = PrecentBox.Text;
@@ -152,6 +152,7 @@ namespace BConstructor.UserControls.Exit
                 // The dialog closes only when saving; Save(false) just rebuilds the block.
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()

@@ -38,7 +38,7 @@ namespace BConstructor.UserControls.Stop
                 {
                     // This format is reversed: "<percent>;<timeframe>", so the percent is the
                     // first number.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     // Never false, since ToList always returns a list.
                     if (_tep != null)
                     {
@@ -59,7 +59,7 @@ namespace BConstructor.UserControls.Stop
         {
             string text = "";
             // Non-numeric text leaves precent at 0. Decimal percentages cannot be stored, because
-            // the reader only splits on digit runs.
+            // the reader keeps only digits and minus signs.
             var ok = int.TryParse(PrecentBox.Text, out var precent);
             var timeDayIndex = PeriodBox.SelectedIndex;
             var time = ParserHelper.GetTradeTime(timeDayIndex);

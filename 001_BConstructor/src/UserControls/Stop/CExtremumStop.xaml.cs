@@ -38,7 +38,7 @@ namespace BConstructor.UserControls.Stop
                 {
                     // Expected format: "<timeframe>;<candle count>". The count is the second
                     // number, so a single-number string throws.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     // Never false, since ToList always returns a list.
                     if (_tep != null)
                     {

@@ -38,7 +38,7 @@ namespace BConstructor.UserControls.Stop
                 {
                     // The stored format is "<timeframe>;<period>", so the period is read from the
                     // second number. A string holding only one number throws here.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     // Never false, since ToList always returns a list.
                     if (_tep != null)
                     {

@@ -18,8 +18,10 @@ namespace BConstructor.UserControls.User
         ///     Метод сохранения параметров окна
         /// </summary>
         /// <param name="withSave">Определяет передавать ли параметры и закрывать ли окно</param>
-        protected virtual void Save(bool withSave = true)
+        /// <returns>false, если сохранение прервано</returns>
+        protected virtual bool Save(bool withSave = true)
         {
+            return true;
         }
     }
 }

@@ -122,7 +122,7 @@ namespace BConstructor.UserControls.Indicators.Bars
         ///     Метод сохранения пользовательских параметров окна
         /// </summary>
         /// <param name="withSave">Определяет передавать ли параметры и закрывать ли окно</param>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             TimeFrameType curtime = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             _callbackCandles.WorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
@@ -134,7 +134,7 @@ namespace BConstructor.UserControls.Indicators.Bars
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK,
                     MessageBoxImage.Hand);
-                return;
+                return false;
             }
 
             _callbackCandles.CandlesCollection = new ObservableCollection<BarType>(
@@ -149,6 +149,7 @@ namespace BConstructor.UserControls.Indicators.Bars
                 _callback?.Invoke(_callbackCandles);
                 Close();
             }
+            return true;
         }
 
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
@@ -182,7 +183,8 @@ namespace BConstructor.UserControls.Indicators.Bars
                 MessageBox.Show("Введите имя настройки", "Ошибка");
                 return;
             }
-            Save(false);
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackCandles, NameBox.Text);
             LoadSavedSettings();
         }

@@ -48,8 +48,8 @@ namespace BConstructor.UserControls.Indicators.Level
 
         private void SetSettings(Levels set = null)
         {
-            // The set argument is never read; every caller must assign _temp first, as
-            // LoadButton_OnClick and Reset_OnClick do.
+            // A non-null set argument replaces _temp; values always come from _temp.
+            if (set != null) _temp = set;
             if (_temp == null) return;
             if (this._temp.SettingsParam == null)
             {
@@ -137,14 +137,14 @@ namespace BConstructor.UserControls.Indicators.Level
         /// withSave false only fills _callbackRsi so a preset can be written to file; the caller is
         /// not invoked and the window stays open.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string m_SettingString = "";
 
             //Shift
             int m_ShiftInt;
-            // A failed TryParse leaves the out value at 0, so empty or non-numeric text is stored
-            // as "0" with no message.
+            // A failed TryParse leaves the out value at 0; only the two levels, which have no
+            // default, are then stored as "0" with no message.
             bool m_ShiftBool = int.TryParse(Shift.Text, out m_ShiftInt);
 
             //TopLevel
@@ -158,17 +158,22 @@ namespace BConstructor.UserControls.Indicators.Level
             //Interval
             int m_IntervalInt;
             bool m_IntervalBool = int.TryParse(Interval.Text, out m_IntervalInt);
+            if (!m_ShiftBool || !m_IntervalBool)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             IndicatorWorkMode workMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackRsi.WorkMode = workMode;
 
             // The empty-name check runs after work mode is already set on _callbackRsi; on return
-            // nothing else changes, and SaveSetting still goes on to write the preset.
+            // nothing else changes, and SaveSetting writes no preset.
             if (!string.IsNullOrEmpty(BlockNameBox.Text)) this._callbackRsi.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             //Interval
@@ -219,6 +224,7 @@ namespace BConstructor.UserControls.Indicators.Level
                 // The window closes only after the callback has run with the filled object.
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -252,9 +258,10 @@ namespace BConstructor.UserControls.Indicators.Level
                 return;
             }
 
-            // Save must run before writing so _callbackRsi holds the current form values under the
-            // preset name.
-            this.Save(false);
+            // Save must succeed before writing so _callbackRsi holds the current form values under
+            // the preset name.
+            if (!this.Save(false))
+                return;
 
             FileHelper.SaveIndicatorSettingITS(this._callbackRsi, this.NameBox.Text);
             // Reloading from file rebuilds the list so the new or overwritten preset appears.

@@ -58,6 +58,8 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         /// </summary>
         private void SetSettings(Atr set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 // With no stored string, only the text fields get defaults: period 14, zero
@@ -146,17 +148,23 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         /// With withSave false, the string is only built, with no callback and no close, which is
         /// what preset saving uses.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string save = "";
 
-            // A failed int.TryParse leaves the value at 0, which is then written as 0.
+            // Only BarsCountSer, hidden in the Up and Down modes, is written as 0 when it fails to
+            // parse.
             bool r = int.TryParse(Period.Text, out int p);
-            double pp = Convert.ToDouble(PositivePower.Text, CultureInfo.InvariantCulture);
-            double np = Convert.ToDouble(NegativePower.Text, CultureInfo.InvariantCulture);
+            bool rp = double.TryParse(PositivePower.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double pp);
+            bool rn = double.TryParse(NegativePower.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double np);
             bool b = int.TryParse(BarsCount.Text, out int cc);
             bool bb = int.TryParse(BarsCountSer.Text, out int cs);
             bool bbb = int.TryParse(Shift.Text, out int sh);
+            if (!r || !rp || !rn || !b || !bbb)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             var f = PeriodBox.SelectedIndex;
             TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(f);
@@ -169,7 +177,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             save = ParserHelper.GetTradeTimeInt(SelectedTimeFrame) + ";";
@@ -197,6 +205,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -228,11 +237,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
-                // Save(false) refreshes _callbackRsi from the controls, and that refreshed object
-                // is then written under the preset name.
-                Save(false);
+                // Save(false) refreshes _callbackRsi from the controls, and only a completed
+                // refresh is written under the preset name.
                 FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
                 // Reloading rebuilds the whole list, so the preset just saved appears in the combo
                 // box.

@@ -55,6 +55,8 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         /// </summary>
         private void SetSettings(Cci set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 // Defaults are a period of 5, a ±100 zone and a shift of 1, for example "100" and
@@ -110,9 +112,9 @@ namespace BConstructor.UserControls.Indicators.Osciliators
 
         /// <summary>
         /// Writes the fields in the order SetSettings reads them, and the price index always comes
-        /// last. Unparsable text boxes are written as 0.
+        /// last. Unparsable text boxes stop the save.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string save = "";
 
@@ -120,6 +122,11 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             bool f = int.TryParse(OverbuyZone.Text, out int ob);
             bool rr = int.TryParse(OversellZone.Text, out int os);
             bool sh = int.TryParse(Shift.Text, out int s);
+            if (!r || !f || !rr || !sh)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             var v = PeriodBox.SelectedIndex;
             TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(v);
@@ -131,7 +138,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
             save = ParserHelper.GetTradeTimeInt(SelectedTimeFrame) + ";";
             save = save + p + ";";
@@ -153,6 +160,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -184,11 +192,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
                 // Builds the string without invoking the callback or closing, then stores that
                 // result as the named preset.
-                Save(false);
                 FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
                 LoadSavedSettings();
             }

@@ -47,11 +47,12 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         }
 
         /// <summary>
-        /// The argument is ignored; values always come from _temp, so point _temp at the source
-        /// before calling.
+        /// A non-null argument replaces _temp; values always come from _temp.
         /// </summary>
         private void SetSettings(Rsi set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -66,10 +67,11 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                     try
                     {
                         BlockNameBox.Text = _temp.ScreenName;
-                        // Splitting on runs of non-digits drops the separators and any minus sign,
-                        // so "1;14;70" becomes [1, 14, 70]. A leading non-digit yields an empty
-                        // first piece and Convert.ToInt32 throws, which lands in the catch.
-                        _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                        // Splitting on runs of characters other than digits and '-' drops the
+                        // separators and keeps minus signs, so "1;14;-1" becomes [1, 14, -1]. A
+                        // leading separator yields an empty first piece and Convert.ToInt32
+                        // throws, which lands in the catch.
+                        _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                         if (_tep != null)
                         {
                             // Indexes follow the layout written by Save: 0 timeframe, 1 period, 2
@@ -108,14 +110,18 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         /// With withSave false, only _callbackRsi is filled for saving a named preset; the callback
         /// is not called and the window stays open.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string file_string = "";
-            // Failed parses are ignored, and the out value 0 is written for that field.
             var period_valid = int.TryParse(Period.Text, out int period);
             var ob_valid = int.TryParse(OverbuyZone.Text, out int ob);
             var os_valid = int.TryParse(OversellZone.Text, out int os);
             var shift_valid = int.TryParse(Shift.Text, out int shift);
+            if (!period_valid || !ob_valid || !os_valid || !shift_valid)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Stop);
+                return false;
+            }
 
             int index = PeriodBox.SelectedIndex;
             TimeFrameType type = ParserHelper.GetTradeTime(index);
@@ -129,7 +135,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             {
 
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Stop);
-                return;
+                return false;
             }
             file_string = ParserHelper.GetTradeTimeInt(type) + @";"; //0
             file_string += period + ";"; //1
@@ -150,6 +156,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
         private void Cancel()
         {
@@ -182,7 +189,8 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 return;
             }
 
-            Save(false);
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
             LoadSavedSettings();
         }

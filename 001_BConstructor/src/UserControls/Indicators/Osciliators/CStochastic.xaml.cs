@@ -65,9 +65,9 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                     try
                     {
                         BlockNameBox.Text = _temp.ScreenName;
-                        // Same digit split as in Crsi: separators and minus signs are lost, and a
-                        // non-digit at the start makes Convert throw into the catch.
-                        _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();//по цифрам
+                        // Same split as in Crsi: separators are dropped and minus signs kept, and a
+                        // separator at the start makes Convert throw into the catch.
+                        _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();//по цифрам
                         if (_tep != null)
                         {
                             // Slot order is 0 timeframe, 1 slowing, 2 %K, 3 %D, 4 overbuy, 5
@@ -159,16 +159,17 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 return;
             }
 
-            Save(false);
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackStohastic, NameBox.Text);
             LoadSavedSettings();
         }
 
         /// <summary>
-        /// Failed int parses become 0 in the string. With withSave false this only prepares
-        /// _callbackStohastic for a named preset.
+        /// Failed parses of the candle and peak boxes become 0 in the string. With withSave false
+        /// this only prepares _callbackStohastic for a named preset.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             var periodD_valid = int.TryParse(PeriodD.Text, out int periodD);
             var periodK_valid = int.TryParse(PeriodK.Text, out int periodK);
@@ -178,19 +179,25 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             var shift_valid = int.TryParse(Shift.Text, out int shift);
             var candleValid = int.TryParse(CandleBox.Text, out int candle);
             var peakValid = int.TryParse(PeakBox.Text, out int peak);
+            if (!periodD_valid || !periodK_valid || !slowing_valid || !ob_valid || !os_valid || !shift_valid)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Stop);
+                return false;
+            }
             IndicatorWorkMode w_m = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             TimeFrameType type = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             // This writes the timeframe onto the object that was passed in, which _temp refers to,
             // even when the name check below aborts. A preset loaded earlier is changed the same
             // way.
-            _temp.TimeFrame = type;
+            if (_temp != null)
+                _temp.TimeFrame = type;
             _callbackStohastic.WorkMode = w_m;
             _callbackStohastic.TimeFrame = type;
             if (!string.IsNullOrEmpty(BlockNameBox.Text)) _callbackStohastic.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Stop);
-                return;
+                return false;
             }
             string file_string = "";
             GetSignalDierction();
@@ -230,6 +237,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 _callback?.Invoke(_callbackStohastic);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()

@@ -49,6 +49,8 @@ namespace BConstructor.UserControls.Indicators.Price
 
         private void SetSettings(PriceLevel set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -65,11 +67,11 @@ namespace BConstructor.UserControls.Indicators.Price
                 {
                     try
                     {
-                        // Regex.Split on runs of non-digits turns the stored string into integers,
-                        // so a minus sign is dropped and a negative value comes back positive. A
+                        // Regex.Split on runs of characters other than digits and '-' turns the
+                        // stored string into integers and keeps a negative value negative. A
                         // trailing separator yields an empty last piece that Convert.ToInt32
                         // rejects, which lands in the catch below.
-                        _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select<string, int>(t => Convert.ToInt32(t)).ToList();
+                        _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select<string, int>(t => Convert.ToInt32(t)).ToList();
                         if (_tep != null)
                         {
                             WorkModeBox1.SelectedIndex = (int)_temp.WorkMode;
@@ -139,12 +141,13 @@ namespace BConstructor.UserControls.Indicators.Price
         /// transfer flag. The field positions must match the _tep indexes used there. With withSave
         /// false, only _callbackRsi is filled and the window stays open.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string def = "";
 
             int t1, t2, t3, t4, freq, levelM, levelm, shift;
-            // A failed TryParse leaves the out value at 0, so a non-numeric box is stored as 0.
+            // A failed TryParse leaves the out value at 0, so a non-numeric shift, which has no
+            // default, is stored as 0.
             bool tt1 = int.TryParse(ArmTopLevel.Text, out t1);
             bool tt2 = int.TryParse(ArmLowLevel.Text, out t2);
 
@@ -156,6 +159,11 @@ namespace BConstructor.UserControls.Indicators.Price
             bool tt6 = int.TryParse(levelmax.Text, out levelM);
             bool tt7 = int.TryParse(levelmin.Text, out levelm);
             bool tt8 = int.TryParse(Shift.Text, out shift);
+            if (!tt1 || !tt2 || !tt3 || !tt4 || !tt5 || !tt6 || !tt7)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             int period = PeriodBox.SelectedIndex;
             var trPeriod = ParserHelper.GetTradeTime(period);
@@ -205,6 +213,7 @@ namespace BConstructor.UserControls.Indicators.Price
                 Cancel();
 
             }
+            return true;
         }
 
         private void Cancel()
@@ -256,9 +265,8 @@ namespace BConstructor.UserControls.Indicators.Price
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
-                Save(false);
                 FileHelper.SaveIndicatorSettingITS<PriceLevel>(_callbackRsi, NameBox.Text);
                 LoadSavedSettings();
             }

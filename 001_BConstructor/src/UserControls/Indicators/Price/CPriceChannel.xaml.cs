@@ -23,16 +23,15 @@ namespace BConstructor.UserControls.Indicators.Price
         private ObservableCollection<PriceChannel> SaveCollection = null;
 
         /// <summary>
-        /// LoadSavedSettings runs before is_cts is assigned, so this first load always sees is_cts
-        /// as false. Moving these lines changes which presets appear.
+        /// is_cts is assigned before LoadSavedSettings, which reads it to skip the file presets.
         /// </summary>
         public CPriceChannel(PriceChannel ichimoku, Action<PriceChannel> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             SaveCollection = new ObservableCollection<PriceChannel>();
+            this.is_cts = is_cts;
             LoadSavedSettings();
             SaveItemsControls.ItemsSource = SaveCollection;
-            this.is_cts = is_cts;
             _temp = ichimoku;
             _callback = callbackAction;
             SetSettings();
@@ -120,7 +119,7 @@ namespace BConstructor.UserControls.Indicators.Price
         /// Writes the 18-field string SetSettings reads. Both methods must keep the same field
         /// order.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string settings = "";
 
@@ -205,7 +204,7 @@ namespace BConstructor.UserControls.Indicators.Price
                 string indicatorName = (string) FindResource("indicator_name_cant_empty");
                 string messageError = (string) FindResource("error");
                 MessageBox.Show(indicatorName, messageError, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             TimeFrameType periods = ParserHelper.GetTradeTime(SignalsPeriodBox.SelectedIndex);
@@ -221,6 +220,7 @@ namespace BConstructor.UserControls.Indicators.Price
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -250,7 +250,8 @@ namespace BConstructor.UserControls.Indicators.Price
                 return;
             }
 
-            Save(false);
+            if (!Save(false))
+                return;
             if (!is_cts)
                 FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
             LoadSavedSettings();

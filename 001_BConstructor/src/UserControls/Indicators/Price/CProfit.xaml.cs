@@ -48,6 +48,8 @@ namespace BConstructor.UserControls.Indicators.Price
 
         private void SetSettings(Profit set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -112,18 +114,23 @@ namespace BConstructor.UserControls.Indicators.Price
         /// Variable names do not follow the field order (t3 is R count, t2 is percent), so edit the
         /// appends by field, not by name.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string def = "";
 
             int t1, t2, t3, t4;
             bool tt1 = int.TryParse(FixedBox.Text, out t1);
-            // Unparsable text is stored as 0, and percent accepts whole numbers only.
+            // Unparsable text stops the save, and percent accepts whole numbers only.
             bool tt2 = int.TryParse(RCountBox.Text, out t3);
 
             bool tt3 = int.TryParse(ProfitPrecentBox.Text, out t2);
 
             bool tt4 = int.TryParse(CurrencyBox.Text, out t4);
+            if (!tt1 || !tt2 || !tt3 || !tt4)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
 
             int s1 = InPointType.SelectedIndex;
@@ -137,13 +144,12 @@ namespace BConstructor.UserControls.Indicators.Price
 
             int s3 = SignalType.SelectedIndex;
 
-            // An empty block name aborts before SettingsParam is written. A preset save then
-            // stores _callbackRsi with its previous string.
+            // An empty block name aborts before SettingsParam is written, and no preset is saved.
             if (!String.IsNullOrEmpty(BlockNameBox.Text)) _callbackRsi.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
 
@@ -169,6 +175,7 @@ namespace BConstructor.UserControls.Indicators.Price
                 Cancel();
 
             }
+            return true;
         }
 
         private void Cancel()
@@ -198,9 +205,8 @@ namespace BConstructor.UserControls.Indicators.Price
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
-                Save(false);
                 FileHelper.SaveIndicatorSettingITS<Profit>(_callbackRsi, NameBox.Text);
                 LoadSavedSettings();
             }

@@ -45,8 +45,10 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// <summary>
         ///     Метод установки пользовательских параметров окна
         /// </summary>
-        private void SetSettings(PrecentR @set = null)
+        private void SetSettings(Adx @set = null)
         {
+            if (@set != null)
+                _temp = @set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -158,7 +160,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         ///     Метод сохранения пользовательских параметров окна
         /// </summary>
         /// <param name="withSave">Определяет производить ли отправку на сервер</param>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             int pin;
             var T = "";
@@ -180,18 +182,21 @@ namespace BConstructor.UserControls.Indicators.Trands
             catch (Exception)
             {
                 MessageBox.Show("Неверный формат числа", "Ошибка");
-                return;
+                return false;
             }
 
-            // These fields use TryParse with no check of the result. Empty or non-numeric text
-            // becomes 0, and "1.5" in an integer field also becomes 0.
-            int.TryParse(BarsCount.Text, out pin);
-            int.TryParse(Period.Text, out period);
-            int.TryParse(NumOne.Text, out pos);
-            int.TryParse(NumTwo.Text, out neg);
-            int.TryParse(NumThree.Text, out bc);
-            int.TryParse(AutoBarsCount.Text, out auto_bc);
-            int.TryParse(Shift.Text, out shift);
+            // Empty or non-numeric text, and "1.5" in an integer field, stop the save.
+            if (!int.TryParse(BarsCount.Text, out pin)
+                || !int.TryParse(Period.Text, out period)
+                || !int.TryParse(NumOne.Text, out pos)
+                || !int.TryParse(NumTwo.Text, out neg)
+                || !int.TryParse(NumThree.Text, out bc)
+                || !int.TryParse(AutoBarsCount.Text, out auto_bc)
+                || !int.TryParse(Shift.Text, out shift))
+            {
+                MessageBox.Show("Неверный формат числа", "Ошибка");
+                return false;
+            }
 
             TimeFrameType curtime;
             curtime = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
@@ -210,7 +215,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK,
                     MessageBoxImage.Hand);
-                return;
+                return false;
             }
             // The packed string has 20 semicolon-separated fields, and SetSettings reads them back
             // by position, so the order here must match its indexes: 0 timeframe, 1 and 4 the
@@ -272,6 +277,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
         /// <summary>
         ///     Обработчик события закрытия окна
@@ -299,11 +305,9 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// <param name="block">Параметры элемента</param>
         private void SetIndicatorSettings(Block block)
         {
-            // The block's indicator is cast to PrecentR and passed as the unused parameter of
-            // SetSettings. The form is filled only from _temp.
             if (block != null && block.Indicator != null)
             {
-                var pr = block.Indicator as PrecentR;
+                var pr = block.Indicator as Adx;
                 SetSettings(pr);
             }
         }
@@ -318,10 +322,10 @@ namespace BConstructor.UserControls.Indicators.Trands
                 MessageBox.Show("Введите имя настройки", "Ошибка");
                 return;
             }
-            // Save(false) builds SettingsParam before the preset is written. If it returns early
-            // on a bad number or an empty block name, the file is written with the previous
-            // values.
-            Save(false);
+            // Save(false) builds SettingsParam before the preset is written. If it returns false
+            // on a bad number or an empty block name, nothing is written.
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
             // The list is reloaded from storage after every save, so presets that share a name
             // show as stored rather than as duplicates in memory.

@@ -48,6 +48,8 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void SetSettings(Genesis set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -67,7 +69,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                         try
                         {
                             BlockNameBox.Text = _temp.ScreenName;
-                            _tep = Regex.Split(_temp.SettingsParam, "\\D+").Select(t => Convert.ToInt32(t)).ToList();
+                            _tep = Regex.Split(_temp.SettingsParam, "[^\\d-]+").Select(t => Convert.ToInt32(t)).ToList();
 
                             if (_tep != null)
                             {
@@ -98,7 +100,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
         }
 
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string val = "";
             int tvir, tvis, tviu, cciPeriod, cciLimit, t3Period, t3BarsCount, gannPeriod;
@@ -110,6 +112,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             bool res5 = int.TryParse(T3Period.Text, out t3Period);
             bool res6 = int.TryParse(T3BarsCount.Text, out t3BarsCount);
             bool res7 = int.TryParse(GannPeriod.Text, out gannPeriod);
+            if (!res || !res1 || !res2 || !res3 || !res4 || !res5 || !res6 || !res7)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
 
             
             var timeFrame = PeriodBox.SelectedIndex;
@@ -124,7 +131,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return;
+                return false;
             }
 
           
@@ -156,6 +163,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -188,9 +196,8 @@ namespace BConstructor.UserControls.Indicators.Trands
         {
             if (string.IsNullOrEmpty(NameBox.Text))
                 MessageBox.Show("Введите имя настройки", "Ошибка");
-            else
+            else if (Save(false))
             {
-                Save(false);
                 FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
                 LoadSavedSettings();
             }

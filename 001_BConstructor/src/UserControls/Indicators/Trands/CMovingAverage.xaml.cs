@@ -73,11 +73,11 @@ namespace BConstructor.UserControls.Indicators.Trands
                 {
 
                     BlockNameBox.Text = _temp.ScreenName;
-                    // Splitting on runs of non-digits loses minus signs and decimal points, so
-                    // "-3" reads as 3 and "0.5" as 0 and 5. A leading separator yields an empty
-                    // first item that Convert.ToInt32 turns into 0, and a trailing one adds a 0 at
-                    // the end.
-                    _tep = Regex.Split(_temp.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                    // Splitting on runs of characters other than digits and '-' keeps minus signs
+                    // but loses decimal points, so "-3" reads as -3 and "0.5" as 0 and 5. A
+                    // leading or trailing separator yields an empty item that Convert.ToInt32
+                    // rejects.
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                     if (_tep != null)
                     {
                         PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
@@ -151,7 +151,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// Builds the parameter string from the controls. A withSave value of false only fills
         /// _callbackMa for saving a preset, without firing the callback or closing the dialog.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             int fmafast;
             int fmaoffset;
@@ -162,8 +162,8 @@ namespace BConstructor.UserControls.Indicators.Trands
             int fmin;
             int fmax;
             int shift;
-            // The parse results are ignored. Any text that does not parse is written as 0, because
-            // TryParse sets its out value to 0 on failure.
+            // Only the distances, which have no default, are written as 0 when they do not parse,
+            // because TryParse sets its out value to 0 on failure.
             bool isSuccess = int.TryParse(ffastMA.Text, out fmafast);
             bool isSuccess2 = int.TryParse(this.fmaoffset.Text, out fmaoffset);
             bool isSuccess3 = int.TryParse(this.fshift.Text, out fshift);
@@ -173,18 +173,23 @@ namespace BConstructor.UserControls.Indicators.Trands
             bool isSuccess7 = int.TryParse(this.MinDistance.Text, out fmin);
             bool isSuccess8 = int.TryParse(this.MaxDistance.Text, out fmax);
             bool isSuccess9 = int.TryParse(this.Shift.Text, out shift);
+            if (!isSuccess || !isSuccess2 || !isSuccess3 || !isSuccess4 || !isSuccess5 || !isSuccess6 || !isSuccess9)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
             TimeFrameType fTf = ParserHelper.GetTradeTime(this.PeriodBox.SelectedIndex);
             IndicatorWorkMode workM = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackMa.TimeFrame = fTf;
             _callbackMa.WorkMode = workM;
-            // An empty display name stops the save before SettingsParam is written, so a preset
-            // save then stores the previous string.
+            // An empty display name stops the save before SettingsParam is written, so no preset
+            // is stored.
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
                 _callbackMa.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
             string setting = "";
             setting += (int)ParserHelper.GetTradeTimeInt(fTf) + ";";
@@ -232,6 +237,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 _callback?.Invoke(_callbackMa);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -288,9 +294,10 @@ namespace BConstructor.UserControls.Indicators.Trands
                 return;
             }
 
-            // Save(false) builds the string without closing the dialog. The preset is stored under
-            // NameBox and the list is then reloaded from storage.
-            Save(false);
+            // Save(false) builds the string without closing the dialog. On success the preset is
+            // stored under NameBox and the list is then reloaded from storage.
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackMa, NameBox.Text);
             LoadSavedSettings();
         }

@@ -46,11 +46,12 @@ namespace BConstructor.UserControls.Indicators.Trands
         }
 
         /// <summary>
-        /// The set argument is never read; the method always uses _temp. SetIndicatorSettings
-        /// therefore has no effect on the controls.
+        /// A non-null set argument replaces _temp; the method always reads _temp.
         /// </summary>
         private void SetSettings(Parabolic set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -113,12 +114,16 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
         }
 
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string setting = "";
-            double fStep = Convert.ToDouble(Step.Text, CultureInfo.InvariantCulture);
-            double max = Convert.ToDouble(Max.Text, CultureInfo.InvariantCulture);
-            double shift = Convert.ToDouble(Shift.Text, CultureInfo.InvariantCulture);
+            if (!double.TryParse(Step.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double fStep)
+                || !double.TryParse(Max.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double max)
+                || !double.TryParse(Shift.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double shift))
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
             int index = PeriodBox.SelectedIndex;
             TimeFrameType fTf = ParserHelper.GetTradeTime(index);
             IndicatorWorkMode workM = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
@@ -129,7 +134,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             // The field order is time frame, step, max, work mode, mode flag, jump index, trend
@@ -158,6 +163,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -194,7 +200,8 @@ namespace BConstructor.UserControls.Indicators.Trands
                 return;
             }
 
-            Save(false);
+            if (!Save(false))
+                return;
             FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
             LoadSavedSettings();
         }

@@ -58,11 +58,14 @@ namespace BConstructor.UserControls.Indicators.Trands
         private Action<PrecentR> _callback = null;
 
         /// <summary>
-        /// The set argument is never read; values always come from _temp. A null SettingsParam
-        /// gives defaults (period 5, zones 80/20, shift 1) and leaves the block name untouched.
+        /// A non-null set argument replaces _temp; values always come from _temp. A null
+        /// SettingsParam gives defaults (period 5, zones 80/20, shift 1) and leaves the block name
+        /// untouched.
         /// </summary>
         private void SetSettings(PrecentR set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
 
@@ -127,9 +130,10 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         /// <summary>
         /// withSave false only refreshes _callbackRsi.SettingsParam for preset saving; true also
-        /// calls back and closes. An empty block name stops before SettingsParam is written.
+        /// calls back and closes. An empty block name or a non-numeric field returns false before
+        /// SettingsParam is written.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             #region CASH
 
@@ -138,16 +142,21 @@ namespace BConstructor.UserControls.Indicators.Trands
             int period, overbuy, oversell,shift;
 
 
-            // Results are not checked, so unparsable text is stored as 0.
             isint = int.TryParse(Period.Text, out period);
 
 
-            isint = int.TryParse(OverbuyZone.Text, out overbuy);
+            isint &= int.TryParse(OverbuyZone.Text, out overbuy);
 
 
-            isint = int.TryParse(OversellZone.Text, out oversell);
+            isint &= int.TryParse(OversellZone.Text, out oversell);
             
-            isint = int.TryParse(Shift.Text, out shift);
+            isint &= int.TryParse(Shift.Text, out shift);
+
+            if (!isint)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             var periodIndex = PeriodBox.SelectedIndex;
             var periodIndexTime = periodIndex.GetTradeTime();
@@ -162,7 +171,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             tmpSetting = periodIndexTime.GetTradeTimeInt() + ";";
@@ -191,6 +200,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 this._callback?.Invoke(this._callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -234,12 +244,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
-                // Fills _callbackRsi from the form without closing; an empty block name shows an
-                // error and the preset is still written with the previous SettingsParam.
-                Save(false);
-
+                // Fills _callbackRsi from the form without closing; the preset is written only
+                // when that succeeds.
                 FileHelper.SaveIndicatorSettingITS(this._callbackRsi, NameBox.Text);
 
                 // Rereads all presets so the combo box shows the saved one.

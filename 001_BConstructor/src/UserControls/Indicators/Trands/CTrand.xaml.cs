@@ -52,11 +52,13 @@ namespace BConstructor.UserControls.Indicators.Trands
         private Action<Trend> _callback = null;
 
         /// <summary>
-        /// set is unused; values always come from _temp. A null SettingsParam gives defaults:
-        /// period 1, bars 5, shift 1, wave bars 0–1000, trend points 0–10000.
+        /// A non-null set replaces _temp; values always come from _temp. A null SettingsParam gives
+        /// defaults: period 1, bars 5, shift 1, wave bars 0–1000, trend points 0–10000.
         /// </summary>
         private void SetSettings(Trend set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
 
@@ -79,11 +81,11 @@ namespace BConstructor.UserControls.Indicators.Trands
                     {
                         BlockNameBox.Text = this._temp.ScreenName;
 
-                        // Splits on any run of non-digits, not only ';'. A '-' is a separator too,
-                        // so "-5" becomes an empty piece and Convert.ToInt32 throws; a trailing
-                        // ';' does the same.
+                        // Splits on any run of characters other than digits and '-', not only ';',
+                        // so "-5" stays negative; a trailing ';' gives an empty piece and
+                        // Convert.ToInt32 throws.
                         _tep = Regex
-                            .Split(this._temp.SettingsParam, @"\D+")
+                            .Split(this._temp.SettingsParam, @"[^\d-]+")
                             .Select(t => Convert.ToInt32(t))
                             .ToList();
 
@@ -130,9 +132,9 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         /// <summary>
         /// withSave false only rebuilds SettingsParam for presets; true also calls back and closes.
-        /// An empty block name returns before SettingsParam changes.
+        /// An empty block name or a non-numeric field returns false before SettingsParam changes.
         /// </summary>
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             #region CASH
 
@@ -141,29 +143,34 @@ namespace BConstructor.UserControls.Indicators.Trands
             int period, pointMin, barsCount, shift, maxWaveSize, waveBarsMin, waveBarsMax, pointCountInTrand, pointCountInTrandTo;
 
 
-            // TryParse results are ignored; text that is not a number is saved as 0.
             isint = int.TryParse(Period.Text, out period);
 
 
-            isint = int.TryParse(PointMin.Text, out pointMin);
+            isint &= int.TryParse(PointMin.Text, out pointMin);
 
 
-            isint = int.TryParse(BarsCount.Text, out barsCount);
+            isint &= int.TryParse(BarsCount.Text, out barsCount);
 
 
-            isint = int.TryParse(Shift.Text, out shift);
+            isint &= int.TryParse(Shift.Text, out shift);
 
-            isint = int.TryParse(MaxWaveSize.Text, out maxWaveSize);
-
-
-            isint = int.TryParse(WaveBarsCountFrom.Text, out waveBarsMin);
+            isint &= int.TryParse(MaxWaveSize.Text, out maxWaveSize);
 
 
-            isint = int.TryParse(WaveBarsCountTo.Text, out waveBarsMax);
+            isint &= int.TryParse(WaveBarsCountFrom.Text, out waveBarsMin);
 
-            isint = int.TryParse(PointCountInTrandFrom.Text, out pointCountInTrand);
 
-            isint = int.TryParse(PointCountInTrandTo.Text, out pointCountInTrandTo);
+            isint &= int.TryParse(WaveBarsCountTo.Text, out waveBarsMax);
+
+            isint &= int.TryParse(PointCountInTrandFrom.Text, out pointCountInTrand);
+
+            isint &= int.TryParse(PointCountInTrandTo.Text, out pointCountInTrandTo);
+
+            if (!isint)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
 
             var periodIndex = PeriodBox.SelectedIndex;
             var periodIndexTime = periodIndex.GetTradeTime();
@@ -178,7 +185,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
 
             tmpSetting = periodIndexTime.GetTradeTimeInt() + ";";
@@ -219,7 +226,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 this._callback?.Invoke(this._callbackRsi);
                 Cancel();
             }
-
+            return true;
         }
 
         private void Cancel()
@@ -263,12 +270,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             {
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             }
-            else
+            else if (Save(false))
             {
-                // Builds the settings without closing; an empty block name still lets the old
-                // SettingsParam be saved under NameBox's name.
-                Save(false);
-
+                // Builds the settings without closing; the preset is written only when that
+                // succeeds.
                 FileHelper.SaveIndicatorSettingITS(this._callbackRsi, NameBox.Text);
 
                 LoadSavedSettings();

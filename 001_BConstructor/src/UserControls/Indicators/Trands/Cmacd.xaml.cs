@@ -46,6 +46,8 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void SetSettings(MACD set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -116,7 +118,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
         }
 
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string val = "";
             int fastEmaInt, slowEmaInt, macdEmaInt, shift;
@@ -124,6 +126,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             bool res1 = int.TryParse(SlowEMA.Text, out slowEmaInt);
             bool res2 = int.TryParse(MacdEMA.Text, out macdEmaInt);
             bool res5 = int.TryParse(Shift.Text, out shift);
+            if (!res || !res1 || !res2 || !res5)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
 
             var timeFrame = PeriodBox.SelectedIndex;
             TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
@@ -137,7 +144,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return;
+                return false;
             }
 
             val += ParserHelper.GetTradeTimeInt(tf) + ";";
@@ -175,6 +182,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 _callback?.Invoke(_callbackRsi);
                 Cancel();
             }
+            return true;
         }
 
         private void Cancel()
@@ -207,9 +215,8 @@ namespace BConstructor.UserControls.Indicators.Trands
         {
             if (string.IsNullOrEmpty(NameBox.Text))
                 MessageBox.Show("Введите имя настройки", "Ошибка");
-            else
+            else if (Save(false))
             {
-                Save(false);
                 FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
                 LoadSavedSettings();
             }

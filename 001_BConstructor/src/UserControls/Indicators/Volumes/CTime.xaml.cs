@@ -38,6 +38,8 @@ namespace BConstructor.UserControls.Indicators.Volumes
 
         private void SetSettings(CTSModel.Models.Indicators.TimeBlock set = null)
         {
+            if (set != null)
+                _temp = set;
 
             if (_temp != null)
             {
@@ -53,7 +55,7 @@ namespace BConstructor.UserControls.Indicators.Volumes
 
 						// SettingsParam has the form "timeframe;candles", so index 1 is the candle
 						// count; for example "5;10" restores 10 candles.
-						_tep = Regex.Split(_temp.SettingsParam, @"\D+")
+						_tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+")
 							.Select(t => Convert.ToInt32(t))
 							.ToList();
 
@@ -76,13 +78,17 @@ namespace BConstructor.UserControls.Indicators.Volumes
             }
         }
         
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string s = "";
 
             int i;
-            // A non-numeric candle count is saved as 0.
             bool val = (Int32.TryParse(this.Candles.Text, out i));
+            if (!val)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
             int x = PeriodBox.SelectedIndex;
             TimeFrameType period = ParserHelper.GetTradeTime(x);
 
@@ -94,7 +100,7 @@ namespace BConstructor.UserControls.Indicators.Volumes
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return;
+                return false;
             }
             s = ParserHelper.GetTradeTimeInt(period) + ";";
             s += i;
@@ -104,6 +110,7 @@ namespace BConstructor.UserControls.Indicators.Volumes
                 _callback?.Invoke(_callbackRsi);
                 this.Cancel();
             }
+            return true;
         }
         private void Cancel()
         {

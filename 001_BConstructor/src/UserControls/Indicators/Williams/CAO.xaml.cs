@@ -61,6 +61,8 @@ namespace BConstructor.UserControls.Indicators.Williams
 
         private void SetSettings(CTSModel.Models.Indicators.AcceleratorOscillator set = null)
         {
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -74,10 +76,11 @@ namespace BConstructor.UserControls.Indicators.Williams
 						BlockNameBox.Text = _temp.ScreenName;
 
 						// SettingsParam is the ';'-joined string built by Save; splitting on
-						// non-digits yields its numbers in order: timeframe, shift, work mode,
-						// selected condition (0-3), then the four condition combo indexes. Example
-						// "5;1;0;2;0;0;1;0" selects Intersection with IntersectionBox index 1.
-						_tep = Regex.Split(_temp.SettingsParam, @"\D+")
+						// characters other than digits and '-' yields its numbers in order:
+						// timeframe, shift, work mode, selected condition (0-3), then the four
+						// condition combo indexes. Example "5;1;0;2;0;0;1;0" selects Intersection
+						// with IntersectionBox index 1.
+						_tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+")
 							.Select(t => Convert.ToInt32(t))
 							.ToList();
 
@@ -119,13 +122,17 @@ namespace BConstructor.UserControls.Indicators.Williams
             }
         }
         
-        protected override void Save(bool withSave = true)
+        protected override bool Save(bool withSave = true)
         {
             string s = "";
 
             int i;
-            // When Shift is not a number, i stays 0 and 0 is written as the shift.
             bool val = (Int32.TryParse(this.Shift.Text, out i));
+            if (!val)
+            {
+                MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
             int x = PeriodBox.SelectedIndex;
             TimeFrameType period = ParserHelper.GetTradeTime(x);
 
@@ -139,7 +146,7 @@ namespace BConstructor.UserControls.Indicators.Williams
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return;
+                return false;
             }
             s = ParserHelper.GetTradeTimeInt(period) + ";";
             s += i + ";";
@@ -168,6 +175,7 @@ namespace BConstructor.UserControls.Indicators.Williams
                 _callback?.Invoke(_callbackRsi);
                 this.Cancel();
             }
+            return true;
         }
         private void Cancel()
         {
@@ -198,11 +206,8 @@ namespace BConstructor.UserControls.Indicators.Williams
 		    {
 			    MessageBox.Show("Введите имя настройки", "Ошибка");
 		    }
-			else
+			else if (Save(false))
 		    {
-				// If Save aborts on an empty screen name, the preset is still written from
-				// whatever _callbackRsi last held.
-				Save(false);
 				FileHelper.SaveIndicatorSettingITS<CTSModel.Models.Indicators.AcceleratorOscillator>(_callbackRsi, this.NameBox.Text);
 				LoadSavedSettings();
 		    }
