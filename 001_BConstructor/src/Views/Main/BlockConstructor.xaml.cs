@@ -43,7 +43,7 @@ namespace BConstructor.Views.Main
 
             PreviewKeyDown += (n, t) =>
                               {
-                                  if (t.Key == Key.Delete)
+                                  if (t.Key == Key.Delete && !(t.OriginalSource is TextBox))
                                   {
                                       if (BlockList.SelectedItems.Count > 0)
                                       {

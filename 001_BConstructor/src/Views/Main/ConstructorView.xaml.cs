@@ -455,11 +455,11 @@ namespace BConstructor.Views.Main
                     {
                         var temporary = block.NestedBlock.Where(tt => tt.IsSetected).ToList();
                         // When exactly one child would remain, the group is dissolved. A copy of
-                        // its first child, with that child's relation, is appended at the top
+                        // the remaining child, with that child's relation, is appended at the top
                         // level, and the group is emptied but left in place.
                         if (block.NestedBlock.Count - temporary.Count == 1)
                         {
-                            var i = DuplicateBlock(block.NestedBlock.FirstOrDefault());
+                            var i = DuplicateBlock(block.NestedBlock.FirstOrDefault(tt => !tt.IsSetected));
                             temp.Add(i);
 
                             block.NestedBlock.Clear();
@@ -645,9 +645,9 @@ namespace BConstructor.Views.Main
                 // Outliers are top-level blocks carrying an indicator, whether selected or not.
                 // The branches below depend on their count.
                 var outliers = indicators.Where(t => t.Indicator != null).ToList();
-                // With no top-level indicators, only And does anything. The last top-level group's
-                // children are appended to the selected nested block's own children, and the link
-                // before them becomes And.
+                // With no top-level indicators, only And does anything. Copies of the last top-level
+                // group's children are appended to the selected nested block's own children, and the
+                // link before them becomes And. A child of the last group itself is left as it is.
                 if (outliers.Count == 0)
                 {
                     var toAdd = GetSelectedBlockList(indicators).FirstOrDefault();
@@ -666,20 +666,28 @@ namespace BConstructor.Views.Main
                                         if (tt == toAdd)
                                         {
                                             var lastBlock = indicators.LastOrDefault();
-                                            if (lastBlock != null)
+                                            if (lastBlock != null && lastBlock != item)
                                             {
                                                 if (type == RelationType.And)
                                                 {
                                                     if (lastBlock.NestedBlock != null)
                                                     {
-                                                        // This assumes the selected nested block is itself a
-                                                        // group with at least one child. Otherwise
-                                                        // LastOrDefault yields null here.
+                                                        // A selected single indicator is first replaced by a
+                                                        // group holding its copy, which takes over its link.
+                                                        if (tt.NestedBlock == null)
+                                                        {
+                                                            tt = new Block
+                                                            {
+                                                                NextRelationType = tt.NextRelationType,
+                                                                NestedBlock = new ObservableCollection<Block> { DuplicateWithoutNext(tt) }
+                                                            };
+                                                            item.NestedBlock[j] = tt;
+                                                        }
                                                         tt.NestedBlock.LastOrDefault().NextRelationType =
                                                             RelationType.And;
                                                         foreach (var ttt in lastBlock.NestedBlock)
                                                         {
-                                                            tt.NestedBlock.Add(ttt);
+                                                            tt.NestedBlock.Add(DuplicateBlock(ttt));
                                                         }
                                                     }
                                                 }
@@ -804,14 +812,14 @@ namespace BConstructor.Views.Main
                                             // made of all top-level indicators followed by a copy
                                             // of the selected child. All these links are set to
                                             // And, and the group takes over the child's outer
-                                            // link. The indicators go in as the original
-                                            // instances, not copies.
+                                            // link. The indicators go in as copies.
                                             var tempBlock = new Block();
                                             var tempCollection = new ObservableCollection<Block>();
                                             foreach (var outl in outliers)
                                             {
-                                                outl.NextRelationType = RelationType.And;
-                                                tempCollection.Add(outl);
+                                                var copy = DuplicateBlock(outl);
+                                                copy.NextRelationType = RelationType.And;
+                                                tempCollection.Add(copy);
                                             }
 
                                             tempCollection.Add(DuplicateWithoutNext(toAdd));
@@ -837,7 +845,7 @@ namespace BConstructor.Views.Main
                                         var tt = item.NestedBlock[j];
                                         if (tt == toAdd)
                                         {
-                                            // With Or, the original top-level indicators are
+                                            // With Or, copies of the top-level indicators are
                                             // appended to the end of the child's group. Each link
                                             // becomes Or, and the last indicator keeps its own
                                             // link. For example, [A And B] plus X, Y becomes [A
@@ -845,7 +853,7 @@ namespace BConstructor.Views.Main
                                             item.NestedBlock.LastOrDefault().NextRelationType = RelationType.Or;
                                             for (int n = 0; n < outliers.Count; n++)
                                             {
-                                                var bb = outliers[n];
+                                                var bb = DuplicateBlock(outliers[n]);
 
                                                 if (n != outliers.Count - 1)
                                                     bb.NextRelationType = RelationType.Or;
@@ -1112,9 +1120,9 @@ namespace BConstructor.Views.Main
 
         /// <summary>
         /// Selected top-level groups are split into copies of their children, which get
-        /// Block-default links. Inside groups whose first selected child is linked by Or, children
-        /// are pulled out as top-level copies. Afterwards, selected blocks are removed, or nested
-        /// selections are pruned.
+        /// Block-default links. Inside groups with a selected child, children are pulled out as
+        /// top-level copies. Afterwards, selected blocks are removed, or nested selections are
+        /// pruned.
         /// </summary>
         private void Ungroup(ObservableCollection<Block> temp)
         {
@@ -1136,12 +1144,11 @@ namespace BConstructor.Views.Main
                 if(t.NestedBlock != null)
                 {
                     var temporary = t.NestedBlock.Where(tt => tt.IsSetected).ToList();
-                    // The Or check looks only at the first selected child's own link.
-                    if (temporary.Count > 0 && temporary.FirstOrDefault().NextRelationType == RelationType.Or)
+                    if (temporary.Count > 0)
                     {
                         // If only one child would stay, every child is copied out, including the
                         // unselected one. Otherwise only selected children that carry an indicator
-                        // are copied out.
+                        // or nested blocks are copied out.
                         if (t.NestedBlock.Count - temporary.Count == 1)
                         {
                             foreach (var block in t.NestedBlock)
@@ -1153,7 +1160,7 @@ namespace BConstructor.Views.Main
                         {
                             foreach (var block in t.NestedBlock)
                             {
-                                if (block.Indicator != null)
+                                if (block.Indicator != null || block.NestedBlock != null)
                                 {
                                     if (block.IsSetected)
                                         tempToAdd.Add(DuplicateWithoutNext(block));
@@ -1182,7 +1189,7 @@ namespace BConstructor.Views.Main
 
             // Nested pruning runs only when no top-level block was selected. A group with one or
             // no unselected child left is removed entirely, because its children were already
-            // copied out above when the Or rule applied.
+            // copied out above.
             if (removableBlocks.Count == 0)
             {
                 removableBlocks = temp.ToList();

@@ -49,9 +49,7 @@ namespace BConstructor.UserControls.Constructor.Code
         public List<string> TextArray = new List<string> { "void", "bool", "string", "int", "double" };
 
         /// <summary>
-        /// Loads the name and code of ChangeBlock into the form. Code is appended to the editors,
-        /// not assigned, so whatever text the editors already hold stays and the loaded text is
-        /// added after it.
+        /// Loads the name and code of ChangeBlock into the form, replacing the editors' text.
         /// </summary>
         private void SetBlocks()
         {
@@ -66,11 +64,8 @@ namespace BConstructor.UserControls.Constructor.Code
                     // editors untouched and sets only the name.
                     if (this.ChangeBlock.Indicator is UserIndicator c)
                     {
-                        this.CodeBox.AppendText(c.Code);
-                        if (c.Methods != null)
-                        {
-                            this.Function1Box.AppendText(c.Methods);
-                        }
+                        this.CodeBox.Text = c.Code;
+                        this.Function1Box.Text = c.Methods ?? "";
                     }
                 }
             }
