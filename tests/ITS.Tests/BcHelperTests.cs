@@ -124,6 +124,39 @@ namespace ITS.Tests
         }
 
         [Fact]
+        public void Library_GivesACodeBlockWithNestedBlocksOneFunction()
+        {
+            var block = RsiAbove("70");
+            block.Indicator = new UserIndicator() { Code = "return(true);" };
+            Save("code", block);
+
+            string text = BcHelper.GetMq4FileITS();
+
+            Assert.Single(Regex.Matches(text, @"bool block1\(int ITS\)"));
+            Assert.Contains("bool block1(int ITS)\n{\n\t return(true); \n}", text);
+        }
+
+        [Fact]
+        public void Envelopes_DeviationKeepsItsPointInAnyCulture()
+        {
+            // BcEnvelopes order: time frame; bar shift; period; price; line; shift; deviation; method.
+            var block = Group(Item(new Envelopes() { SettingsParam = "60;1;14;0;0;0;0.1;0" }, ConditionType.More),
+                Item(new IndicatorValue() { SettingsParam = "0" }));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                Assert.Equal("(iEnvelopes(Symbol(),60,14,0,0,0,0.1,1,1))>(0)", BcHelper.CreateStringBlockConection(block, true));
+                Assert.Equal("(iEnvelopes(Symbol(),60,14,0,0,0,0.1,1,iBarShift(NULL,60, Time[ITS], false)+ 1))>(0)",
+                    BcHelper.CreateStringBlockConection(block, false));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Library_IsWrittenToTheTerminalOnlyWhenItsTextChanged()
         {
             var calls = new List<string>();

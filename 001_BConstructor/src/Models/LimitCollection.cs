@@ -110,11 +110,11 @@ namespace BConstructor.Models
         {
             if (!PowerEnabled)
             {
-                // This sum includes disabled limits, but the new value counts only enabled ones;
-                // scores 3 and 4 with Power 5 and both enabled set Power to 2.
+                // This sum includes disabled limits, but the new value sums only enabled ones;
+                // scores 3 and 4 with Power 5 and both enabled set Power to 7.
                 int perm = Limits.Sum(x => x.StartPower);
                 if (perm > Power)
-                    Power = Limits.Where(t => t.IsEnabled).Count();
+                    Power = Limits.Where(t => t.IsEnabled).Sum(t => t.StartPower);
             }
             else
             {

@@ -107,9 +107,7 @@ namespace BConstructor.Helpers.BlockConstr
                                             function += indicator.Methods + "\n";
                                         }
                                         // A user indicator with its own code gets a function whose
-                                        // body is that code. The chained body built below is added
-                                        // as another function with the same name. Both sit in the
-                                        // generated text when the block also has nested blocks.
+                                        // body is that code, and no chained body is added below.
                                         if (is_cts)
                                             function +=
                                     $"\nbool block{index}()\n{{\n\t {indicator.Code} \n}}";
@@ -123,7 +121,7 @@ namespace BConstructor.Helpers.BlockConstr
                             // The non-CTS variant takes an int ITS parameter. The indicator calls
                             // use it to shift to the bar at Time[ITS].
                             string body = CreateStringBlockConection(block, is_cts);
-                            if (!string.IsNullOrEmpty(body))
+                            if (!string.IsNullOrEmpty(body) && (block.Indicator as UserIndicator)?.Code == null)
                             {
                                 // An empty chain adds nothing, so a found block with no nested
                                 // blocks and no user code has no blockN function at all.
@@ -163,9 +161,9 @@ namespace BConstructor.Helpers.BlockConstr
             }
             catch (Exception ex)
             {
-                // On any exception, the text built so far is returned after the message box. The
-                // caller then gets a partial library.
+                // On any exception the partial text is dropped, so callers write no library.
                 System.Windows.Forms.MessageBox.Show(ex.Message);
+                function = "";
             }
 
             return function;
@@ -647,17 +645,19 @@ namespace BConstructor.Helpers.BlockConstr
                         List<Block> blocks = GetITSBlocks();
                         if (blocks.Count > 0)
                         {
-                            // Only the first block in the list is ever looked at when new_name is
-                            // given. Either branch breaks on the first iteration.
                             foreach (Block block in blocks)
                             {
                                 if (!string.IsNullOrEmpty(new_name))
                                 {
 
-                                    // A rename onto an existing screen name overwrites that file,
-                                    // and the old file under name is kept.
+                                    // A rename onto another block's screen name is refused.
                                     if (block.ScreenName == new_name)
                                     {
+                                        if (new_name != name)
+                                        {
+                                            System.Windows.Forms.MessageBox.Show("Блок с таким именем уже существует", "Ошибка");
+                                            return;
+                                        }
                                         set.ScreenName = new_name;
                                         data = ObjectConverter.TypeToString(set);
                                         FileHelper.SaveSafety(path + @"\blocks" + "\\" + new_name + ".bcf", data);
@@ -669,7 +669,7 @@ namespace BConstructor.Helpers.BlockConstr
                                         isfound = true;
                                         break;
                                     }
-                                    else
+                                    else if (!blocks.Any(t => t.ScreenName == new_name))
                                     {
                                         //удаляем старый файл
                                         set.ScreenName = new_name;
@@ -744,6 +744,11 @@ namespace BConstructor.Helpers.BlockConstr
 
                                     if (block.ScreenName == new_name)
                                     {
+                                        if (new_name != name)
+                                        {
+                                            System.Windows.Forms.MessageBox.Show("Блок с таким именем уже существует", "Ошибка");
+                                            return;
+                                        }
                                         set.ScreenName = new_name;
                                         data = ObjectConverter.TypeToString(set);
                                         FileHelper.SaveSafety(path + @"\blocks" + "\\" + new_name + ".bcf", data);
@@ -751,7 +756,7 @@ namespace BConstructor.Helpers.BlockConstr
                                         isfound = true;
                                         break;
                                     }
-                                    else
+                                    else if (!blocks.Any(t => t.ScreenName == new_name))
                                     {
                                         //удаляем старый файл
                                         set.ScreenName = new_name;
@@ -1029,9 +1034,10 @@ namespace BConstructor.Helpers.BlockConstr
         /// </summary>
         public static void CreateMq4File()
         {
-            // The CTS library text is always written to lib.mq4 when the directory exists. lll
-            // always contains the header, so the emptiness check never skips the write.
-            string lll = $"\n\n\n{_copyright}\n{_strict}\n{CreateConditionFunction()}\n";
+            // The CTS library text is written to lib.mq4 when the directory exists and the
+            // generation did not fail.
+            string functions = CreateConditionFunction();
+            string lll = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_strict}\n{functions}\n";
             string path = FileHelper.GetMtLibraresDirectory();
             if (!string.IsNullOrEmpty(lll))
             {
@@ -1080,7 +1086,8 @@ namespace BConstructor.Helpers.BlockConstr
         public static void CreateMq4FileITS(Action callbackStart,Action callbackEnd)
         {
             callbackStart?.Invoke();
-            string lll = $"\n\n\n{_copyright}\n{_strict}\n{CreateConditionFunction(false)}\n";
+            string functions = CreateConditionFunction(false);
+            string lll = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_strict}\n{functions}\n";
 
             // The library is regenerated three times here, and the ITS version is compared with
             // ats.mq4. The file is rewritten only when the text differs, which leaves its
@@ -1270,11 +1277,10 @@ namespace BConstructor.Helpers.BlockConstr
                 Directory.CreateDirectory(path);
             }
             // Every file in the folder is counted, whatever its extension, but subfolders are not.
-            // This check allows saving up to fifty-one files, while CanSaveITSSettings stops at
-            // fifty.
+            // Saving stops at fifty files, as in CanSaveITSSettings.
             int Files = Directory.GetFiles(path).Length;
 
-            if (Files > 50)
+            if (Files >= 50)
             {
                 MessageBox.Show("Количество созданных блоков не должно превышать 50", "Ошибка");
                 return false;
@@ -1754,7 +1760,7 @@ namespace BConstructor.Helpers.BlockConstr
                      resul_set[0], resul_set[2], resul_set[7], resul_set[5], resul_set[3], resul_set[6].ToString(CultureInfo.GetCultureInfo("en-Us")), resul_set[4] + 1, resul_set[1]);
                 else
                  function = string.Format("iEnvelopes(Symbol(),{0},{1},{2},{3},{4},{5},{6},{7})",
-                   resul_set[0], resul_set[2], resul_set[7], resul_set[5], resul_set[3], resul_set[6], resul_set[4] + 1, resul_set[1]);
+                   resul_set[0], resul_set[2], resul_set[7], resul_set[5], resul_set[3], resul_set[6].ToString(CultureInfo.GetCultureInfo("en-Us")), resul_set[4] + 1, resul_set[1]);
             }
             catch (Exception)
             {
