@@ -73,8 +73,8 @@ namespace ITS.Tests
         {
             Save("rsi high", RsiAbove("70"));
 
-            // (MA + Close > ADX) && (RSI < 30.5) || (Open != EMPTY_VALUE), layouts of BCMAverage, BCBars, BCAdx.
-            var sum = Group(Item(new MovingAverange() { SettingsParam = "60;14;1;0;1;0" }, math: MathType.Plus),
+            // (MA shifted -2 + Close > ADX) && (RSI < 30.5) || (Open != EMPTY_VALUE), layouts of BCMAverage, BCBars, BCAdx.
+            var sum = Group(Item(new MovingAverange() { SettingsParam = "60;14;1;-2;1;0" }, math: MathType.Plus),
                 Item(new Bars() { SettingsParam = "60;0;1" }));
             sum.Condition = ConditionType.More;
             var first = Group(sum, Item(new Adx() { SettingsParam = "240;1;14;0;1" }));
@@ -111,7 +111,7 @@ namespace ITS.Tests
 
             Assert.StartsWith("\n\n\n#property copyright \"Copyright 2018, Constructor of Trading System\"\n#property library\n", text);
             Assert.Contains(Function(1, "(" + RsiCall + ")>(70)"), text);
-            string ma = "iMA(Symbol(),60,14,0,1,0,iBarShift(NULL,60, Time[ITS], false)+1)";
+            string ma = "iMA(Symbol(),60,14,-2,1,0,iBarShift(NULL,60, Time[ITS], false)+1)";
             string close = "iClose(Symbol(),60,iBarShift(NULL,60, Time[ITS], false)+1)";
             string adx = "iADX(Symbol(),240,14,0,1,iBarShift(NULL,240, Time[ITS], false)+1)";
             string open = "iOpen(Symbol(),60,iBarShift(NULL,60, Time[ITS], false)+0)";

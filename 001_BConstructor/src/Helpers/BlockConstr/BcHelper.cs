@@ -1417,7 +1417,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 //CODE 5;0;5;3;30;70;55;20;0;0
                 //WINAPI 3;14;0;0;30;70;35;20;0;0
-                List<int> set = Regex.Split(rsi.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(rsi.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 // The non-CTS form converts the stored shift into a bar relative to Time[ITS] on
                 // the indicator timeframe. For timeframe 60 and shift 2 it emits
                 // iBarShift(NULL,60, Time[ITS], false)+2.
@@ -1461,7 +1461,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<int> set = Regex.Split(rsi.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(rsi.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 //close 0
                 if(set[1]==0)
                 {
@@ -1548,7 +1548,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 //CODE 5;0;5;3;3;0;30;20;0;0;0
                 //WINAPI 5;0;5;3;3;0;30;20;0;0;0
-                List<int> set = Regex.Split(stohastic.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(stohastic.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 // These indexes expect at least twenty-one numbers in the settings. A shorter
                 // string throws inside the try and yields an empty call.
                 if (!is_cts)
@@ -1573,7 +1573,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 //CODE 11;5;0;0
                 //WINAPI 14;5;0;0
-                List<int> set = Regex.Split(adx.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(adx.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iADX(Symbol(),{0},{1},{2},{3},iBarShift(NULL,{0}, Time[ITS], false)+{4})",
                         set[0], set[2], set[3], set[4], set[1]);
@@ -1677,7 +1677,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 //CODE 47;0;5;0;0;0;45;30
                 //WINAPI 3;5;0;0;0;0;5;40
-                List<int> set = Regex.Split(ma.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(ma.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iMA(Symbol(),{0},{1},{2},{3},{4},iBarShift(NULL,{0}, Time[ITS], false)+{5})",
                    set[0], set[1], set[3], set[4], set[5], set[2]);
@@ -1699,7 +1699,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<int> set = Regex.Split(ma.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(ma.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iFractals(Symbol(),{0},{1},iBarShift(NULL,{0}, Time[ITS], false)+{2})",
                    set[0], set[2]+1, set[1]);
@@ -1724,7 +1724,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 //*CODE 13;4;2;10;0;0;0
                 //*WINAPI 0;14;2;10;0;0;0
-                List<int> set = Regex.Split(ma.SettingsParam, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(ma.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iBands(Symbol(),{0},{1},{2},{3},{4},{5},iBarShift(NULL,{0}, Time[ITS], false)+ {6})",
                      set[0], set[1], set[4], set[3], set[5], set[6], set[2]);
@@ -1779,7 +1779,7 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 // These indicators take the split pieces as strings and insert them unchanged,
                 // with no integer check.
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
 
                 if (!is_cts)
                     function = string.Format("iAD(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
@@ -1803,7 +1803,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iVolume(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1]);
@@ -1826,7 +1826,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iBWMFI(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1]);
@@ -1849,7 +1849,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iOBV(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1873,7 +1873,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iMFI(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1896,7 +1896,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iDeMarker(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1919,7 +1919,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iWPR(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1942,7 +1942,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iRVI(Symbol(),{0},{2},{3},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[2], set[1], set[3]);
@@ -1965,7 +1965,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iForce(Symbol(),{0},{2},{3},{4},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[4], set[1], set[2], set[3]);
@@ -1988,7 +1988,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iStdDev(Symbol(),{0},{2},{3},{4},{5},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[5], set[1], set[2], set[3], set[4]);
@@ -2011,7 +2011,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iMACD(Symbol(),{0},{2},{3},{4},{5},{6},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[6], set[1], set[2], set[3], set[4], set[5]);
@@ -2034,7 +2034,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"\D+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iGator(Symbol(),{0},{2},{3},{4},{5},{6},{7},{8},{9},{10},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[10], set[1], set[2], set[3], set[4], set[5], set[6], set[7], set[8], set[9]);
