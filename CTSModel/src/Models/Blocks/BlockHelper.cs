@@ -499,9 +499,8 @@ namespace CTSModel.Models.Blocks
                 {
                     // UserIndicator is tested first. If a type were both a UserIndicator and a
                     // Candles, this branch would win.
-                    if (indicator is Indicators.UserIndicator)
+                    if (indicator is Indicators.UserIndicator ind)
                     {
-                        var ind = indicator as Indicators.UserIndicator;
                         return new Indicators.Candles()
                         {
                             CandlesCollection = ind.CandlesCollection,
@@ -513,9 +512,8 @@ namespace CTSModel.Models.Blocks
                             WorkMode = indicator.WorkMode,
                         };
                     }
-                    else if (indicator is Indicators.Candles)
+                    else if (indicator is Indicators.Candles candle)
                     {
-                        var candle = indicator as Indicators.Candles;
                         return new Indicators.Candles()
                         {
                             CandlesCollection = candle.CandlesCollection,
@@ -588,14 +586,14 @@ namespace CTSModel.Models.Blocks
         /// "rsi" does not match "RSI" and becomes User. Returns None only for a null block. Any
         /// other unmatched name, including an empty one, becomes User.
         /// </summary>
-        public static Enums.BlockType GetIndicatorType(this Indicators.Indicator block)
+        public static Enums.BlockType GetIndicatorType(this Indicators.Indicator indicator)
         {
             Enums.BlockType type = Enums.BlockType.None;
-            if (block != null)
+            if (indicator != null)
             {
                 // These strings must match the Name values stored in saved blocks. Renaming one
                 // changes how existing data is rebuilt.
-                switch (block.Name)
+                switch (indicator.Name)
                 {
                     // Ichimoku is recognised here but has no case in GetIndicator, so it ends up
                     // as null there.
