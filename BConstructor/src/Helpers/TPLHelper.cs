@@ -23,7 +23,7 @@ namespace BConstructor.Helpers
         public static List<UserIndicator> GetTpl()
         {
             // The dialog helper returns the file's text; cancel and read errors both give "".
-            string text = OpenDialogHelper.GetFilePathFromOpenDialog(".tpl", "Шаблоны MetaTrader (*.tpl)|*.tpl");
+            string text = OpenDialogHelper.GetFileContentFromOpenDialog(".tpl", "Шаблоны MetaTrader (*.tpl)|*.tpl");
             if (string.IsNullOrEmpty(text))
                 return null;
             return Parse(text);

@@ -369,7 +369,7 @@ namespace CRUD.Core
         /// </summary>
         public static SaveCollection LoadITS()
         {
-            var collection = FromText<SaveCollection>(OpenDialogHelper.GetFilePathFromOpenDialog(IndicatorFormat, IndicatorFilter));
+            var collection = FromText<SaveCollection>(OpenDialogHelper.GetFileContentFromOpenDialog(IndicatorFormat, IndicatorFilter));
             if (collection != null)
                 SetIndicators(collection);
             return collection;
@@ -380,7 +380,7 @@ namespace CRUD.Core
         /// </summary>
         public static void SaveITS(SaveCollection collection, string name, Action<string> nameCallback = null)
         {
-            SaveDialogHelper.SaveFileWithOpenDialog(ObjectConverter.TypeToString(collection), name,
+            SaveDialogHelper.SaveFileWithSaveDialog(ObjectConverter.TypeToString(collection), name,
                 IndicatorFormat, IndicatorFilter, nameCallback);
         }
 
@@ -389,12 +389,12 @@ namespace CRUD.Core
         /// </summary>
         public static Block LoadBlockITS()
         {
-            return FromText<Block>(OpenDialogHelper.GetFilePathFromOpenDialog(BlockFormat, BlockFilter));
+            return FromText<Block>(OpenDialogHelper.GetFileContentFromOpenDialog(BlockFormat, BlockFilter));
         }
 
         public static void SaveBlockITS(Block block, string name)
         {
-            SaveDialogHelper.SaveFileWithOpenDialog(ObjectConverter.TypeToString(block), name,
+            SaveDialogHelper.SaveFileWithSaveDialog(ObjectConverter.TypeToString(block), name,
                 BlockFormat, BlockFilter);
         }
 

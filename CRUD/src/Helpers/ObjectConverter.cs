@@ -21,9 +21,9 @@ namespace CRUD.Helpers
         /// Null properties are dropped and reference cycles are cut, so the output may not
         /// round-trip every field.
         /// </summary>
-        public static string TypeToString<T>(T type)
+        public static string TypeToString<T>(T value)
         {
-            return JsonConvert.SerializeObject(type, Formatting.None,
+            return JsonConvert.SerializeObject(value, Formatting.None,
                   new JsonSerializerSettings()
                   {
                        NullValueHandling = NullValueHandling.Ignore,

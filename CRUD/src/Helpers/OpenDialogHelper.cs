@@ -14,10 +14,10 @@ namespace CRUD.Helpers
         }
 
         /// <summary>
-        /// Returns the file's text, not its path. Cancel and any failure both give an empty string,
+        /// Returns the file's text. Cancel and any failure both give an empty string,
         /// so callers cannot tell them from an empty file.
         /// </summary>
-        public static string GetFilePathFromOpenDialog(string extension, string filter)
+        public static string GetFileContentFromOpenDialog(string extension, string filter)
         {
             string filecontent;
             try
@@ -38,9 +38,7 @@ namespace CRUD.Helpers
                 }
                 else
                 {
-                    string filename = fileDialog.FileName;
-                    string str = File.ReadAllText(filename);
-                    filecontent = str;
+                    filecontent = File.ReadAllText(fileDialog.FileName);
                 }
             }
             catch (Exception e)

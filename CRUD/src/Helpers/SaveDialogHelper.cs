@@ -10,10 +10,9 @@ namespace CRUD.Helpers
         static DefaultLogger _logger = new DefaultLogger();
 
         /// <summary>
-        /// Despite the name, this shows a save dialog. On cancel or a write failure, nothing is
-        /// written and the callback is not invoked.
+        /// On cancel or a write failure, nothing is written and the callback is not invoked.
         /// </summary>
-        public static void SaveFileWithOpenDialog(string content, string name, string ext, string filter, Action<string> namecallback = null)
+        public static void SaveFileWithSaveDialog(string content, string name, string ext, string filter, Action<string> namecallback = null)
         {
             try
             {

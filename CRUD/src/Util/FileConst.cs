@@ -38,14 +38,12 @@ namespace CRUD.Util
 
         public static string GetMetaTraderPath()
         {
-            string metapath = "";
-            return metapath;
+            return "";
         }
 
         public static string GetNQutesPath()
         {
-            string natpath ="";
-            return natpath;
+            return "";
         }
     }
 }

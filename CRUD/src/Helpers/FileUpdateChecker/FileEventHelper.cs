@@ -21,7 +21,7 @@ namespace CRUD.Helpers.FileUpdateChecker
         private static FileSystemWatcher _watcher;
 
 
-        public static FileEventHelper Instatce
+        public static FileEventHelper Instance
         {
             get
             {
