@@ -23,19 +23,19 @@ namespace BConstructor.UserControls.Exit
         private Action<ExitParamsBlock> _callback;
         private ExitParamsBlock _temp;
         private List<int> _tep;
-        private ExitParamsBlock _callbackRsi;
+        private ExitParamsBlock _callbackExitParamsBlock;
 
-        public CLotClosePrecent(ExitParamsBlock ichimoku, Action<ExitParamsBlock> callbackAction)
+        public CLotClosePrecent(ExitParamsBlock exitParamsBlock, Action<ExitParamsBlock> callbackAction)
         {
             // May be null; SetSettings then replaces it with an empty ExitParamsBlock so the
             // defaults are shown.
-            _temp = ichimoku;
+            _temp = exitParamsBlock;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
             // Created after SetSettings, so reading saved settings never touches the block that
             // Save fills in.
-            _callbackRsi = new ExitParamsBlock();
+            _callbackExitParamsBlock = new ExitParamsBlock();
         }
 
         private void SetSettings(ExitParamsBlock set = null)
@@ -117,20 +117,20 @@ namespace BConstructor.UserControls.Exit
 
             int index = PeriodBox.SelectedIndex;
             TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
-            _callbackRsi.TimeFrame = typePeriod;
+            _callbackExitParamsBlock.TimeFrame = typePeriod;
 
             int k = 0;
             if (FullRadio.IsChecked == true)
             {
                 k = 0;
-                _callbackRsi.ScreenName = "Закрыть ордер";
+                _callbackExitParamsBlock.ScreenName = "Закрыть ордер";
             }
             if (PartRadio.IsChecked == true)
             {
                 k = 1;
                 // The screen name embeds the raw combo text including "%", for example "Закрыть 25
                 // % от ордера".
-                _callbackRsi.ScreenName = "Закрыть " + text + " от ордера";
+                _callbackExitParamsBlock.ScreenName = "Закрыть " + text + " от ордера";
             }
             // Writes the format "mode;percent;closeNew", which SetSettings reads back as indices
             // 0, 1 and 2. Unlike the indicator dialogs, no timeframe is written here.
@@ -143,12 +143,12 @@ namespace BConstructor.UserControls.Exit
             if (CloseNew.IsChecked == false) l = 0;
             settingsParam += l.ToString();
 
-            _callbackRsi.SettingsParam = settingsParam;
+            _callbackExitParamsBlock.SettingsParam = settingsParam;
 
             
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackExitParamsBlock);
                 // The dialog closes only when saving; Save(false) just rebuilds the block.
                 Cancel();
             }

@@ -22,9 +22,9 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// <summary>
         /// A new Rsi is handed to the callback; the argument only supplies initial values.
         /// </summary>
-        public BCRSI(Rsi ichimoku, Action<Rsi> callbackAction)
+        public BCRSI(Rsi rsi, Action<Rsi> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = rsi;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();

@@ -31,15 +31,15 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         CTSModel.Models.Indicators.DeMarker _temp = null;
         #endregion
 
-        CTSModel.Models.Indicators.DeMarker _callbackRsi = null;
+        CTSModel.Models.Indicators.DeMarker _callbackDeMarker = null;
 
-        public BcDeMarker(CTSModel.Models.Indicators.DeMarker ichimoku, System.Action<CTSModel.Models.Indicators.DeMarker> callbackAction)
+        public BcDeMarker(CTSModel.Models.Indicators.DeMarker deMarker, System.Action<CTSModel.Models.Indicators.DeMarker> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = deMarker;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.DeMarker();
+            _callbackDeMarker = new CTSModel.Models.Indicators.DeMarker();
         }
 
         private void SetSettings()
@@ -94,14 +94,14 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             set += barid + ";";
             set += period;
 
-            _callbackRsi.TimeFrame = time;
+            _callbackDeMarker.TimeFrame = time;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = set;
+                _callbackDeMarker.UserName = UserName.Text;
+                _callbackDeMarker.SettingsParam = set;
 
                 if (withSave)
-                    _callback?.Invoke(_callbackRsi);
+                    _callback?.Invoke(_callbackDeMarker);
 
             }
             else

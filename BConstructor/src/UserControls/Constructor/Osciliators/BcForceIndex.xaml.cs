@@ -26,15 +26,15 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         CTSModel.Models.Indicators.ForceIndex _temp = null;
         #endregion
 
-        CTSModel.Models.Indicators.ForceIndex _callbackRsi = null;
+        CTSModel.Models.Indicators.ForceIndex _callbackForceIndex = null;
 
-        public BcForceIndex(CTSModel.Models.Indicators.ForceIndex ichimoku, System.Action<CTSModel.Models.Indicators.ForceIndex> callbackAction)
+        public BcForceIndex(CTSModel.Models.Indicators.ForceIndex forceIndex, System.Action<CTSModel.Models.Indicators.ForceIndex> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = forceIndex;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.ForceIndex();
+            _callbackForceIndex = new CTSModel.Models.Indicators.ForceIndex();
         }
 
         private void SetSettings()
@@ -84,7 +84,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             var iTimeIndex = PeriodBox.SelectedIndex;
             TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
 
-            _callbackRsi.TimeFrame = time;
+            _callbackForceIndex.TimeFrame = time;
             set = ParserHelper.GetTradeTimeInt(time) + ";";
             set += period + ";";
             set += method.SelectedIndex + ";";
@@ -93,10 +93,10 @@ namespace BConstructor.UserControls.Constructor.Osciliators
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = set;
+                _callbackForceIndex.UserName = UserName.Text;
+                _callbackForceIndex.SettingsParam = set;
 
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackForceIndex);
             }
             else
             {

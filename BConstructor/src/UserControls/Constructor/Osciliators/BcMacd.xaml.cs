@@ -16,20 +16,20 @@ namespace BConstructor.UserControls.Constructor.Osciliators
     {
         Action<MACD> _callback = null;
         MACD _temp = null;
-        MACD _callbackRsi = null;
+        MACD _callbackMacd = null;
         List<int> _tep;
 
         /// <summary>
-        /// Settings are loaded before _callbackRsi exists, so SetSettings must not touch it; a
+        /// Settings are loaded before _callbackMacd exists, so SetSettings must not touch it; a
         /// fresh MACD is returned on save rather than the passed-in one.
         /// </summary>
-        public BcMacd(CTSModel.Models.Indicators.MACD ichimoku, Action<MACD> callbackAction)
+        public BcMacd(CTSModel.Models.Indicators.MACD macd, Action<MACD> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = macd;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new MACD();
+            _callbackMacd = new MACD();
         }
 
 
@@ -87,7 +87,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             bool shiftF = Int32.TryParse(Shift.Text, out shift);
             int periodBoxSelectIndex = PeriodBox.SelectedIndex;
             TimeFrameType Period = periodBoxSelectIndex.GetTradeTime();
-            _callbackRsi.TimeFrame = Period;
+            _callbackMacd.TimeFrame = Period;
             // Field order is fixed; SetSettings reads by position, so reordering breaks reloading.
             save = "" + Period.GetTradeTimeInt() + ";";
             save += "" + speriod + ";";
@@ -98,9 +98,9 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += "" + shift;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = save;
-                _callback?.Invoke(_callbackRsi);
+                _callbackMacd.UserName = UserName.Text;
+                _callbackMacd.SettingsParam = save;
+                _callback?.Invoke(_callbackMacd);
             }
             else
             {

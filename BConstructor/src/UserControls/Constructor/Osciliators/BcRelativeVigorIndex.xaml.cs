@@ -16,20 +16,20 @@ namespace BConstructor.UserControls.Constructor.Osciliators
     {
         Action<RelativeVigorIndex> _callback = null;
         RelativeVigorIndex _temp = null;
-        RelativeVigorIndex _callbackRsi = null;
+        RelativeVigorIndex _callbackRelativeVigorIndex = null;
         List<int> _tep;
 
         /// <summary>
         /// As with MACD, the returned object is new and the argument is only read for initial
         /// values.
         /// </summary>
-        public BcRelativeVigorIndex(CTSModel.Models.Indicators.RelativeVigorIndex ichimoku, Action<RelativeVigorIndex> callbackAction)
+        public BcRelativeVigorIndex(CTSModel.Models.Indicators.RelativeVigorIndex relativeVigorIndex, Action<RelativeVigorIndex> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = relativeVigorIndex;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new RelativeVigorIndex();
+            _callbackRelativeVigorIndex = new RelativeVigorIndex();
         }
 
 
@@ -75,7 +75,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             bool shiftF = Int32.TryParse(Shift.Text, out shift);
             int periodBoxSelectIndex = PeriodBox.SelectedIndex;
             TimeFrameType timeFrame = periodBoxSelectIndex.GetTradeTime();
-            _callbackRsi.TimeFrame = timeFrame;
+            _callbackRelativeVigorIndex.TimeFrame = timeFrame;
             // Layout: timeframe;period;shift;line. Order must stay in step with SetSettings.
             save = "" + timeFrame.GetTradeTimeInt() + ";";
             save += period + ";";
@@ -83,9 +83,9 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save += "" + Line.SelectedIndex;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = save;
-                _callback?.Invoke(_callbackRsi);
+                _callbackRelativeVigorIndex.UserName = UserName.Text;
+                _callbackRelativeVigorIndex.SettingsParam = save;
+                _callback?.Invoke(_callbackRelativeVigorIndex);
             }
             else
             {

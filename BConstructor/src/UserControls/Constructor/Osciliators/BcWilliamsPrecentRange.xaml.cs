@@ -16,20 +16,20 @@ namespace BConstructor.UserControls.Constructor.Osciliators
     {
         Action<WilliamsPrecentRange> _callback = null;
         WilliamsPrecentRange _temp = null;
-        WilliamsPrecentRange _callbackRsi = null;
+        WilliamsPrecentRange _callbackWilliamsPrecentRange = null;
         List<int> _tep;
 
         /// <summary>
         /// The argument only seeds the fields; a new WilliamsPrecentRange is built for the
         /// callback.
         /// </summary>
-        public BcWilliamsPrecentRange(WilliamsPrecentRange ichimoku, Action<WilliamsPrecentRange> callbackAction)
+        public BcWilliamsPrecentRange(WilliamsPrecentRange williamsPrecentRange, Action<WilliamsPrecentRange> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = williamsPrecentRange;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new WilliamsPrecentRange();
+            _callbackWilliamsPrecentRange = new WilliamsPrecentRange();
         }
 
 
@@ -76,13 +76,13 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             save = "" + timeFrame.GetTradeTimeInt() + ";";
             save += "" + bar + ";";
             save += "" + period;
-            _callbackRsi.TimeFrame = timeFrame;
+            _callbackWilliamsPrecentRange.TimeFrame = timeFrame;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = save;
+                _callbackWilliamsPrecentRange.UserName = UserName.Text;
+                _callbackWilliamsPrecentRange.SettingsParam = save;
                 // Only here does withSave gate the callback; the button passes the default true.
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                if (withSave) _callback?.Invoke(_callbackWilliamsPrecentRange);
             }
             else
             {

@@ -26,15 +26,15 @@ namespace BConstructor.UserControls.Constructor.Price
         CTSModel.Models.Indicators.Bars _temp = null;
         #endregion
 
-        CTSModel.Models.Indicators.Bars _callbackRsi = null;
+        CTSModel.Models.Indicators.Bars _callbackBars = null;
 
-        public BCBars(CTSModel.Models.Indicators.Bars ichimoku, System.Action<CTSModel.Models.Indicators.Bars> callbackAction)
+        public BCBars(CTSModel.Models.Indicators.Bars bars, System.Action<CTSModel.Models.Indicators.Bars> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = bars;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.Bars();
+            _callbackBars = new CTSModel.Models.Indicators.Bars();
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace BConstructor.UserControls.Constructor.Price
         }
 
         /// <summary>
-        /// withSave false fills _callbackRsi without invoking the callback.
+        /// withSave false fills _callbackBars without invoking the callback.
         /// </summary>
         private bool Save(bool withSave = true)
         {
@@ -89,14 +89,14 @@ namespace BConstructor.UserControls.Constructor.Price
 
             set += Price.SelectedIndex + ";";
             set += deviation;
-            _callbackRsi.TimeFrame = time;
+            _callbackBars.TimeFrame = time;
             // Without a name nothing is stored or returned and the window stays open.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = set;
+                _callbackBars.UserName = UserName.Text;
+                _callbackBars.SettingsParam = set;
                 if (withSave)
-                    _callback?.Invoke(_callbackRsi);
+                    _callback?.Invoke(_callbackBars);
             }
             else
             {

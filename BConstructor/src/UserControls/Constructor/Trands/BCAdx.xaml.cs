@@ -12,12 +12,12 @@ namespace BConstructor.UserControls.Constructor.Trands
     {
         private Action<Adx> _callback = null;
         private Adx _temp = null;
-        private Adx _callbackStohastic = null;
+        private Adx _callbackAdx = null;
         private List<int> _tep;
 
-        public BCAdx(Adx stohastic, Action<Adx> callbackAction)
+        public BCAdx(Adx adx, Action<Adx> callbackAction)
         {
-            _temp = stohastic;
+            _temp = adx;
             _callback = callbackAction;
             InitializeComponent();
 
@@ -25,7 +25,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             SetSettings();
 
             // Built after SetSettings; Save fills it from the controls.
-            _callbackStohastic = new Adx();
+            _callbackAdx = new Adx();
         }
 
         private void SetSettings()
@@ -75,7 +75,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             // The time frame is written to the original object as well as to the returned one.
             _temp.TimeFrame = per;
-            _callbackStohastic.TimeFrame = per;
+            _callbackAdx.TimeFrame = per;
             var param = "";
             GetSignalDierction();
 
@@ -88,11 +88,11 @@ namespace BConstructor.UserControls.Constructor.Trands
             if (!string.IsNullOrEmpty(UserName.Text))
             {
                 
-                _callbackStohastic.UserName = UserName.Text;
-                _callbackStohastic.SettingsParam = param;
+                _callbackAdx.UserName = UserName.Text;
+                _callbackAdx.SettingsParam = param;
 
                 if (_callback != null)
-                    _callback(_callbackStohastic);
+                    _callback(_callbackAdx);
             }
             else
             {

@@ -33,15 +33,15 @@ namespace BConstructor.UserControls.Constructor.Trands
         CTSModel.Models.Indicators.BollingerBands _temp = null;
         #endregion
 
-        CTSModel.Models.Indicators.BollingerBands _callbackMa = null;
+        CTSModel.Models.Indicators.BollingerBands _callbackBollingerBands = null;
 
-        public BCBollingerBands(CTSModel.Models.Indicators.BollingerBands ma, System.Action<CTSModel.Models.Indicators.BollingerBands> callbackAction)
+        public BCBollingerBands(CTSModel.Models.Indicators.BollingerBands bollingerBands, System.Action<CTSModel.Models.Indicators.BollingerBands> callbackAction)
         {
-            _temp = ma;
+            _temp = bollingerBands;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackMa = new CTSModel.Models.Indicators.BollingerBands();
+            _callbackBollingerBands = new CTSModel.Models.Indicators.BollingerBands();
         }
 
 
@@ -101,7 +101,7 @@ namespace BConstructor.UserControls.Constructor.Trands
                 return false;
             }
             TimeFrameType time = ParserHelper.GetTradeTime(iTimeIndex);
-            _callbackMa.TimeFrame = time;
+            _callbackBollingerBands.TimeFrame = time;
             string set = "";
             set = ParserHelper.GetTradeTimeInt(time) + ";";
             if (isNumeric1)
@@ -119,9 +119,9 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackMa.UserName = UserName.Text;
-                _callbackMa.SettingsParam = set;
-                _callback?.Invoke(_callbackMa);
+                _callbackBollingerBands.UserName = UserName.Text;
+                _callbackBollingerBands.SettingsParam = set;
+                _callback?.Invoke(_callbackBollingerBands);
             }
             else
             {

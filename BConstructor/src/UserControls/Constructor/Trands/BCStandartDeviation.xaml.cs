@@ -15,12 +15,12 @@ namespace BConstructor.UserControls.Constructor.Trands
     {
         private Action<StandartDeviation> _callback = null;
         private StandartDeviation _temp = null;
-        private StandartDeviation _callbackStohastic = null;
+        private StandartDeviation _callbackStandartDeviation = null;
         private List<int> _tep;
 
-        public BcStandartDeviation(StandartDeviation stohastic, Action<StandartDeviation> callbackAction)
+        public BcStandartDeviation(StandartDeviation standartDeviation, Action<StandartDeviation> callbackAction)
         {
-            _temp = stohastic;
+            _temp = standartDeviation;
             _callback = callbackAction;
             InitializeComponent();
 
@@ -28,7 +28,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             SetSettings();
 
             // Created after SetSettings, which does not touch it; Save fills it from the controls.
-            _callbackStohastic = new StandartDeviation();
+            _callbackStandartDeviation = new StandartDeviation();
         }
 
         private void SetSettings()
@@ -81,7 +81,7 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             _temp.TimeFrame = per;
-            _callbackStohastic.TimeFrame = per;
+            _callbackStandartDeviation.TimeFrame = per;
             var param = "";
             GetSignalDierction();
 
@@ -94,10 +94,10 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackStohastic.UserName = UserName.Text;
-                _callbackStohastic.SettingsParam = param;
+                _callbackStandartDeviation.UserName = UserName.Text;
+                _callbackStandartDeviation.SettingsParam = param;
                 if (_callback != null)
-                    _callback(_callbackStohastic);
+                    _callback(_callbackStandartDeviation);
             }
             else
             {

@@ -14,19 +14,19 @@ namespace BConstructor.UserControls.Constructor.Trands
     {
         private Action<Envelopes> _callback = null;
         private Envelopes _temp = null;
-        private Envelopes _callbackStohastic = null;
+        private Envelopes _callbackEnvelopes = null;
         private List<string> _tep;
 
-        public BcEnvelopes(Envelopes stohastic, Action<Envelopes> callbackAction)
+        public BcEnvelopes(Envelopes envelopes, Action<Envelopes> callbackAction)
         {
-            _temp = stohastic;
+            _temp = envelopes;
             _callback = callbackAction;
             InitializeComponent();
 
 
             SetSettings();
             // Built after SetSettings, which only fills controls from _temp.
-            _callbackStohastic = new Envelopes();
+            _callbackEnvelopes = new Envelopes();
 
         }
 
@@ -92,7 +92,7 @@ namespace BConstructor.UserControls.Constructor.Trands
             }
             var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             _temp.TimeFrame = per;
-            _callbackStohastic.TimeFrame = per;
+            _callbackEnvelopes.TimeFrame = per;
             var param = "";
           
             param = ParserHelper.GetTradeTimeInt(per) + ";";
@@ -109,10 +109,10 @@ namespace BConstructor.UserControls.Constructor.Trands
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackStohastic.UserName = UserName.Text;
-                _callbackStohastic.SettingsParam = param;
+                _callbackEnvelopes.UserName = UserName.Text;
+                _callbackEnvelopes.SettingsParam = param;
                 if (_callback != null)
-                    _callback(_callbackStohastic);
+                    _callback(_callbackEnvelopes);
             }
             else
             {

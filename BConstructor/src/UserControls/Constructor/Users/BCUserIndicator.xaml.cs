@@ -17,23 +17,23 @@ namespace BConstructor.UserControls.Constructor.Users
     public partial class BCUserIndicator
     {
         /// <summary>
-        /// The callback receives _callbackMa, a new object built from _temp, so the caller's
+        /// The callback receives _callbackUserIndicator, a new object built from _temp, so the caller's
         /// instance is not edited in place except for its ParamsDictionary.
         /// </summary>
         private Action<UserIndicator> _callback = null;
         private UserIndicator _temp = null;
-        private UserIndicator _callbackMa = null;
+        private UserIndicator _callbackUserIndicator = null;
         private List<string> _tep;
 
-        public BCUserIndicator(UserIndicator ma, Action<UserIndicator> callbackAction)
+        public BCUserIndicator(UserIndicator userIndicator, Action<UserIndicator> callbackAction)
         {
-            _temp = ma;
+            _temp = userIndicator;
             _callback = callbackAction;
             InitializeComponent();
 
             // Created before SetSettings because SetSettings writes lines, names and parameters
             // into it.
-            _callbackMa = new UserIndicator();
+            _callbackUserIndicator = new UserIndicator();
 
             
             SetSettings();
@@ -78,7 +78,7 @@ namespace BConstructor.UserControls.Constructor.Users
                                 });
                             }
 
-                            _callbackMa.Lines = observabl2;
+                            _callbackUserIndicator.Lines = observabl2;
 
                             
                         }
@@ -97,7 +97,7 @@ namespace BConstructor.UserControls.Constructor.Users
                                 });
                             }
 
-                            _callbackMa.Lines = observabl;
+                            _callbackUserIndicator.Lines = observabl;
                         }
                         // Position 0 holds the time frame, 1 the selected line and 2 the shift,
                         // matching the order written by Save.
@@ -112,11 +112,11 @@ namespace BConstructor.UserControls.Constructor.Users
 
                         name.Text = _temp.ScreenName;
 
-                        _callbackMa.UserName = _temp.UserName;
-                        _callbackMa.Name = _temp.Name;
+                        _callbackUserIndicator.UserName = _temp.UserName;
+                        _callbackUserIndicator.Name = _temp.Name;
 
-                        _callbackMa.LineCount = _temp.LineCount;
-                        _callbackMa.Path = _temp.Path;
+                        _callbackUserIndicator.LineCount = _temp.LineCount;
+                        _callbackUserIndicator.Path = _temp.Path;
 
                         if (_temp.ParamsDictionary.Count != 0)
                         {
@@ -136,7 +136,7 @@ namespace BConstructor.UserControls.Constructor.Users
                             }
                             _temp.ParamsDictionary = observableCollection;
 
-                            _callbackMa.ParamsDictionary = _temp.ParamsDictionary;
+                            _callbackUserIndicator.ParamsDictionary = _temp.ParamsDictionary;
 
                             // Always true here, since this block runs only when the dictionary was
                             // non-empty, unless every entry was filtered out.
@@ -163,33 +163,33 @@ namespace BConstructor.UserControls.Constructor.Users
             }
 
             var per = ParserHelper.GetTradeTime(periodParamId);
-            _callbackMa.TimeFrame = per;
+            _callbackUserIndicator.TimeFrame = per;
             var param = "";
            
-            _callbackMa.ScreenName = name.Text;
+            _callbackUserIndicator.ScreenName = name.Text;
 
             param = ParserHelper.GetTradeTimeInt(per) + ";";
             param += line.SelectedIndex + ";";
             if (parsePeriodK) param += shiftMaInt + ";";
 
-            if (_callbackMa.ParamsDictionary != null)
+            if (_callbackUserIndicator.ParamsDictionary != null)
             {
                 // The last value has no trailing separator, so an empty dictionary leaves the
                 // string ending in ";".
-                for (int i = 0; i < _callbackMa.ParamsDictionary.Count; i++)
+                for (int i = 0; i < _callbackUserIndicator.ParamsDictionary.Count; i++)
                 {
-                    if (i != _callbackMa.ParamsDictionary.Count - 1)
-                        param += _callbackMa.ParamsDictionary[i].Value + ";";
-                    else param += _callbackMa.ParamsDictionary[i].Value;
+                    if (i != _callbackUserIndicator.ParamsDictionary.Count - 1)
+                        param += _callbackUserIndicator.ParamsDictionary[i].Value + ";";
+                    else param += _callbackUserIndicator.ParamsDictionary[i].Value;
                 }
             }
 
-            _callbackMa.SelectedLine = line.SelectedIndex;
+            _callbackUserIndicator.SelectedLine = line.SelectedIndex;
 
-            _callbackMa.SettingsParam = param;
+            _callbackUserIndicator.SettingsParam = param;
 
             if (_callback != null)
-                _callback(_callbackMa);
+                _callback(_callbackUserIndicator);
             return true;
         }
 

@@ -14,16 +14,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<CTSModel.Models.Indicators.Fractals> _callback = null;
         private CTSModel.Models.Indicators.Fractals _temp = null;
 
-        private CTSModel.Models.Indicators.Fractals _callbackRsi = null;
+        private CTSModel.Models.Indicators.Fractals _callbackFractals = null;
         private List<int> _tep;
 
-        public BCFractals(CTSModel.Models.Indicators.Fractals ichimoku, Action<CTSModel.Models.Indicators.Fractals> callbackAction)
+        public BCFractals(CTSModel.Models.Indicators.Fractals fractals, Action<CTSModel.Models.Indicators.Fractals> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = fractals;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.Fractals();
+            _callbackFractals = new CTSModel.Models.Indicators.Fractals();
         }
 
         private void SetSettings(IndicatorValue set = null)
@@ -72,13 +72,13 @@ namespace BConstructor.UserControls.Constructor.Volumes
             setString = ParserHelper.GetTradeTimeInt(timeFrm) + ";";
             setString += signal + ";";
             setString += Line.SelectedIndex;
-            _callbackRsi.TimeFrame = timeFrm;
+            _callbackFractals.TimeFrame = timeFrm;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = setString;
+                _callbackFractals.UserName = UserName.Text;
+                _callbackFractals.SettingsParam = setString;
                 // Sends a new object, so the caller decides what to copy into its own model.
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                if (withSave) _callback?.Invoke(_callbackFractals);
             }
             else
             {

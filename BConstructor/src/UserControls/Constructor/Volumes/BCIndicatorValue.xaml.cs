@@ -14,16 +14,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<IndicatorValue> _callback = null;
         private IndicatorValue _temp = null;
 
-        private IndicatorValue _callbackRsi = null;
+        private IndicatorValue _callbackIndicatorValue = null;
         private List<double> _tep;
 
-        public BCIndicatorValue(IndicatorValue ichimoku, Action<IndicatorValue> callbackAction)
+        public BCIndicatorValue(IndicatorValue indicatorValue, Action<IndicatorValue> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = indicatorValue;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new IndicatorValue();
+            _callbackIndicatorValue = new IndicatorValue();
         }
 
         private void SetSettings(IndicatorValue set = null)
@@ -57,8 +57,8 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 double tempStr = double.Parse(val, CultureInfo.GetCultureInfo("en-Us"));
                 // Stored re-formatted in en-US, so the saved string always uses "." whatever the
                 // UI culture.
-                _callbackRsi.SettingsParam = tempStr.ToString(CultureInfo.GetCultureInfo("en-Us"));
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                _callbackIndicatorValue.SettingsParam = tempStr.ToString(CultureInfo.GetCultureInfo("en-Us"));
+                if (withSave) _callback?.Invoke(_callbackIndicatorValue);
                 // Close only on success. A parse error keeps the window open with the message
                 // shown.
                 Cancel();

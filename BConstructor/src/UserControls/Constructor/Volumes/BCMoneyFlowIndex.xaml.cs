@@ -14,16 +14,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<CTSModel.Models.Indicators.MoneyFlowIndex> _callback = null;
         private CTSModel.Models.Indicators.MoneyFlowIndex _temp = null;
 
-        private CTSModel.Models.Indicators.MoneyFlowIndex _callbackRsi = null;
+        private CTSModel.Models.Indicators.MoneyFlowIndex _callbackMoneyFlowIndex = null;
         private List<int> _tep;
 
-        public BcMoneyFlowIndex(CTSModel.Models.Indicators.MoneyFlowIndex ichimoku, Action<CTSModel.Models.Indicators.MoneyFlowIndex> callbackAction)
+        public BcMoneyFlowIndex(CTSModel.Models.Indicators.MoneyFlowIndex moneyFlowIndex, Action<CTSModel.Models.Indicators.MoneyFlowIndex> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = moneyFlowIndex;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.MoneyFlowIndex();
+            _callbackMoneyFlowIndex = new CTSModel.Models.Indicators.MoneyFlowIndex();
         }
 
         private void SetSettings()
@@ -72,14 +72,14 @@ namespace BConstructor.UserControls.Constructor.Volumes
             setString = ParserHelper.GetTradeTimeInt(timeFrm) + ";";
             setString += barBox + ";";
             setString += period;
-            _callbackRsi.TimeFrame = timeFrm;
+            _callbackMoneyFlowIndex.TimeFrame = timeFrm;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = setString;
+                _callbackMoneyFlowIndex.UserName = UserName.Text;
+                _callbackMoneyFlowIndex.SettingsParam = setString;
                 // The callback gets a fresh object, which carries only TimeFrame, UserName and
                 // SettingsParam.
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                if (withSave) _callback?.Invoke(_callbackMoneyFlowIndex);
             }
             else
             {

@@ -14,16 +14,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<CTSModel.Models.Indicators.OnBalanceVolume> _callback = null;
         private CTSModel.Models.Indicators.OnBalanceVolume _temp = null;
 
-        private CTSModel.Models.Indicators.OnBalanceVolume _callbackRsi = null;
+        private CTSModel.Models.Indicators.OnBalanceVolume _callbackOnBalanceVolume = null;
         private List<int> _tep;
 
-        public BcOnBalanceVolume(CTSModel.Models.Indicators.OnBalanceVolume ichimoku, Action<CTSModel.Models.Indicators.OnBalanceVolume> callbackAction)
+        public BcOnBalanceVolume(CTSModel.Models.Indicators.OnBalanceVolume onBalanceVolume, Action<CTSModel.Models.Indicators.OnBalanceVolume> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = onBalanceVolume;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.OnBalanceVolume();
+            _callbackOnBalanceVolume = new CTSModel.Models.Indicators.OnBalanceVolume();
         }
 
         private void SetSettings()
@@ -70,14 +70,14 @@ namespace BConstructor.UserControls.Constructor.Volumes
             setString += barBox + ";";
             // With no price selected this writes -1, which reloads as no selection.
             setString += Price.SelectedIndex;
-            _callbackRsi.TimeFrame = timeFrm;
+            _callbackOnBalanceVolume.TimeFrame = timeFrm;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = setString;
+                _callbackOnBalanceVolume.UserName = UserName.Text;
+                _callbackOnBalanceVolume.SettingsParam = setString;
                 // Hands over a new object, so the model passed to the constructor is left
                 // untouched.
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                if (withSave) _callback?.Invoke(_callbackOnBalanceVolume);
             }
             else
             {

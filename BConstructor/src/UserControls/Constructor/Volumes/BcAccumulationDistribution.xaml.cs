@@ -15,15 +15,15 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<AccumulationDistribution> _callback;
         private AccumulationDistribution _temp;
         private List<int> _tep;
-        private AccumulationDistribution _callbackRsi;
+        private AccumulationDistribution _callbackAccumulationDistribution;
 
-        public BcAccumulationDistribution(AccumulationDistribution ichimoku, Action<AccumulationDistribution> callbackAction)
+        public BcAccumulationDistribution(AccumulationDistribution accumulationDistribution, Action<AccumulationDistribution> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = accumulationDistribution;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new AccumulationDistribution();
+            _callbackAccumulationDistribution = new AccumulationDistribution();
         }
 
         private void SetSettings()
@@ -66,16 +66,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
             settingsParam = ParserHelper.GetTradeTimeInt(typePeriod) + ";";
             settingsParam = settingsParam + val;
 
-            _callbackRsi.TimeFrame = typePeriod;
+            _callbackAccumulationDistribution.TimeFrame = typePeriod;
 
             // An empty name skips the callback and keeps the window open.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = settingsParam;
+                _callbackAccumulationDistribution.UserName = UserName.Text;
+                _callbackAccumulationDistribution.SettingsParam = settingsParam;
 
                 if (withSave)
-                    _callback?.Invoke(_callbackRsi);
+                    _callback?.Invoke(_callbackAccumulationDistribution);
             }
             else
             {

@@ -14,16 +14,16 @@ namespace BConstructor.UserControls.Constructor.Volumes
         private Action<CTSModel.Models.Indicators.Volumes> _callback = null;
         private CTSModel.Models.Indicators.Volumes _temp = null;
 
-        private CTSModel.Models.Indicators.Volumes _callbackRsi = null;
+        private CTSModel.Models.Indicators.Volumes _callbackVolumes = null;
         private List<int> _tep;
 
-        public BcVolumes(CTSModel.Models.Indicators.Volumes ichimoku, Action<CTSModel.Models.Indicators.Volumes> callbackAction)
+        public BcVolumes(CTSModel.Models.Indicators.Volumes volumes, Action<CTSModel.Models.Indicators.Volumes> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = volumes;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.Volumes();
+            _callbackVolumes = new CTSModel.Models.Indicators.Volumes();
         }
 
         private void SetSettings()
@@ -70,14 +70,14 @@ namespace BConstructor.UserControls.Constructor.Volumes
             // The format is "<timeframe code>;<bars>", and SetSettings reads it back by position.
             setString = ParserHelper.GetTradeTimeInt(timeFrm) + ";";
             setString += barBox;
-            _callbackRsi.TimeFrame = timeFrm;
+            _callbackVolumes.TimeFrame = timeFrm;
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = setString;
+                _callbackVolumes.UserName = UserName.Text;
+                _callbackVolumes.SettingsParam = setString;
                 // The callback receives a fresh object, not the one passed in, so the original
                 // model is only changed if the caller copies from it.
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                if (withSave) _callback?.Invoke(_callbackVolumes);
             }
             else
             {

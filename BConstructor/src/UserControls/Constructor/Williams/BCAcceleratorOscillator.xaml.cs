@@ -13,16 +13,16 @@ namespace BConstructor.UserControls.Constructor.Williams
     {
         private Action<AcceleratorOscillator> _callback = null;
         private AcceleratorOscillator _temp = null;
-        private AcceleratorOscillator _callbackRsi = null;
+        private AcceleratorOscillator _callbackAcceleratorOscillator = null;
         private List<int> _tep;
 
-        public BCAcceleratorOscillator(AcceleratorOscillator ichimoku, Action<AcceleratorOscillator> callbackAction)
+        public BCAcceleratorOscillator(AcceleratorOscillator acceleratorOscillator, Action<AcceleratorOscillator> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = acceleratorOscillator;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new AcceleratorOscillator();
+            _callbackAcceleratorOscillator = new AcceleratorOscillator();
         }
 
         /// <summary>
@@ -73,14 +73,14 @@ namespace BConstructor.UserControls.Constructor.Williams
             settings = $"{ParserHelper.GetTradeTimeInt(period)};" +
                        $"{bar}";
 
-            _callbackRsi.TimeFrame = period;
+            _callbackAcceleratorOscillator.TimeFrame = period;
 
             // An empty name shows a message and skips the callback.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = settings;
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                _callbackAcceleratorOscillator.UserName = UserName.Text;
+                _callbackAcceleratorOscillator.SettingsParam = settings;
+                if (withSave) _callback?.Invoke(_callbackAcceleratorOscillator);
             }
             else
             {

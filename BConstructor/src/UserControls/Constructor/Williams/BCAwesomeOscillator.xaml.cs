@@ -13,16 +13,16 @@ namespace BConstructor.UserControls.Constructor.Williams
     {
         private Action<AwesomeOscillator> _callback = null;
         private AwesomeOscillator _temp = null;
-        private AwesomeOscillator _callbackRsi = null;
+        private AwesomeOscillator _callbackAwesomeOscillator = null;
         private List<int> _tep;
 
-        public BCAwesomeOscillator(AwesomeOscillator ichimoku, Action<AwesomeOscillator> callbackAction)
+        public BCAwesomeOscillator(AwesomeOscillator awesomeOscillator, Action<AwesomeOscillator> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = awesomeOscillator;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new AwesomeOscillator();
+            _callbackAwesomeOscillator = new AwesomeOscillator();
         }
 
         /// <summary>
@@ -73,14 +73,14 @@ namespace BConstructor.UserControls.Constructor.Williams
             settings = $"{ParserHelper.GetTradeTimeInt(period)};" +
                        $"{bar}";
 
-            _callbackRsi.TimeFrame = period;
+            _callbackAwesomeOscillator.TimeFrame = period;
 
             // An empty name shows a message and skips the callback.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = settings;
-                if (withSave) _callback?.Invoke(_callbackRsi);
+                _callbackAwesomeOscillator.UserName = UserName.Text;
+                _callbackAwesomeOscillator.SettingsParam = settings;
+                if (withSave) _callback?.Invoke(_callbackAwesomeOscillator);
             }
             else
             {

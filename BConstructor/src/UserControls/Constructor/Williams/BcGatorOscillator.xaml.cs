@@ -15,15 +15,15 @@ namespace BConstructor.UserControls.Constructor.Williams
         private Action<GatorOscillator> _callback;
         private GatorOscillator _temp;
         private List<int> _tep;
-        private GatorOscillator _callbackRsi;
+        private GatorOscillator _callbackGatorOscillator;
 
-        public BcGatorOscillator(GatorOscillator ichimoku, Action<GatorOscillator> callbackAction)
+        public BcGatorOscillator(GatorOscillator gatorOscillator, Action<GatorOscillator> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = gatorOscillator;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new GatorOscillator();
+            _callbackGatorOscillator = new GatorOscillator();
         }
 
         private void SetSettings()
@@ -111,15 +111,15 @@ namespace BConstructor.UserControls.Constructor.Williams
             settingsParam = settingsParam + Line.SelectedIndex + ";";
             settingsParam += valueP7;
 
-            _callbackRsi.TimeFrame = typePeriod;
+            _callbackGatorOscillator.TimeFrame = typePeriod;
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = settingsParam;
+                _callbackGatorOscillator.UserName = UserName.Text;
+                _callbackGatorOscillator.SettingsParam = settingsParam;
 
                 if (withSave)
-                    _callback?.Invoke(_callbackRsi);
+                    _callback?.Invoke(_callbackGatorOscillator);
             }
             else
             {

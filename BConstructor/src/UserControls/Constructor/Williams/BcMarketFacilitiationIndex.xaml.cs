@@ -15,15 +15,15 @@ namespace BConstructor.UserControls.Constructor.Williams
         private Action<MarketFacilitationIndex> _callback;
         private MarketFacilitationIndex _temp;
         private List<int> _tep;
-        private MarketFacilitationIndex _callbackRsi;
+        private MarketFacilitationIndex _callbackMarketFacilitationIndex;
 
-        public BcMarketFacilitiationIndex(MarketFacilitationIndex ichimoku, Action<MarketFacilitationIndex> callbackAction)
+        public BcMarketFacilitiationIndex(MarketFacilitationIndex marketFacilitationIndex, Action<MarketFacilitationIndex> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = marketFacilitationIndex;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new MarketFacilitationIndex();
+            _callbackMarketFacilitationIndex = new MarketFacilitationIndex();
         }
 
         private void SetSettings()
@@ -67,16 +67,16 @@ namespace BConstructor.UserControls.Constructor.Williams
             settingsParam = ParserHelper.GetTradeTimeInt(typePeriod) + ";";
             settingsParam = settingsParam + val;
 
-            _callbackRsi.TimeFrame = typePeriod;
+            _callbackMarketFacilitationIndex.TimeFrame = typePeriod;
 
             // An empty name blocks both the callback and the stored settings.
             if (!string.IsNullOrEmpty(UserName.Text))
             {
-                _callbackRsi.UserName = UserName.Text;
-                _callbackRsi.SettingsParam = settingsParam;
+                _callbackMarketFacilitationIndex.UserName = UserName.Text;
+                _callbackMarketFacilitationIndex.SettingsParam = settingsParam;
 
                 if (withSave)
-                    _callback?.Invoke(_callbackRsi);
+                    _callback?.Invoke(_callbackMarketFacilitationIndex);
             }
             else
             {

@@ -18,12 +18,12 @@ namespace BConstructor.UserControls.Indicators.Level
     {
         private readonly Action<Levels> _callback = null;
         private Levels _temp = null;
-        private Levels _callbackRsi = null;
+        private Levels _callbackLevels = null;
         private readonly bool is_cts = false;
         List<string> _tep;
         System.Collections.ObjectModel.ObservableCollection<Levels> SaveCollection = null;
 
-        public CLevels(Levels ichimoku, Action<Levels> callbackAction, bool is_cts = false)
+        public CLevels(Levels levels, Action<Levels> callbackAction, bool is_cts = false)
         {
             this.InitializeComponent();
 
@@ -36,14 +36,14 @@ namespace BConstructor.UserControls.Indicators.Level
             this.SaveItemsControls.ItemsSource = this.SaveCollection;
 
             this.is_cts = is_cts;
-            this._temp = ichimoku;
+            this._temp = levels;
             this._callback = callbackAction;
 
             // _temp must be set before this call, or SetSettings returns without filling anything.
             this.SetSettings();
-            // _callbackRsi is created after SetSettings and is the only object Save fills and
+            // _callbackLevels is created after SetSettings and is the only object Save fills and
             // returns.
-            _callbackRsi = new Levels();
+            _callbackLevels = new Levels();
         }
 
         private void SetSettings(Levels set = null)
@@ -134,7 +134,7 @@ namespace BConstructor.UserControls.Indicators.Level
         }
 
         /// <summary>
-        /// withSave false only fills _callbackRsi so a preset can be written to file; the caller is
+        /// withSave false only fills _callbackLevels so a preset can be written to file; the caller is
         /// not invoked and the window stays open.
         /// </summary>
         protected override bool Save(bool withSave = true)
@@ -165,11 +165,11 @@ namespace BConstructor.UserControls.Indicators.Level
             }
 
             IndicatorWorkMode workMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = workMode;
+            _callbackLevels.WorkMode = workMode;
 
-            // The empty-name check runs after work mode is already set on _callbackRsi; on return
+            // The empty-name check runs after work mode is already set on _callbackLevels; on return
             // nothing else changes, and SaveSetting writes no preset.
-            if (!string.IsNullOrEmpty(BlockNameBox.Text)) this._callbackRsi.ScreenName = BlockNameBox.Text;
+            if (!string.IsNullOrEmpty(BlockNameBox.Text)) this._callbackLevels.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -216,11 +216,11 @@ namespace BConstructor.UserControls.Indicators.Level
             m_SettingString += LevelNameBox.Text;
 
             //Save object
-            _callbackRsi.SettingsParam = m_SettingString;            
+            _callbackLevels.SettingsParam = m_SettingString;            
 
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackLevels);
                 // The window closes only after the callback has run with the filled object.
                 Cancel();
             }
@@ -258,12 +258,12 @@ namespace BConstructor.UserControls.Indicators.Level
                 return;
             }
 
-            // Save must succeed before writing so _callbackRsi holds the current form values under
+            // Save must succeed before writing so _callbackLevels holds the current form values under
             // the preset name.
             if (!this.Save(false))
                 return;
 
-            FileHelper.SaveIndicatorSettingITS(this._callbackRsi, this.NameBox.Text);
+            FileHelper.SaveIndicatorSettingITS(this._callbackLevels, this.NameBox.Text);
             // Reloading from file rebuilds the list so the new or overwritten preset appears.
             this.LoadSavedSettings();
         }

@@ -21,17 +21,17 @@ namespace BConstructor.UserControls.Indicators.Osciliators
     {
         private Action<Atr> _callback = null;
         private Atr _temp = null;
-        private Atr _callbackRsi = null;
+        private Atr _callbackAtr = null;
         private bool is_cts = false;
 
         private ObservableCollection<Atr> SaveCollection = null;
 
         /// <summary>
         /// Loads the saved presets before binding them to the combo box, then applies the incoming
-        /// indicator's settings; _callbackRsi is created last and reused, so every Save fills and
+        /// indicator's settings; _callbackAtr is created last and reused, so every Save fills and
         /// hands back this same instance.
         /// </summary>
-        public CATR(Atr ichimoku, Action<Atr> callbackAction, bool is_cts = false)
+        public CATR(Atr atr, Action<Atr> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             if (!is_cts)
@@ -42,10 +42,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
 
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = atr;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new Atr();
+            _callbackAtr = new Atr();
         }
 
         private List<double> _tep;
@@ -169,11 +169,11 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             var f = PeriodBox.SelectedIndex;
             TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(f);
             IndicatorWorkMode SelectWorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = SelectWorkMode;
-            _callbackRsi.TimeFrame = SelectedTimeFrame;
+            _callbackAtr.WorkMode = SelectWorkMode;
+            _callbackAtr.TimeFrame = SelectedTimeFrame;
             // An empty indicator name stops here, before SettingsParam is rebuilt.
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackAtr.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -199,10 +199,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             save = save + SignalLineBox.SelectedIndex + ";";
             save = save + cs + ";";
             save = save + sh;
-            _callbackRsi.SettingsParam = save;
+            _callbackAtr.SettingsParam = save;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackAtr);
                 Cancel();
             }
             return true;
@@ -239,9 +239,9 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             }
             else if (Save(false))
             {
-                // Save(false) refreshes _callbackRsi from the controls, and only a completed
+                // Save(false) refreshes _callbackAtr from the controls, and only a completed
                 // refresh is written under the preset name.
-                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(_callbackAtr, NameBox.Text);
                 // Reloading rebuilds the whole list, so the preset just saved appears in the combo
                 // box.
                 LoadSavedSettings();

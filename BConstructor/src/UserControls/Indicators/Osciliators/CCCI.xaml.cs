@@ -20,7 +20,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
     {
         private Action<Cci> _callback = null;
         private Cci _temp = null;
-        private Cci _callbackRsi = null;
+        private Cci _callbackCci = null;
         private bool is_cts = false;
 
         private ObservableCollection<Cci> SaveCollection = null;
@@ -29,7 +29,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
         /// Same setup order as the ATR dialog: presets are loaded and bound first, settings
         /// applied, then the reusable result object is created.
         /// </summary>
-        public CCCI(Cci ichimoku, Action<Cci> callbackAction, bool is_cts = false)
+        public CCCI(Cci cci, Action<Cci> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             if (!is_cts)
@@ -40,10 +40,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
 
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = cci;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new Cci();
+            _callbackCci = new Cci();
         }
 
         private List<int> _tep;
@@ -131,10 +131,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             var v = PeriodBox.SelectedIndex;
             TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(v);
             IndicatorWorkMode SelectWorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = SelectWorkMode;
-            _callbackRsi.TimeFrame = SelectedTimeFrame;
+            _callbackCci.WorkMode = SelectWorkMode;
+            _callbackCci.TimeFrame = SelectedTimeFrame;
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackCci.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -154,10 +154,10 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             save = save + IntersectionSecBox.SelectedIndex + ";";
             save = save + s + ";";
             save = save + Price.SelectedIndex;
-            _callbackRsi.SettingsParam = save;
+            _callbackCci.SettingsParam = save;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackCci);
                 Cancel();
             }
             return true;
@@ -196,7 +196,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             {
                 // Builds the string without invoking the callback or closing, then stores that
                 // result as the named preset.
-                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(_callbackCci, NameBox.Text);
                 LoadSavedSettings();
             }
         }

@@ -30,7 +30,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
 
         private ObservableCollection<Rsi> SaveCollection = null;
 
-        public Crsi(Rsi ichimoku, Action<Rsi> callbackAction, bool is_cts = false)
+        public Crsi(Rsi rsi, Action<Rsi> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             if (!is_cts) CTSPanel.Visibility = Visibility.Hidden;
@@ -40,7 +40,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
             SaveItemsControls.ItemsSource = SaveCollection;
 
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = rsi;
             _callback = callbackAction;
             SetSettings();
             _callbackRsi = new Rsi();

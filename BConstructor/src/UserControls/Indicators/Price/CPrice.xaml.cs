@@ -25,7 +25,7 @@ namespace BConstructor.UserControls.Indicators.Price
 
         private Action<PriceLevel> _callback = null;
         private PriceLevel _temp = null;
-        private PriceLevel _callbackRsi = null;
+        private PriceLevel _callbackPriceLevel = null;
 
         private ObservableCollection<PriceLevel> SaveCollection = null;
 
@@ -33,18 +33,18 @@ namespace BConstructor.UserControls.Indicators.Price
         /// _temp must be assigned before SetSettings runs, and the controls must exist before the
         /// preset list is bound and filled.
         /// </summary>
-        public CPrice(PriceLevel ichimoku, Action<PriceLevel> callbackAction)
+        public CPrice(PriceLevel priceLevel, Action<PriceLevel> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = priceLevel;
             SaveCollection = new ObservableCollection<PriceLevel>();
             _callback = callbackAction;
             InitializeComponent();
             SaveItemsControls.ItemsSource = SaveCollection;
             LoadSavedSettings();
             SetSettings();
-            // _callbackRsi is created after SetSettings, so every Save writes into this one
+            // _callbackPriceLevel is created after SetSettings, so every Save writes into this one
             // instance, including preset saves.
-            _callbackRsi = new PriceLevel();
+            _callbackPriceLevel = new PriceLevel();
         }
 
         private void SetSettings(PriceLevel set = null)
@@ -139,7 +139,7 @@ namespace BConstructor.UserControls.Indicators.Price
         /// mode, arm top, arm low, candles, extremum top, extremum low, intersection flag,
         /// intersection index, locating flag, level max, level min, graph period, cancel flag,
         /// transfer flag. The field positions must match the _tep indexes used there. With withSave
-        /// false, only _callbackRsi is filled and the window stays open.
+        /// false, only _callbackPriceLevel is filled and the window stays open.
         /// </summary>
         protected override bool Save(bool withSave = true)
         {
@@ -170,9 +170,9 @@ namespace BConstructor.UserControls.Indicators.Price
             var trPerType = ParserHelper.GetWorkMode(WorkModeBox1.SelectedIndex);
             var grPeriod = ParserHelper.GetTradeTimeInt(ParserHelper.GetTradeTime(GraphPeriodBox.SelectedIndex));
 
-            _callbackRsi.WorkMode = trPerType;
+            _callbackPriceLevel.WorkMode = trPerType;
 
-            _callbackRsi.TimeFrame = trPeriod;
+            _callbackPriceLevel.TimeFrame = trPeriod;
             def = ParserHelper.GetTradeTimeInt(trPeriod) + ";";
 
             def += shift + ";";
@@ -206,10 +206,10 @@ namespace BConstructor.UserControls.Indicators.Price
             else if (TransferBox.IsChecked == false) def += "0";
 
 
-            _callbackRsi.SettingsParam = def;
+            _callbackPriceLevel.SettingsParam = def;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackPriceLevel);
                 Cancel();
 
             }
@@ -267,7 +267,7 @@ namespace BConstructor.UserControls.Indicators.Price
             }
             else if (Save(false))
             {
-                FileHelper.SaveIndicatorSettingITS<PriceLevel>(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS<PriceLevel>(_callbackPriceLevel, NameBox.Text);
                 LoadSavedSettings();
             }
         }

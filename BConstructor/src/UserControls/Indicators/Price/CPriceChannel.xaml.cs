@@ -16,7 +16,7 @@ namespace BConstructor.UserControls.Indicators.Price
     {
         private Action<PriceChannel> _callback = null;
         private PriceChannel _temp = null;
-        private PriceChannel _callbackRsi = null;
+        private PriceChannel _callbackPriceChannel = null;
         private List<int> _tep;
         bool is_cts = false;
 
@@ -25,17 +25,17 @@ namespace BConstructor.UserControls.Indicators.Price
         /// <summary>
         /// is_cts is assigned before LoadSavedSettings, which reads it to skip the file presets.
         /// </summary>
-        public CPriceChannel(PriceChannel ichimoku, Action<PriceChannel> callbackAction, bool is_cts = false)
+        public CPriceChannel(PriceChannel priceChannel, Action<PriceChannel> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             SaveCollection = new ObservableCollection<PriceChannel>();
             this.is_cts = is_cts;
             LoadSavedSettings();
             SaveItemsControls.ItemsSource = SaveCollection;
-            _temp = ichimoku;
+            _temp = priceChannel;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new PriceChannel();
+            _callbackPriceChannel = new PriceChannel();
         }
 
         /// <summary>
@@ -195,10 +195,10 @@ namespace BConstructor.UserControls.Indicators.Price
 
                 ;
 
-            // An empty block name returns before SettingsParam is assigned, so _callbackRsi keeps
+            // An empty block name returns before SettingsParam is assigned, so _callbackPriceChannel keeps
             // whatever it held before.
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackPriceChannel.ScreenName = BlockNameBox.Text;
             else
             {
                 string indicatorName = (string) FindResource("indicator_name_cant_empty");
@@ -212,12 +212,12 @@ namespace BConstructor.UserControls.Indicators.Price
 
             settings += $"{signalBar};" + $"{timess}";
 
-            _callbackRsi.SettingsParam = settings;
-            // With withSave false, only _callbackRsi is filled: no callback runs and the window
+            _callbackPriceChannel.SettingsParam = settings;
+            // With withSave false, only _callbackPriceChannel is filled: no callback runs and the window
             // stays open.
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackPriceChannel);
                 Cancel();
             }
             return true;
@@ -253,7 +253,7 @@ namespace BConstructor.UserControls.Indicators.Price
             if (!Save(false))
                 return;
             if (!is_cts)
-                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(_callbackPriceChannel, NameBox.Text);
             LoadSavedSettings();
         }
 

@@ -23,7 +23,7 @@ namespace BConstructor.UserControls.Indicators.Price
         List<int> _tep;
         private Action<Profit> _callback = null;
         private Profit _temp = null;
-        private Profit _callbackRsi = null;
+        private Profit _callbackProfit = null;
 
         private bool is_cts = false;
 
@@ -33,17 +33,17 @@ namespace BConstructor.UserControls.Indicators.Price
         /// The presets are loaded into the collection before ItemsSource is set. _temp is assigned
         /// before SetSettings reads it.
         /// </summary>
-        public CProfit(Profit ichimoku, Action<Profit> callbackAction, bool is_cts = false)
+        public CProfit(Profit profit, Action<Profit> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             SaveCollection = new ObservableCollection<Profit>();
             LoadSavedSettings();
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = profit;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new Profit();
+            _callbackProfit = new Profit();
         }
 
         private void SetSettings(Profit set = null)
@@ -145,7 +145,7 @@ namespace BConstructor.UserControls.Indicators.Price
             int s3 = SignalType.SelectedIndex;
 
             // An empty block name aborts before SettingsParam is written, and no preset is saved.
-            if (!String.IsNullOrEmpty(BlockNameBox.Text)) _callbackRsi.ScreenName = BlockNameBox.Text;
+            if (!String.IsNullOrEmpty(BlockNameBox.Text)) _callbackProfit.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -168,10 +168,10 @@ namespace BConstructor.UserControls.Indicators.Price
 
             def += s3;
 
-            _callbackRsi.SettingsParam = def;
+            _callbackProfit.SettingsParam = def;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackProfit);
                 Cancel();
 
             }
@@ -207,7 +207,7 @@ namespace BConstructor.UserControls.Indicators.Price
             }
             else if (Save(false))
             {
-                FileHelper.SaveIndicatorSettingITS<Profit>(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS<Profit>(_callbackProfit, NameBox.Text);
                 LoadSavedSettings();
             }
         }

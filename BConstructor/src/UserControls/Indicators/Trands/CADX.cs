@@ -22,12 +22,12 @@ namespace BConstructor.UserControls.Indicators.Trands
     {
         private Action<Adx> _callback = null;
         private Adx _temp = null;
-        private Adx _callbackRsi = null;
+        private Adx _callbackAdx = null;
         private bool is_cts = false;
         /// <summary>
         ///     Конструктор окна Индикатора ADX
         /// </summary>
-        public CADX(Adx ichimoku, Action<Adx> callbackAction, bool is_cts = false)
+        public CADX(Adx adx, Action<Adx> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             if (!is_cts)
@@ -36,10 +36,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             LoadSavedSettings();
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = adx;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new Adx();
+            _callbackAdx = new Adx();
         }
         private List<double> _tep;
         /// <summary>
@@ -202,15 +202,15 @@ namespace BConstructor.UserControls.Indicators.Trands
             curtime = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             var _mode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
 
-            // _callbackRsi is the single object handed to the callback and to preset saving. Each
+            // _callbackAdx is the single object handed to the callback and to preset saving. Each
             // Save overwrites its fields in place.
-            _callbackRsi.WorkMode = _mode;
-            _callbackRsi.TimeFrame = curtime;
+            _callbackAdx.WorkMode = _mode;
+            _callbackAdx.TimeFrame = curtime;
 
             // A missing block name stops the save before SettingsParam is rebuilt, so the previous
-            // string stays in _callbackRsi.
+            // string stays in _callbackAdx.
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackAdx.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK,
@@ -267,14 +267,14 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             #endregion
 
-            _callbackRsi.SettingsParam = T;
+            _callbackAdx.SettingsParam = T;
 
 
-            // When withSave is false, only _callbackRsi is filled, for preset saving. The callback
+            // When withSave is false, only _callbackAdx is filled, for preset saving. The callback
             // is not invoked and the window stays open.
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackAdx);
                 Cancel();
             }
             return true;
@@ -326,7 +326,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             // on a bad number or an empty block name, nothing is written.
             if (!Save(false))
                 return;
-            FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+            FileHelper.SaveIndicatorSettingITS(_callbackAdx, NameBox.Text);
             // The list is reloaded from storage after every save, so presets that share a name
             // show as stored rather than as duplicates in memory.
             LoadSavedSettings();

@@ -22,12 +22,12 @@ namespace BConstructor.UserControls.Indicators.Trands
         private List<int> _tep;
         private Action<Genesis> _callback = null;
         private Genesis _temp = null;
-        private Genesis _callbackRsi = null;
+        private Genesis _callbackGenesis = null;
         private bool is_cts = false;
 
         private ObservableCollection<Genesis> SaveCollection = null;
 
-        public CGenesisMatrix( Genesis ichimoku, System.Action<Genesis> callbackAction, bool is_cts = false)
+        public CGenesisMatrix( Genesis genesis, System.Action<Genesis> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
 
@@ -40,10 +40,10 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = genesis;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new Genesis();
+            _callbackGenesis = new Genesis();
         }
 
         private void SetSettings(Genesis set = null)
@@ -123,11 +123,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
             var tfm = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
 
-            _callbackRsi.WorkMode = tfm;
-            _callbackRsi.TimeFrame = tf;
+            _callbackGenesis.WorkMode = tfm;
+            _callbackGenesis.TimeFrame = tf;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackGenesis.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -156,11 +156,11 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             val += TrendStartBox.SelectedIndex;
 
-            _callbackRsi.SettingsParam = val;
+            _callbackGenesis.SettingsParam = val;
 
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackGenesis);
                 Cancel();
             }
             return true;
@@ -198,7 +198,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             else if (Save(false))
             {
-                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(_callbackGenesis, NameBox.Text);
                 LoadSavedSettings();
             }
         }

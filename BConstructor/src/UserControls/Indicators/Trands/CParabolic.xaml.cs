@@ -18,7 +18,7 @@ namespace BConstructor.UserControls.Indicators.Trands
     {
         private Action<Parabolic> _callback = null;
         private Parabolic _temp = null;
-        private Parabolic _callbackRsi = null;
+        private Parabolic _callbackParabolic = null;
         private bool is_cts = false;
         private System.Collections.ObjectModel.ObservableCollection<Parabolic> SaveCollection = null;
         private List<double> _tep;
@@ -27,7 +27,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// Dialog for the parabolic stop-and-reverse. Here the parameters are parsed as
         /// invariant-culture doubles rather than integers.
         /// </summary>
-        public CParabolic(Parabolic ichimoku, Action<Parabolic> callbackAction, bool is_cts = false)
+        public CParabolic(Parabolic parabolic, Action<Parabolic> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
             if (!is_cts)
@@ -38,11 +38,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             LoadSavedSettings();
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = parabolic;
             _callback = callbackAction;
-            // SetSettings runs before _callbackRsi exists, so it must not touch _callbackRsi.
+            // SetSettings runs before _callbackParabolic exists, so it must not touch _callbackParabolic.
             SetSettings();
-            this._callbackRsi = new Parabolic();
+            this._callbackParabolic = new Parabolic();
         }
 
         /// <summary>
@@ -127,10 +127,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             int index = PeriodBox.SelectedIndex;
             TimeFrameType fTf = ParserHelper.GetTradeTime(index);
             IndicatorWorkMode workM = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = workM;
-            _callbackRsi.TimeFrame = fTf;
+            _callbackParabolic.WorkMode = workM;
+            _callbackParabolic.TimeFrame = fTf;
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackParabolic.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -157,10 +157,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             setting += JumpingBox.SelectedIndex + ";";
             setting += TrendFindBox.SelectedIndex + ";";
             setting += shift.ToString(CultureInfo.InvariantCulture);
-            _callbackRsi.SettingsParam = setting;
+            _callbackParabolic.SettingsParam = setting;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackParabolic);
                 Cancel();
             }
             return true;
@@ -202,7 +202,7 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             if (!Save(false))
                 return;
-            FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+            FileHelper.SaveIndicatorSettingITS(_callbackParabolic, NameBox.Text);
             LoadSavedSettings();
         }
 

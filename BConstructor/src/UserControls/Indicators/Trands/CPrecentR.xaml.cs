@@ -35,7 +35,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// The indicator, callback and CTS flag are stored before SetSettings runs, because
         /// SetSettings reads _temp; the work-mode panel is hidden unless is_cts is true.
         /// </summary>
-        public CPrecentR(PrecentR ichimoku,Action<PrecentR> callbackAction,bool is_cts = false)
+        public CPrecentR(PrecentR precentR,Action<PrecentR> callbackAction,bool is_cts = false)
         {
             this.InitializeComponent();
 
@@ -46,12 +46,12 @@ namespace BConstructor.UserControls.Indicators.Trands
             SaveItemsControls.ItemsSource = SaveCollection;
 
             this.is_cts = is_cts;
-            this._temp = ichimoku;
+            this._temp = precentR;
             this._callback = callbackAction;
             this.SetSettings();
             // Created after SetSettings, so a loaded preset never becomes the object handed back;
             // Save fills this fresh instance.
-            _callbackRsi = new PrecentR();
+            _callbackPrecentR = new PrecentR();
         }
         #region SET SETTINGS
 
@@ -129,7 +129,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         #endregion
 
         /// <summary>
-        /// withSave false only refreshes _callbackRsi.SettingsParam for preset saving; true also
+        /// withSave false only refreshes _callbackPrecentR.SettingsParam for preset saving; true also
         /// calls back and closes. An empty block name or a non-numeric field returns false before
         /// SettingsParam is written.
         /// </summary>
@@ -163,11 +163,11 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             var workMode = WorkModeBox.SelectedIndex.GetWorkMode();
 
-            this._callbackRsi.WorkMode = workMode;
-            this._callbackRsi.TimeFrame = periodIndexTime;
+            this._callbackPrecentR.WorkMode = workMode;
+            this._callbackPrecentR.TimeFrame = periodIndexTime;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackPrecentR.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -192,12 +192,12 @@ namespace BConstructor.UserControls.Indicators.Trands
             #endregion
 
 
-            this._callbackRsi.SettingsParam = tmpSetting;
+            this._callbackPrecentR.SettingsParam = tmpSetting;
 
             if (withSave)
             {
-                // The callback gets the same _callbackRsi instance that preset saving reuses.
-                this._callback?.Invoke(this._callbackRsi);
+                // The callback gets the same _callbackPrecentR instance that preset saving reuses.
+                this._callback?.Invoke(this._callbackPrecentR);
                 Cancel();
             }
             return true;
@@ -234,7 +234,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
         }
 
-        private PrecentR _callbackRsi = null;
+        private PrecentR _callbackPrecentR = null;
         private ObservableCollection<PrecentR> SaveCollection = null;
 
 
@@ -246,9 +246,9 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
             else if (Save(false))
             {
-                // Fills _callbackRsi from the form without closing; the preset is written only
+                // Fills _callbackPrecentR from the form without closing; the preset is written only
                 // when that succeeds.
-                FileHelper.SaveIndicatorSettingITS(this._callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(this._callbackPrecentR, NameBox.Text);
 
                 // Rereads all presets so the combo box shows the saved one.
                 LoadSavedSettings();

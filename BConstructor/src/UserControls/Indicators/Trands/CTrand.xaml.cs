@@ -34,7 +34,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// Fields are set before SetSettings, which reads _temp; a fresh Trend is created
         /// afterwards to receive Save's output.
         /// </summary>
-        public CTrand(Trend ichimoku,Action<Trend> callbackAction,bool is_cts = false)
+        public CTrand(Trend trend,Action<Trend> callbackAction,bool is_cts = false)
         {
             this.InitializeComponent();
             if (!is_cts) CTSPanel.Visibility = Visibility.Hidden;
@@ -43,10 +43,10 @@ namespace BConstructor.UserControls.Indicators.Trands
             SaveItemsControls.ItemsSource = SaveCollection;
 
             this.is_cts = is_cts;
-            this._temp = ichimoku;
+            this._temp = trend;
             this._callback = callbackAction;
             this.SetSettings();
-            _callbackRsi = new Trend();
+            _callbackTrend = new Trend();
         }
         #region SET SETTINGS
         private Action<Trend> _callback = null;
@@ -177,11 +177,11 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             var workMode = WorkModeBox.SelectedIndex.GetWorkMode();
 
-            this._callbackRsi.WorkMode = workMode;
-            this._callbackRsi.TimeFrame = periodIndexTime;
+            this._callbackTrend.WorkMode = workMode;
+            this._callbackTrend.TimeFrame = periodIndexTime;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackTrend.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -219,11 +219,11 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             #endregion
 
-            this._callbackRsi.SettingsParam = tmpSetting;
+            this._callbackTrend.SettingsParam = tmpSetting;
 
             if (withSave)
             {
-                this._callback?.Invoke(this._callbackRsi);
+                this._callback?.Invoke(this._callbackTrend);
                 Cancel();
             }
             return true;
@@ -260,7 +260,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
         }
 
-        private Trend _callbackRsi = null;
+        private Trend _callbackTrend = null;
         private ObservableCollection<Trend> SaveCollection = null;
 
 
@@ -274,7 +274,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             {
                 // Builds the settings without closing; the preset is written only when that
                 // succeeds.
-                FileHelper.SaveIndicatorSettingITS(this._callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(this._callbackTrend, NameBox.Text);
 
                 LoadSavedSettings();
             }

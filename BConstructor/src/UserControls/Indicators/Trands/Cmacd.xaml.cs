@@ -20,12 +20,12 @@ namespace BConstructor.UserControls.Indicators.Trands
         private List<int> _tep;
         private Action<MACD> _callback = null;
         private MACD _temp = null;
-        private MACD _callbackRsi = null;
+        private MACD _callbackMacd = null;
         private bool is_cts = false;
 
         private ObservableCollection<MACD> SaveCollection = null;
 
-        public Cmacd( MACD ichimoku, System.Action<MACD> callbackAction, bool is_cts = false)
+        public Cmacd( MACD macd, System.Action<MACD> callbackAction, bool is_cts = false)
         {
             InitializeComponent();
 
@@ -38,10 +38,10 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             SaveItemsControls.ItemsSource = SaveCollection;
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = macd;
             _callback = callbackAction;
             SetSettings();
-            _callbackRsi = new MACD();
+            _callbackMacd = new MACD();
         }
 
         private void SetSettings(MACD set = null)
@@ -136,11 +136,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
             var tfm = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
 
-            _callbackRsi.WorkMode = tfm;
-            _callbackRsi.TimeFrame = tf;
+            _callbackMacd.WorkMode = tfm;
+            _callbackMacd.TimeFrame = tf;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
-                _callbackRsi.ScreenName = BlockNameBox.Text;
+                _callbackMacd.ScreenName = BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -175,11 +175,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             val += TrandChangeBox.SelectedIndex + ";";
             val += shift;
           
-            _callbackRsi.SettingsParam = val;
+            _callbackMacd.SettingsParam = val;
 
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackMacd);
                 Cancel();
             }
             return true;
@@ -217,7 +217,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 MessageBox.Show("Введите имя настройки", "Ошибка");
             else if (Save(false))
             {
-                FileHelper.SaveIndicatorSettingITS(_callbackRsi, NameBox.Text);
+                FileHelper.SaveIndicatorSettingITS(_callbackMacd, NameBox.Text);
                 LoadSavedSettings();
             }
         }

@@ -24,16 +24,16 @@ namespace BConstructor.UserControls.Indicators.Volumes
         private Action<CTSModel.Models.Indicators.TimeBlock> _callback = null;
         private CTSModel.Models.Indicators.TimeBlock _temp = null;
         private List<int> _tep;
-        private CTSModel.Models.Indicators.TimeBlock _callbackRsi = null;
+        private CTSModel.Models.Indicators.TimeBlock _callbackTimeBlock = null;
 
-        public CTime(CTSModel.Models.Indicators.TimeBlock ichimoku,
+        public CTime(CTSModel.Models.Indicators.TimeBlock timeBlock,
                              Action<CTSModel.Models.Indicators.TimeBlock> callbackAction)
         {
-            _temp = ichimoku;
+            _temp = timeBlock;
             _callback = callbackAction;
             InitializeComponent();
             SetSettings();
-            _callbackRsi = new CTSModel.Models.Indicators.TimeBlock();
+            _callbackTimeBlock = new CTSModel.Models.Indicators.TimeBlock();
 		}
 
         private void SetSettings(CTSModel.Models.Indicators.TimeBlock set = null)
@@ -92,11 +92,11 @@ namespace BConstructor.UserControls.Indicators.Volumes
             int x = PeriodBox.SelectedIndex;
             TimeFrameType period = ParserHelper.GetTradeTime(x);
 
-            _callbackRsi.TimeFrame = period;
+            _callbackTimeBlock.TimeFrame = period;
             // An empty name returns before SettingsParam is set and before the callback, keeping
             // the window open.
             if (!string.IsNullOrEmpty(this.BlockNameBox.Text))
-                _callbackRsi.ScreenName = this.BlockNameBox.Text;
+                _callbackTimeBlock.ScreenName = this.BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -104,10 +104,10 @@ namespace BConstructor.UserControls.Indicators.Volumes
             }
             s = ParserHelper.GetTradeTimeInt(period) + ";";
             s += i;
-            _callbackRsi.SettingsParam = s;
+            _callbackTimeBlock.SettingsParam = s;
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackTimeBlock);
                 this.Cancel();
             }
             return true;

@@ -27,13 +27,13 @@ namespace BConstructor.UserControls.Indicators.Williams
         private Action<CTSModel.Models.Indicators.AcceleratorOscillator> _callback = null;
         private CTSModel.Models.Indicators.AcceleratorOscillator _temp = null;
         private List<int> _tep;
-        private CTSModel.Models.Indicators.AcceleratorOscillator _callbackRsi = null;
+        private CTSModel.Models.Indicators.AcceleratorOscillator _callbackAcceleratorOscillator = null;
 
 		private bool is_cts = false;
 
 		private ObservableCollection<CTSModel.Models.Indicators.AcceleratorOscillator> SaveCollection = null;
 
-        public CAO(CTSModel.Models.Indicators.AcceleratorOscillator ichimoku,
+        public CAO(CTSModel.Models.Indicators.AcceleratorOscillator acceleratorOscillator,
                              Action<CTSModel.Models.Indicators.AcceleratorOscillator> callbackAction,
                              bool is_cts = false)
         {
@@ -49,12 +49,12 @@ namespace BConstructor.UserControls.Indicators.Williams
 			this.SaveItemsControls.ItemsSource = SaveCollection;
 
             this.is_cts = is_cts;
-            _temp = ichimoku;
+            _temp = acceleratorOscillator;
             _callback = callbackAction;
             SetSettings();
             // Save writes into this object, so each Save reuses and overwrites the same instance
             // passed to the callback.
-            _callbackRsi = new CTSModel.Models.Indicators.AcceleratorOscillator();
+            _callbackAcceleratorOscillator = new CTSModel.Models.Indicators.AcceleratorOscillator();
 
 
         }
@@ -137,12 +137,12 @@ namespace BConstructor.UserControls.Indicators.Williams
             TimeFrameType period = ParserHelper.GetTradeTime(x);
 
             IndicatorWorkMode mode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = mode;
-            _callbackRsi.TimeFrame = period;
+            _callbackAcceleratorOscillator.WorkMode = mode;
+            _callbackAcceleratorOscillator.TimeFrame = period;
             // An empty screen name aborts the save, so neither the preset nor the callback sees
             // this edit.
             if (!string.IsNullOrEmpty(this.BlockNameBox.Text))
-                _callbackRsi.ScreenName = this.BlockNameBox.Text;
+                _callbackAcceleratorOscillator.ScreenName = this.BlockNameBox.Text;
             else
             {
                 MessageBox.Show("Имя индикатора не может быть пустым", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -167,12 +167,12 @@ namespace BConstructor.UserControls.Indicators.Williams
             s += LocatingnBox.SelectedIndex + ";";
             s += IntersectionBox.SelectedIndex + ";";
             s += TrandChangeBox.SelectedIndex;
-            _callbackRsi.SettingsParam = s;
-            // withSave false only fills _callbackRsi for preset storage, leaving the window open
+            _callbackAcceleratorOscillator.SettingsParam = s;
+            // withSave false only fills _callbackAcceleratorOscillator for preset storage, leaving the window open
             // and the callback untouched.
             if (withSave)
             {
-                _callback?.Invoke(_callbackRsi);
+                _callback?.Invoke(_callbackAcceleratorOscillator);
                 this.Cancel();
             }
             return true;
@@ -208,7 +208,7 @@ namespace BConstructor.UserControls.Indicators.Williams
 		    }
 			else if (Save(false))
 		    {
-				FileHelper.SaveIndicatorSettingITS<CTSModel.Models.Indicators.AcceleratorOscillator>(_callbackRsi, this.NameBox.Text);
+				FileHelper.SaveIndicatorSettingITS<CTSModel.Models.Indicators.AcceleratorOscillator>(_callbackAcceleratorOscillator, this.NameBox.Text);
 				LoadSavedSettings();
 		    }
 	    }
