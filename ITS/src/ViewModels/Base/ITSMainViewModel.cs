@@ -47,7 +47,7 @@ namespace ITS.ViewModels.Base
         public ICommand ExportMt4Command { get; set; }
         public ICommand CreateBlockCommand { get; set; }
         public ICommand InsertCodeBlockCommand { get; set; }
-        public ICommand CreateBlockGroup { get; set; }
+        public ICommand CreateBlockGroupCommand { get; set; }
         public ICommand RenameGroupCommand { get; set; }
         public ICommand AddGroupItemCommand { get; set; }
         public ICommand DeleteGroupCommand { get; set; }
@@ -55,7 +55,7 @@ namespace ITS.ViewModels.Base
         public ICommand OpenIndicatorCommand { get; set; }
         public ICommand RemoveIndicatorCommand { get; set; }
         public ICommand EditIndicatorCommand { get; set; }
-        public ICommand SetIndicatorName { get; set; }
+        public ICommand SetIndicatorNameCommand { get; set; }
         public ICommand RemoveCBlockCommand { get; set; }
         private bool _saveMenuEnabled;
         public bool SaveMenuEnabled
@@ -112,10 +112,8 @@ namespace ITS.ViewModels.Base
             }
         }
 
-        private ICommand _selectedFile;
-        private ICommand _selectedFolder;
-        private Folder _selectedFolder1;
-        private File _selectedFile1;
+        private Folder _selectedFolder;
+        private File _selectedFile;
         private bool _canInsert;
         private Folder _currentFolder;
 
@@ -200,20 +198,20 @@ namespace ITS.ViewModels.Base
 
         public File SelectedFile
         {
-            get { return _selectedFile1; }
+            get { return _selectedFile; }
             set
             {
-                _selectedFile1 = value;
+                _selectedFile = value;
                 RaisePropertyChanged("SelectedFile");
             }
         }
 
         public Folder SelectedFolder
         {
-            get { return _selectedFolder1; }
+            get { return _selectedFolder; }
             set
             {
-                _selectedFolder1 = value;
+                _selectedFolder = value;
                 RaisePropertyChanged("SelectedFolder");
                 // Any folder change drops the file selection, so code that restores both must
                 // assign the folder first.
@@ -264,7 +262,7 @@ namespace ITS.ViewModels.Base
         {
             // This handler keeps Language in step with later changes; the next statement sets it
             // once at startup.
-            App.LanguageChanged += (f, t) =>
+            App.LanguageChanged += (s, e) =>
             {
                 Language = LocalizationHelper.GetLanguageType().ToString();
             };
@@ -285,9 +283,9 @@ namespace ITS.ViewModels.Base
                         Name = file.Name;
                         CurrentPath = file.Path;
                         SetITS(tempCollection);
-                        // SelectedFile is set above because SetFile compares tree paths against
+                        // SelectedFile is set above because MarkSelectedFile compares tree paths against
                         // it.
-                        SetFile(NewSaveCollection);
+                        MarkSelectedFile(NewSaveCollection);
                     }
                 }
             }, null);
@@ -336,7 +334,7 @@ namespace ITS.ViewModels.Base
                 if (t is Folder folder)
                 {
                     SelectedFolder = folder;
-                    SetFolder(NewSaveCollection);
+                    MarkSelectedFolder(NewSaveCollection);
                 }
             }
                 , null);
@@ -356,7 +354,7 @@ namespace ITS.ViewModels.Base
                             Name = file.Name;
                             CurrentPath = file.Path;
                             SetITS(tempCollection);
-                            SetFile(NewSaveCollection);
+                            MarkSelectedFile(NewSaveCollection);
                         }
                     }
                 }
@@ -382,7 +380,7 @@ namespace ITS.ViewModels.Base
                 fb.ShowDialog();
             }, null);
 
-            SetIndicatorName = new DelegateCommand(t =>
+            SetIndicatorNameCommand = new DelegateCommand(t =>
             {
                 if (t is File file) Name = file.Name;
             },
@@ -415,7 +413,7 @@ namespace ITS.ViewModels.Base
                         }
                         else
                         {
-                            var blockw = new BlockConstructor(
+                            var constructor = new BlockConstructor(
                                 y =>
                                 {
                                     // The list is refreshed only when the constructor hands back a
@@ -424,7 +422,7 @@ namespace ITS.ViewModels.Base
                                         SetUserIndicator();
                                 }, BcHelper.GetBlockITS(block.ScreenName), false, false,
                                 indicator.ScreenName);
-                            blockw.ShowDialog();
+                            constructor.ShowDialog();
                         }
                     }
                 }
@@ -475,7 +473,7 @@ namespace ITS.ViewModels.Base
             {
                 if (t is BlockGroup group)
                 {
-                    var nw = new CBlockNewGroup(name =>
+                    var dialog = new CBlockNewGroup(name =>
                     {
                         if (!string.IsNullOrEmpty(name))
                         {
@@ -508,14 +506,14 @@ namespace ITS.ViewModels.Base
                             }
                         }
                     }, group.Name);
-                    nw.ShowDialog();
+                    dialog.ShowDialog();
                 }
             },
                 null);
 
-            CreateBlockGroup = new DelegateCommand(t =>
+            CreateBlockGroupCommand = new DelegateCommand(t =>
             {
-                var nw = new CBlockNewGroup(name =>
+                var dialog = new CBlockNewGroup(name =>
                 {
                     if (!string.IsNullOrEmpty(name))
                     {
@@ -542,7 +540,7 @@ namespace ITS.ViewModels.Base
                         }
                     }
                 }, "");
-                nw.ShowDialog();
+                dialog.ShowDialog();
             },
                     null);
 
@@ -715,7 +713,7 @@ namespace ITS.ViewModels.Base
                 null);
 
             SetUserIndicator();
-            GetSettings();
+            ReloadSaveCollection();
             OpenSettingsCommand = new DelegateCommand(t =>
             {
                 var settings = new ITSSettings();
@@ -727,8 +725,7 @@ namespace ITS.ViewModels.Base
             }, null);
             SaveAsMenuCommand = new DelegateCommand(t =>
             {
-                var isSet = SetSavedCollection();
-                if (isSet)
+                if (SetSavedCollection())
                 {
                     FileHelper.SaveITS(this.SavedCollection, SavedCollection.Name,
                         (y) =>
@@ -809,19 +806,19 @@ namespace ITS.ViewModels.Base
                             {
                                 // Finds the last entry with the same name; -1 means there is no
                                 // clash.
-                                int iF = -1;
+                                int sameNameIndex = -1;
                                 for (int i = 0; i < SelectedFolder.Files.Count; i++)
                                 {
                                     var file = SelectedFolder.Files[i];
                                     if (file.Name == CupCopyFile.Name)
                                     {
-                                        iF = i;
+                                        sameNameIndex = i;
                                     }
                                 }
                                 // On a name clash the user must confirm with OK. The existing
                                 // entry is then replaced at the same index, so the list order is
                                 // kept. Cancel skips the copy.
-                                if (iF >= 0)
+                                if (sameNameIndex >= 0)
                                 {
                                     string message = BConstructor.Helpers.SourceHelper.GetStringSource("add_file_name_error");
                                     string title = BConstructor.Helpers.SourceHelper.GetStringSource("warning");
@@ -838,7 +835,7 @@ namespace ITS.ViewModels.Base
                                                 ? Environment.CurrentDirectory + "\\Save\\indicators\\"
                                                 : SelectedFolder.Path + "\\";
                                             var copy = this.CopyFile(CupCopyFile, npath + CupCopyFile.Name + ".its");
-                                            SelectedFolder.Files[iF] = copy;
+                                            SelectedFolder.Files[sameNameIndex] = copy;
                                         }
                                     }
                                 }
@@ -880,16 +877,16 @@ namespace ITS.ViewModels.Base
                             }
                             else
                             {
-                                int iF = -1;
+                                int sameNameIndex = -1;
                                 for (int i = 0; i < NewSaveCollection.Files.Count; i++)
                                 {
                                     var file = NewSaveCollection.Files[i];
                                     if (file.Name == CupCopyFile.Name)
                                     {
-                                        iF = i;
+                                        sameNameIndex = i;
                                     }
                                 }
-                                if (iF >= 0)
+                                if (sameNameIndex >= 0)
                                 {
                                     string message = BConstructor.Helpers.SourceHelper.GetStringSource("add_file_name_error");
                                     string title = BConstructor.Helpers.SourceHelper.GetStringSource("warning");
@@ -906,7 +903,7 @@ namespace ITS.ViewModels.Base
                                                 ? Environment.CurrentDirectory + "\\Save\\indicators\\"
                                                 : NewSaveCollection.Path + "\\";
                                             var copy = this.CopyFile(CupCopyFile, npath + CupCopyFile.Name + ".its");
-                                            NewSaveCollection.Files[iF] = copy;
+                                            NewSaveCollection.Files[sameNameIndex] = copy;
                                         }
                                     }
                                 }
@@ -1012,9 +1009,9 @@ namespace ITS.ViewModels.Base
             {
                 if (t is File file)
                 {
-                    var IsDelete = FileHelper.DeleteSettingsITS(file.Path);
+                    var deleted = FileHelper.DeleteSettingsITS(file.Path);
 
-                    if (IsDelete)
+                    if (deleted)
                     {
                         if (SelectedFolder?.Files != null && SelectedFolder.Files.Contains(file))
                         {
@@ -1054,9 +1051,9 @@ namespace ITS.ViewModels.Base
             {
                 if (t is Folder folder)
                 {
-                    var IsDelete = FileHelper.DeleteSettingsFolderITS(folder.Path);
+                    var deleted = FileHelper.DeleteSettingsFolderITS(folder.Path);
 
-                    if (IsDelete)
+                    if (deleted)
                         DeleteFolder(NewSaveCollection, folder.Path);
                 }
             }, null);
@@ -1295,27 +1292,27 @@ namespace ITS.ViewModels.Base
         }
 
         /// <summary>
-        /// Removes the folder with the given Path from the tree below folde, searching depth first.
-        /// A null folde or null Folders does nothing.
+        /// Removes the folder with the given Path from the tree below folder, searching depth first.
+        /// A null folder or null Folders does nothing.
         /// </summary>
-        private void DeleteFolder(Folder folde, string path)
+        private void DeleteFolder(Folder folder, string path)
         {
-            if (folde != null)
+            if (folder != null)
             {
-                if (folde.Folders != null)
+                if (folder.Folders != null)
                 {
-                    foreach (var tr in folde.Folders)
+                    foreach (var child in folder.Folders)
                     {
-                        if (tr.Path == path)
+                        if (child.Path == path)
                         {
                             // The break after Remove is required, because continuing the foreach
                             // over the changed collection would throw InvalidOperationException.
                             // Only the first folder with a matching Path is removed at each level.
-                            folde.Folders.Remove(tr);
+                            folder.Folders.Remove(child);
                             break;
                         }
                         else
-                            DeleteFolder(tr, path);
+                            DeleteFolder(child, path);
                     }
                 }
             }
@@ -1354,33 +1351,33 @@ namespace ITS.ViewModels.Base
                 target.Folders[index] = copy;
         }
 
-        private void DeleteFile(Folder folde, string path)
+        private void DeleteFile(Folder folder, string path)
         {
-            if (folde != null)
+            if (folder != null)
             {
-                if (folde.Files != null)
+                if (folder.Files != null)
                 {
-                    foreach (var tr in folde.Files)
+                    foreach (var file in folder.Files)
                     {
-                        if (tr.Path == path)
+                        if (file.Path == path)
                         {
                             // As in DeleteFileCommand, removing the last file leaves Files as
                             // null. The break right after changing the collection ends the
                             // foreach, which would otherwise throw on the modified collection.
-                            if (folde.Files.Count == 1)
-                                folde.Files = null;
+                            if (folder.Files.Count == 1)
+                                folder.Files = null;
                             else
-                                folde.Files.Remove(tr);
+                                folder.Files.Remove(file);
 
                             break;
                         }
                     }
                 }
-                if (folde.Folders != null)
+                if (folder.Folders != null)
                 {
-                    foreach (var tr in folde.Folders)
+                    foreach (var child in folder.Folders)
                     {
-                        DeleteFile(tr, path);
+                        DeleteFile(child, path);
                     }
                 }
             }
@@ -1391,7 +1388,7 @@ namespace ITS.ViewModels.Base
         /// Path equals SelectedFolder.Path. The folder passed in is never marked itself.
         /// SelectedFolder must be non-null whenever a visited folder has children.
         /// </summary>
-        private void SetFolder(Folder folder)
+        private void MarkSelectedFolder(Folder folder)
         {
             if (folder != null)
             {
@@ -1400,7 +1397,7 @@ namespace ITS.ViewModels.Base
                     foreach (var f in folder.Folders)
                     {
                         f.IsSelected = false;
-                        SetFolder(f);
+                        MarkSelectedFolder(f);
                     }
 
                     foreach (var f in folder.Folders)
@@ -1420,7 +1417,7 @@ namespace ITS.ViewModels.Base
         /// whose Path equals SelectedFile.Path. SelectedFile must be non-null whenever a folder
         /// holding files is reached.
         /// </summary>
-        private void SetFile(Folder folder)
+        private void MarkSelectedFile(Folder folder)
         {
             if (folder != null)
             {
@@ -1445,7 +1442,7 @@ namespace ITS.ViewModels.Base
                 {
                     foreach (var f in folder.Folders)
                     {
-                        SetFile(f);
+                        MarkSelectedFile(f);
                     }
                 }
             }
@@ -1497,16 +1494,15 @@ namespace ITS.ViewModels.Base
         /// Replaces the list of saved indicators. A null result from storage keeps the current
         /// list.
         /// </summary>
-        private void GetSettings()
+        private void ReloadSaveCollection()
         {
             var collection = FileHelper.GetSettingsListITS();
             if (collection != null)
             {
                 SaveCollection.Clear();
-                foreach (var _collection in collection)
+                foreach (var saved in collection)
                 {
-                    var col = _collection;
-                    SaveCollection.Add(_collection);
+                    SaveCollection.Add(saved);
                 }
             }
         }
@@ -1540,10 +1536,10 @@ namespace ITS.ViewModels.Base
         }
 
         /// <summary>
-        /// Returns a new File with the same Name and IsSelected. Path becomes new_path unless that
+        /// Returns a new File with the same Name and IsSelected. Path becomes newPath unless that
         /// is null or empty. A null file gives null.
         /// </summary>
-        public File CopyFile(File file, string new_path = null)
+        public File CopyFile(File file, string newPath = null)
         {
             File nFile = null;
             if (file != null)
@@ -1552,7 +1548,7 @@ namespace ITS.ViewModels.Base
                 nFile.Name = file.Name;
                 nFile.IsSelected = file.IsSelected;
 
-                nFile.Path = (string.IsNullOrEmpty(new_path)) ? file.Path : new_path;
+                nFile.Path = (string.IsNullOrEmpty(newPath)) ? file.Path : newPath;
             }
 
             return nFile;
@@ -1587,7 +1583,7 @@ namespace ITS.ViewModels.Base
         /// </summary>
         private void Save()
         {
-            bool IsAddCorrect = false;
+            bool conditionAdded = false;
             if (string.IsNullOrEmpty(Name))
             {
                 string message = BConstructor.Helpers.SourceHelper.GetStringSource("enter_indicator_name");
@@ -1625,7 +1621,7 @@ namespace ITS.ViewModels.Base
                         collection.ConditionLimitBuy.EndTotalPower = EndBuyCollection.Power;
                         collection.ConditionLimitBuy.EndPowerEnabled = EndBuyCollection.PowerEnabled;
                         collection.ConditionLimitBuy.StartPowerEnabled = StartBuyCollection.PowerEnabled;
-                        IsAddCorrect = true;
+                        conditionAdded = true;
 
                     }
                 }
@@ -1660,7 +1656,7 @@ namespace ITS.ViewModels.Base
                         collection.ConditionLimitSell.EndTotalPower = EndSellCollection.Power;
                         collection.ConditionLimitSell.EndPowerEnabled = EndSellCollection.PowerEnabled;
                         collection.ConditionLimitSell.StartPowerEnabled = StartSellCollection.PowerEnabled;
-                        IsAddCorrect = true;
+                        conditionAdded = true;
                     }
                 }
                 else
@@ -1677,10 +1673,10 @@ namespace ITS.ViewModels.Base
                     
                 }
 
-                // IsAddCorrect is true only when at least one side had both lists filled and both
+                // conditionAdded is true only when at least one side had both lists filled and both
                 // SetFinaleLimitSum calls returned true. Otherwise nothing is written and no
                 // message is shown here.
-                if (IsAddCorrect)
+                if (conditionAdded)
                 {
                     Folder currentFolder = null;
                     File curFile = null;
@@ -1708,14 +1704,14 @@ namespace ITS.ViewModels.Base
                     else
                         path = Environment.CurrentDirectory + "\\Save\\indicators\\";
 
-                    var IsSaved = FileHelper.SaveITSIndicatorFile(this.Name, collection, path);
-                    var IsSaved1 = FileHelper.SaveITSIndicatorTesterFiles();
+                    var indicatorSaved = FileHelper.SaveITSIndicatorFile(this.Name, collection, path);
+                    var testerFilesSaved = FileHelper.SaveITSIndicatorTesterFiles();
                     // For folder path "C:\T\Save\indicators\A" and Name "rsi", this is
                     // "C:\T\Save\indicators\A\rsi.its". It is set even when the writes fail.
                     CurrentPath = path.TrimEnd('\\') + "\\" + this.Name + ".its";
                     // The tree and the script are updated only when both the indicator file and
                     // the tester files were written.
-                    if (IsSaved && IsSaved1)
+                    if (indicatorSaved && testerFilesSaved)
                     {
                         if (SelectedFolder != null)
                         {
@@ -1744,7 +1740,7 @@ namespace ITS.ViewModels.Base
                         // progress while the script is generated.
                         BcHelper.CreateMq4FileITS(() => { LoaderActive = true; }, () => { LoaderActive = false; });
 
-                        GetSettings();
+                        ReloadSaveCollection();
 
                         // SelectedFolder is restored before SelectedFile because the
                         // SelectedFolder setter sets SelectedFile to null.
@@ -1767,61 +1763,59 @@ namespace ITS.ViewModels.Base
         /// that returns true and UserIndicatorPopupUsage is on in the app settings, it shows an
         /// information message. A null side or null list is skipped.
         /// </summary>
-        private void CheckUserIndicatorUsage(SaveCollection b)
+        private void CheckUserIndicatorUsage(SaveCollection collection)
         {
-            bool bo = false;
-            var app = FileHelper.GetAppSettingsITS();
+            bool usesUserBlock = false;
 
-            if (b.ConditionLimitBuy != null)
+            if (collection.ConditionLimitBuy != null)
             {
-                if (b.ConditionLimitBuy.BlockLimitEnd != null)
+                if (collection.ConditionLimitBuy.BlockLimitEnd != null)
                 {
-                    foreach (var blockLimit in b.ConditionLimitBuy.BlockLimitEnd)
+                    foreach (var blockLimit in collection.ConditionLimitBuy.BlockLimitEnd)
                     {
                         // Each limit's StartBlock must be non-null.
-                        if (blockLimit.StartBlock.Indicator is UserIndicator) bo = true;
+                        if (blockLimit.StartBlock.Indicator is UserIndicator) usesUserBlock = true;
                     }
                 }
 
-                if (b.ConditionLimitBuy.BlockLimitStart != null)
+                if (collection.ConditionLimitBuy.BlockLimitStart != null)
                 {
-                    foreach (var blockLimit in b.ConditionLimitBuy.BlockLimitStart)
+                    foreach (var blockLimit in collection.ConditionLimitBuy.BlockLimitStart)
                     {
-                        if (blockLimit.StartBlock.Indicator is UserIndicator) bo = true;
+                        if (blockLimit.StartBlock.Indicator is UserIndicator) usesUserBlock = true;
                     }
                 }
             }
 
-            if (b.ConditionLimitSell != null)
+            if (collection.ConditionLimitSell != null)
             {
-                if (b.ConditionLimitSell.BlockLimitEnd != null)
+                if (collection.ConditionLimitSell.BlockLimitEnd != null)
                 {
-                    foreach (var blockLimit in b.ConditionLimitSell.BlockLimitEnd)
+                    foreach (var blockLimit in collection.ConditionLimitSell.BlockLimitEnd)
                     {
-                        if (blockLimit.StartBlock.Indicator is UserIndicator) bo = true;
+                        if (blockLimit.StartBlock.Indicator is UserIndicator) usesUserBlock = true;
                     }
                 }
 
-                if (b.ConditionLimitSell.BlockLimitStart != null)
+                if (collection.ConditionLimitSell.BlockLimitStart != null)
                 {
-                    foreach (var blockLimit in b.ConditionLimitSell.BlockLimitStart)
+                    foreach (var blockLimit in collection.ConditionLimitSell.BlockLimitStart)
                     {
-                        if (blockLimit.StartBlock.Indicator is UserIndicator) bo = true;
+                        if (blockLimit.StartBlock.Indicator is UserIndicator) usesUserBlock = true;
                     }
                 }
             }
 
-            if (bo)
+            if (usesUserBlock)
             {
-                bool b1 = BcHelper.DeleteATSFile();
-                if (b1)
+                if (BcHelper.DeleteATSFile())
                 {
-                    var app1 = FileHelper.GetAppSettingsITS();
-                    if (app1.UserIndicatorPopupUsage)
+                    var settings = FileHelper.GetAppSettingsITS();
+                    if (settings.UserIndicatorPopupUsage)
                     {
                         string message = BConstructor.Helpers.SourceHelper.GetStringSource("user_block_changes");
                         string title = BConstructor.Helpers.SourceHelper.GetStringSource("warning");
-                        MessageBoxResult result = MessageBox.Show(message, title, MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show(message, title, MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
             }
