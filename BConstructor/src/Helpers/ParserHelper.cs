@@ -113,21 +113,21 @@ namespace BConstructor.Helpers
                     }, block.Indicator.GetIndicator() as IndicatorValue);
                     break;
                 case BlockType.Cci:
-                    SetCCIettings(t =>
+                    SetCCISettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Cci, is_cts);
                     break;
                 case BlockType.PrecentR:
-                    SetPrecentRettings(t =>
+                    SetPrecentRSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as PrecentR, is_cts);
                     break;
                 case BlockType.Atr:
-                    SetAtrRettings(t =>
+                    SetAtrSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
@@ -141,56 +141,56 @@ namespace BConstructor.Helpers
                     }, block.Indicator.GetIndicator() as Levels, is_cts);
                     break;
                 case BlockType.Trand:
-                    SetTrandRettings(t =>
+                    SetTrandSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Trend, is_cts);
                     break;
                 case BlockType.AO:
-                    SetAORettings(t =>
+                    SetAOSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as AcceleratorOscillator, is_cts);
                     break;
                 case BlockType.MACD:
-                    SetMACDRettings(t =>
+                    SetMACDSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as MACD, is_cts);
                     break;
                 case BlockType.Profit:
-                    SetProfitRettings(t =>
+                    SetProfitSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Profit, is_cts);
                     break;
                 case BlockType.Parabolic:
-                    SetParabolicRettings(t =>
+                    SetParabolicSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Parabolic, is_cts);
                     break;
                 case BlockType.Genesis:
-                    SetGenesisRettings(t =>
+                    SetGenesisSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Genesis, is_cts);
                     break;
                 case BlockType.ADX:
-                    SetAdxRettings(t =>
+                    SetAdxSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
                     }, block.Indicator.GetIndicator() as Adx, is_cts);
                     break;
                 case BlockType.Candles:
-                    SetCandlesRettings(t =>
+                    SetCandlesSettings(t =>
                     {
                         block.Indicator = t;
                         callbackAction?.Invoke(block);
@@ -273,21 +273,21 @@ namespace BConstructor.Helpers
                     }, block.GetIndicator() as IndicatorValue);
                     break;
                 case BlockType.Cci:
-                    SetCCIettings(t =>
+                    SetCCISettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Cci, is_cts);
                     break;
                 case BlockType.PrecentR:
-                    SetPrecentRettings(t =>
+                    SetPrecentRSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as PrecentR, is_cts);
                     break;
                 case BlockType.Atr:
-                    SetAtrRettings(t =>
+                    SetAtrSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
@@ -301,56 +301,56 @@ namespace BConstructor.Helpers
                     }, block.GetIndicator() as Levels, is_cts);
                     break;
                 case BlockType.Trand:
-                    SetTrandRettings(t =>
+                    SetTrandSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Trend, is_cts);
                     break;
                 case BlockType.AO:
-                    SetAORettings(t =>
+                    SetAOSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as AcceleratorOscillator, is_cts);
                     break;
                 case BlockType.MACD:
-                    SetMACDRettings(t =>
+                    SetMACDSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as MACD, is_cts);
                     break;
                 case BlockType.Profit:
-                    SetProfitRettings(t =>
+                    SetProfitSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Profit, is_cts);
                     break;
                 case BlockType.Parabolic:
-                    SetParabolicRettings(t =>
+                    SetParabolicSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Parabolic, is_cts);
                     break;
                 case BlockType.Genesis:
-                    SetGenesisRettings(t =>
+                    SetGenesisSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Genesis, is_cts);
                     break;
                 case BlockType.ADX:
-                    SetAdxRettings(t =>
+                    SetAdxSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
                     }, block.GetIndicator() as Adx, is_cts);
                     break;
                 case BlockType.Candles:
-                    SetCandlesRettings(t =>
+                    SetCandlesSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
@@ -521,7 +521,7 @@ namespace BConstructor.Helpers
                     }, block.GetIndicator() as Adx);
                     break;
                 case BlockType.Envelopes:
-                    SetBCEnvelopesettings(t =>
+                    SetBCEnvelopesSettings(t =>
                     {
                         block = t;
                         callbackAction?.Invoke(block);
@@ -680,34 +680,34 @@ namespace BConstructor.Helpers
             return time;
         }
 
-        public static IndicatorWorkMode GetWorkMode(this int t)
+        public static IndicatorWorkMode GetWorkMode(this int index)
         {
             // Only position 1 selects OnBar; 0 and every other value, including
             // out-of-range ones, give OnTick.
-            var time = IndicatorWorkMode.OnTick;
-            if (t == 1) time = IndicatorWorkMode.OnBar;
+            var mode = IndicatorWorkMode.OnTick;
+            if (index == 1) mode = IndicatorWorkMode.OnBar;
 
-            return time;
+            return mode;
         }
 
-        public static int GetWorkModeInt(IndicatorWorkMode t)
+        public static int GetWorkModeInt(IndicatorWorkMode mode)
         {
             // Inverse of GetWorkMode: OnBar maps to 1 and every other mode maps to 0.
-            var time = 0;
-            if (t == IndicatorWorkMode.OnBar) time = 1;
+            var index = 0;
+            if (mode == IndicatorWorkMode.OnBar) index = 1;
 
-            return time;
+            return index;
         }
         /// <summary>
         /// Метод возвращает выбранное значение торговых дней
         /// </summary>
-        public static TradeDaysType GetDayOfWeekTime(int a)
+        public static TradeDaysType GetDayOfWeekTime(int index)
         {
             // Values that are not a declared TradeDaysType member fall back to All instead of
             // being cast into an undefined enum value.
             TradeDaysType day = TradeDaysType.All;
-            if (Enum.IsDefined(typeof(TradeDaysType), a))
-                day = (TradeDaysType)a;
+            if (Enum.IsDefined(typeof(TradeDaysType), index))
+                day = (TradeDaysType)index;
 
             return day;
         }
@@ -802,7 +802,7 @@ namespace BConstructor.Helpers
             c.ShowDialog();
         }
 
-        public static void SetCCIettings(Action<Cci> callbakAction, Cci temp = null, bool is_cts = false)
+        public static void SetCCISettings(Action<Cci> callbakAction, Cci temp = null, bool is_cts = false)
         {
             var ma = new Cci();
             if (temp != null)
@@ -817,7 +817,7 @@ namespace BConstructor.Helpers
             c.ShowDialog();
         }
 
-        public static void SetPrecentRettings(Action<PrecentR> callbakAction, PrecentR temp = null, bool is_cts = false)
+        public static void SetPrecentRSettings(Action<PrecentR> callbakAction, PrecentR temp = null, bool is_cts = false)
         {
             var ma = new PrecentR();
             if (temp != null)
@@ -831,7 +831,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetAtrRettings(Action<Atr> callbakAction, Atr temp = null, bool is_cts = false)
+        public static void SetAtrSettings(Action<Atr> callbakAction, Atr temp = null, bool is_cts = false)
         {
             var ma = new Atr();
             if (temp != null)
@@ -859,7 +859,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetTrandRettings(Action<Trend> callbakAction, Trend temp = null, bool is_cts = false)
+        public static void SetTrandSettings(Action<Trend> callbakAction, Trend temp = null, bool is_cts = false)
         {
             var ma = new Trend();
             if (temp != null)
@@ -873,7 +873,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetAORettings(Action<AcceleratorOscillator> callbakAction, AcceleratorOscillator temp = null, bool is_cts = false)
+        public static void SetAOSettings(Action<AcceleratorOscillator> callbakAction, AcceleratorOscillator temp = null, bool is_cts = false)
         {
             var ma = new AcceleratorOscillator();
             if (temp != null)
@@ -887,7 +887,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetMACDRettings(Action<MACD> callbakAction, MACD temp = null, bool is_cts = false)
+        public static void SetMACDSettings(Action<MACD> callbakAction, MACD temp = null, bool is_cts = false)
         {
             var ma = new MACD();
             if (temp != null)
@@ -901,7 +901,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetProfitRettings(Action<Profit> callbakAction, Profit temp = null, bool is_cts = false)
+        public static void SetProfitSettings(Action<Profit> callbakAction, Profit temp = null, bool is_cts = false)
         {
             var ma = new Profit();
             if (temp != null)
@@ -915,7 +915,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetParabolicRettings(Action<Parabolic> callbakAction, Parabolic temp = null, bool is_cts = false)
+        public static void SetParabolicSettings(Action<Parabolic> callbakAction, Parabolic temp = null, bool is_cts = false)
         {
             var ma = new Parabolic();
             if (temp != null)
@@ -929,7 +929,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetGenesisRettings(Action<Genesis> callbakAction, Genesis temp = null, bool is_cts = false)
+        public static void SetGenesisSettings(Action<Genesis> callbakAction, Genesis temp = null, bool is_cts = false)
         {
             var ma = new Genesis();
             if (temp != null)
@@ -943,7 +943,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetAdxRettings(Action<Adx> callbakAction, Adx temp = null, bool is_cts = false)
+        public static void SetAdxSettings(Action<Adx> callbakAction, Adx temp = null, bool is_cts = false)
         {
             var ma = new Adx();
             if (temp != null)
@@ -957,7 +957,7 @@ namespace BConstructor.Helpers
             }, is_cts);
             c.ShowDialog();
         }
-        public static void SetCandlesRettings(Action<Candles> callbakAction, Candles temp = null, bool is_cts = false)
+        public static void SetCandlesSettings(Action<Candles> callbakAction, Candles temp = null, bool is_cts = false)
         {
             var ma = new Candles();
             if (temp != null)
@@ -1194,7 +1194,7 @@ namespace BConstructor.Helpers
         /// </summary>
         /// <param name="callbakAction"></param>
         /// <param name="temp"></param>
-        public static void SetBCEnvelopesettings(Action<Envelopes> callbakAction, Envelopes temp = null)
+        public static void SetBCEnvelopesSettings(Action<Envelopes> callbakAction, Envelopes temp = null)
         {
             var stohastic = new Envelopes();
             if (temp != null)
@@ -1394,7 +1394,7 @@ namespace BConstructor.Helpers
 
         public static void SetBCMACDSettings(Action<MACD> callbakAction, MACD temp = null)
         {
-            // Constructor-mode MACD dialog. It is kept separate from SetMACDRettings, which uses
+            // Constructor-mode MACD dialog. It is kept separate from SetMACDSettings, which uses
             // Cmacd and the is_cts flag.
             var ma = new MACD();
             if (temp != null)

@@ -114,13 +114,13 @@ namespace BConstructor.Helpers
         /// </summary>
         private static void SetLineValue(SortedDictionary<int, IndicatorLine> lines, string key, string value)
         {
-            int us = key.LastIndexOf('_');
+            int underscore = key.LastIndexOf('_');
             int index;
             long number;
-            if (us <= 0 || !int.TryParse(key.Substring(us + 1), out index) || !long.TryParse(value, out number))
+            if (underscore <= 0 || !int.TryParse(key.Substring(underscore + 1), out index) || !long.TryParse(value, out number))
                 return;
 
-            string name = key.Substring(0, us);
+            string name = key.Substring(0, underscore);
             if (name != "color" && name != "style" && name != "weight")
                 return;
 

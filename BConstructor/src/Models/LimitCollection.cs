@@ -77,10 +77,10 @@ namespace BConstructor.Models
             bool done = false;
             if (PowerEnabled)
             {
-                var carList = Limits.Where<BlockLimit>(x => x.IsEnabled);
+                var enabledLimits = Limits.Where<BlockLimit>(x => x.IsEnabled);
                 int minPower = 0;
                 // Min throws on an empty sequence, so with no enabled limits minPower stays 0.
-                if (carList.Count() > 0) minPower = carList.Min(car => car.StartPower);
+                if (enabledLimits.Count() > 0) minPower = enabledLimits.Min(limit => limit.StartPower);
 
                 int limitsSum = Limits.Where(x => x.IsEnabled).Sum(x => x.StartPower);
                 // The sum is only checked when Power exceeds the smallest enabled score: with
@@ -112,8 +112,8 @@ namespace BConstructor.Models
             {
                 // This sum includes disabled limits, but the new value sums only enabled ones;
                 // scores 3 and 4 with Power 5 and both enabled set Power to 7.
-                int perm = Limits.Sum(x => x.StartPower);
-                if (perm > Power)
+                int allLimitsSum = Limits.Sum(x => x.StartPower);
+                if (allLimitsSum > Power)
                     Power = Limits.Where(t => t.IsEnabled).Sum(t => t.StartPower);
             }
             else

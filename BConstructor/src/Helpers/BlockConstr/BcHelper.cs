@@ -45,7 +45,6 @@ namespace BConstructor.Helpers.BlockConstr
         {
             // Any condition not handled by the switch, including None, yields an empty operator
             // string.
-            string con = "";
             switch (condition)
             {
                 case ConditionType.Equal:
@@ -61,7 +60,7 @@ namespace BConstructor.Helpers.BlockConstr
                 case ConditionType.NotEqual:
                     return "!=";
             }
-            return con;
+            return "";
         }
 
         /// <summary>
@@ -254,8 +253,8 @@ namespace BConstructor.Helpers.BlockConstr
                        // A cancel block that itself contains a cancel match returns CancelBlock rather
                        // than Indicator, so that level is not treated as a hit here. Only Indicator inside
                        // the cancel branch is mapped to CancelBlock.
-                       BlockUsageType NestType= GetBlockUsage(block.CancelBlock, name);
-                        if (NestType == BlockUsageType.Indicator)
+                       BlockUsageType cancelType= GetBlockUsage(block.CancelBlock, name);
+                        if (cancelType == BlockUsageType.Indicator)
                             return BlockUsageType.CancelBlock;
                     }
             }
@@ -349,10 +348,10 @@ namespace BConstructor.Helpers.BlockConstr
                     {
                         for (int i1 = 0; i1 < saveCollection.CloseBuy.Count; i1++)
                         {
-                            ObservableCollection<Block> openBuy = saveCollection.CloseBuy[i1];
-                            for (int i = 0; i < openBuy.Count; i++)
+                            ObservableCollection<Block> closeBuy = saveCollection.CloseBuy[i1];
+                            for (int i = 0; i < closeBuy.Count; i++)
                             {
-                                var blockUsageType = GetBlockUsage(openBuy[i], name);
+                                var blockUsageType = GetBlockUsage(closeBuy[i], name);
                                 if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     buy += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1 + 1).ToString() + " блок № " + (i + 1).ToString() + "\n";
@@ -374,11 +373,11 @@ namespace BConstructor.Helpers.BlockConstr
                     {
                         for (int i1 = 0; i1 < saveCollection.CloseSell.Count; i1++)
                         {
-                            ObservableCollection<Block> openSell = saveCollection.CloseSell[i1];
+                            ObservableCollection<Block> closeSell = saveCollection.CloseSell[i1];
                             
-                            for (int i = 0; i < openSell.Count; i++)
+                            for (int i = 0; i < closeSell.Count; i++)
                             {
-                                var blockUsageType = GetBlockUsage(openSell[i], name);
+                                var blockUsageType = GetBlockUsage(closeSell[i], name);
                                 if (blockUsageType == BlockUsageType.Indicator)
                                 {
                                     sell += "Советник " + CutPath(saveCollection.Patn) + " цепочка № " + (i1+1).ToString() + " блок № " + (i+1).ToString() + "\n";
@@ -1037,13 +1036,13 @@ namespace BConstructor.Helpers.BlockConstr
             // The CTS library text is written to lib.mq4 when the directory exists and the
             // generation did not fail.
             string functions = CreateConditionFunction();
-            string lll = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_strict}\n{functions}\n";
+            string library = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_libraryProperty}\n{functions}\n";
             string path = FileHelper.GetMtLibraresDirectory();
-            if (!string.IsNullOrEmpty(lll))
+            if (!string.IsNullOrEmpty(library))
             {
                 if (Directory.Exists(path))
                 {
-                    FileHelper.SaveSafety(path + "lib.mq4", lll);
+                    FileHelper.SaveSafety(path + "lib.mq4", library);
                 }
             }
         }
@@ -1052,7 +1051,7 @@ namespace BConstructor.Helpers.BlockConstr
         /// </summary>
         public static string GetMq4FileITS()
         {
-            return $"\n\n\n{_copyright}\n{_strict}\n{CreateConditionFunction(false)}\n";            
+            return $"\n\n\n{_copyright}\n{_libraryProperty}\n{CreateConditionFunction(false)}\n";            
         }
 
         /// <summary>
@@ -1087,7 +1086,7 @@ namespace BConstructor.Helpers.BlockConstr
         {
             callbackStart?.Invoke();
             string functions = CreateConditionFunction(false);
-            string lll = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_strict}\n{functions}\n";
+            string library = string.IsNullOrEmpty(functions) ? "" : $"\n\n\n{_copyright}\n{_libraryProperty}\n{functions}\n";
 
             // The library is regenerated three times here, and the ITS version is compared with
             // ats.mq4. The file is rewritten only when the text differs, which leaves its
@@ -1103,11 +1102,11 @@ namespace BConstructor.Helpers.BlockConstr
             {
                 string path = FileHelper.GetMtLibraresDirectoryITS();
 
-                if (!string.IsNullOrEmpty(lll))
+                if (!string.IsNullOrEmpty(library))
                 {
                     if (Directory.Exists(path))
                     {
-                        FileHelper.SaveSafety(path + "ats.mq4", lll);
+                        FileHelper.SaveSafety(path + "ats.mq4", library);
                     }
                 }
                                                     
@@ -1120,10 +1119,10 @@ namespace BConstructor.Helpers.BlockConstr
         /// </summary>
         public static void DeleteUserIndicator(string name)
         {
-            string path_BKP = Environment.CurrentDirectory + @"\Save\blocks\user\";
-            if (Directory.Exists(path_BKP))
+            string path_user = Environment.CurrentDirectory + @"\Save\blocks\user\";
+            if (Directory.Exists(path_user))
             {
-                if (File.Exists(path_BKP + name + ".ind")) FileHelper.DeleteSafety(path_BKP + name + ".ind");
+                if (File.Exists(path_user + name + ".ind")) FileHelper.DeleteSafety(path_user + name + ".ind");
             }
         }
         /// <summary>
@@ -1179,7 +1178,7 @@ namespace BConstructor.Helpers.BlockConstr
                                 return 0;
                         });
                         // Distinct after sorting means duplicate numbers do not hide a gap.
-                        var sortedList = s.Select(x => x).OrderBy(x => x).Distinct(); ;
+                        var sortedList = s.OrderBy(x => x).Distinct(); ;
                         // Position i is compared with the i-th smallest number. The first mismatch
                         // is the smallest missing number. A 0 from an unnamed block shifts every
                         // position, so min becomes 1.
@@ -1241,7 +1240,7 @@ namespace BConstructor.Helpers.BlockConstr
                     });
                     // Unlike GetNextNameToSave, duplicates are kept here. Two files numbered 2
                     // next to 1 give the sorted list 1, 2, 2, so no gap is found and max is used.
-                    var sortedList = s.Select(x => x).OrderBy(x => x); ;
+                    var sortedList = s.OrderBy(x => x); ;
                     for (int i = 1; i <= sortedList.Count(); i++)
                     {
                         if (i != (sortedList.ElementAt(i - 1))) { min = i; break; }
@@ -1318,14 +1317,14 @@ namespace BConstructor.Helpers.BlockConstr
         /// The library header declares the file as a library, so the generated blockN functions are
         /// compiled for callers to import.
         /// </summary>
-        private static string _strict = "#property library\n\n\n\n";
+        private static string _libraryProperty = "#property library\n\n\n\n";
 
         #region Indicators
 
         /// <summary>
         /// метод возвращает функцию индикатора по переданному типу
         /// </summary>
-        private static string GetIndicator(Indicator indicator, bool is_cts = false)
+        private static string GetIndicatorCall(Indicator indicator, bool is_cts = false)
         {
             string function = "";
             // A type with no case, or an indicator whose settings fail to parse, produces an empty
@@ -1408,7 +1407,7 @@ namespace BConstructor.Helpers.BlockConstr
             return function;
         }
         /// <summary>
-        /// RSI ++
+        /// RSI
         /// </summary>
         private static string RSISettings(Rsi rsi, bool is_cts = false)
         {
@@ -1434,18 +1433,18 @@ namespace BConstructor.Helpers.BlockConstr
             return function;
         }
 
-        /// <summary>+++
+        /// <summary>
         /// IndicatorValue
         /// </summary>
-        private static string IndicatorValueSettings(IndicatorValue rsi)
+        private static string IndicatorValueSettings(IndicatorValue indicatorValue)
         {
             string function = "";
             try
             {
                 // Fixed en-US culture keeps the decimal point in the generated code whatever the
                 // user's locale. For example "1.5" stays 1.5, not "1,5".
-                double set = Convert.ToDouble(rsi.SettingsParam, CultureInfo.GetCultureInfo("en-Us"));
-                function = string.Format("{0}",set.ToString(CultureInfo.GetCultureInfo("en-Us")));
+                double value = Convert.ToDouble(indicatorValue.SettingsParam, CultureInfo.GetCultureInfo("en-Us"));
+                function = value.ToString(CultureInfo.GetCultureInfo("en-Us"));
             }
             catch (Exception)
             {
@@ -1453,15 +1452,15 @@ namespace BConstructor.Helpers.BlockConstr
             return function;
         }
 
-        /// <summary>+++
+        /// <summary>
         /// Bars
         /// </summary>
-        private static string BarsSettings(Bars rsi, bool is_cts = false)
+        private static string BarsSettings(Bars bars, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<int> set = Regex.Split(rsi.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(bars.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 //close 0
                 if(set[1]==0)
                 {
@@ -1508,7 +1507,7 @@ namespace BConstructor.Helpers.BlockConstr
             }
             return function;
         }
-        /// <summary>+++
+        /// <summary>
         /// Point
         /// </summary>
         private static string PointSettings()
@@ -1516,14 +1515,14 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                function = string.Format("Point()");
+                function = "Point()";
             }
             catch (Exception)
             {
             }
             return function;
         }
-        /// <summary>+++
+        /// <summary>
         /// EmptyValue
         /// </summary>
         private static string EmptyValueSettings()
@@ -1531,7 +1530,7 @@ namespace BConstructor.Helpers.BlockConstr
             string function = "";
             try
             {
-                function = string.Format("EMPTY_VALUE");
+                function = "EMPTY_VALUE";
             }
             catch (Exception)
             {
@@ -1563,7 +1562,7 @@ namespace BConstructor.Helpers.BlockConstr
             }
             return function;
         }
-        /// <summary>++
+        /// <summary>
         /// ADX
         /// </summary>
         private static string ADXSettings(Adx adx, bool is_cts = false)
@@ -1589,9 +1588,9 @@ namespace BConstructor.Helpers.BlockConstr
         }
 
         /// <summary>
-        /// IUSTOM
+        /// iCustom
         /// </summary>
-        private static string iCustomSettings(UserIndicator stohastic,bool is_cts = false)
+        private static string iCustomSettings(UserIndicator userIndicator,bool is_cts = false)
         {
             string function = "";
             try
@@ -1599,32 +1598,32 @@ namespace BConstructor.Helpers.BlockConstr
                 // A user indicator with its own code is used as it is. Without code, an iCustom
                 // call is built from the indicator path, the parameters, the selected line and the
                 // shift.
-                if (string.IsNullOrEmpty(stohastic.Code))
+                if (string.IsNullOrEmpty(userIndicator.Code))
                 {
                     string paramers = "";
                     bool iscombine = false;
                     List<string> set = null;
                     try
                     {
-                        set = stohastic.SettingsParam.Split(';').ToList();
+                        set = userIndicator.SettingsParam.Split(';').ToList();
                         iscombine = true;
-                        paramers = set[0] + ",\"" + stohastic.Path + stohastic.UserName + "\",";
+                        paramers = set[0] + ",\"" + userIndicator.Path + userIndicator.UserName + "\",";
                     }
                     catch (FormatException)
                     {
-                        paramers = "0,\"" + stohastic.Path + stohastic.UserName + "\",";
+                        paramers = "0,\"" + userIndicator.Path + userIndicator.UserName + "\",";
                         Console.WriteLine("ERROR");
                     }
 
-                    if (stohastic.ParamsDictionary != null)
+                    if (userIndicator.ParamsDictionary != null)
                     {
-                        for (int i = 0; i < stohastic.ParamsDictionary.Count; i++)
+                        for (int i = 0; i < userIndicator.ParamsDictionary.Count; i++)
                         {
-                            if (stohastic.ParamsDictionary[i].Key != null)
+                            if (userIndicator.ParamsDictionary[i].Key != null)
                             {
-                                if (stohastic.ParamsDictionary[i].Value != null)
+                                if (userIndicator.ParamsDictionary[i].Value != null)
                                 {
-                                    TplDataType item = stohastic.ParamsDictionary[i];
+                                    TplDataType item = userIndicator.ParamsDictionary[i];
 
                                     // String parameters are quoted and all others are inserted as
                                     // raw text.
@@ -1637,14 +1636,14 @@ namespace BConstructor.Helpers.BlockConstr
                         }
                     }
 
-                    paramers += stohastic.SelectedLine + ",";
+                    paramers += userIndicator.SelectedLine + ",";
 
                     if (!is_cts)
                     {
                         if (iscombine)
                             paramers += string.Format("iBarShift(NULL,{0}, Time[ITS], false)+{1}", set[0], set[2]);
                         else
-                            paramers += string.Format("iBarShift(NULL,0, Time[ITS], false)+1");
+                            paramers += "iBarShift(NULL,0, Time[ITS], false)+1";
                     }
                     else
                     {
@@ -1658,7 +1657,7 @@ namespace BConstructor.Helpers.BlockConstr
                 }
                 else
                 {
-                    function = stohastic.Code;
+                    function = userIndicator.Code;
                 }
             }
             catch (Exception)
@@ -1694,12 +1693,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// Fractals
         /// </summary>
-        private static string FractalsSettings(Fractals ma, bool is_cts = false)
+        private static string FractalsSettings(Fractals fractals, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<int> set = Regex.Split(ma.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(fractals.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iFractals(Symbol(),{0},{1},iBarShift(NULL,{0}, Time[ITS], false)+{2})",
                    set[0], set[2]+1, set[1]);
@@ -1717,14 +1716,14 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// Bollinger bands
         /// </summary>
-        private static string BollingerBandsSettings(BollingerBands ma, bool is_cts = false)
+        private static string BollingerBandsSettings(BollingerBands bands, bool is_cts = false)
         {
             string function = "";
             try
             {
                 //*CODE 13;4;2;10;0;0;0
                 //*WINAPI 0;14;2;10;0;0;0
-                List<int> set = Regex.Split(ma.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
+                List<int> set = Regex.Split(bands.SettingsParam, @"[^\d-]+").Select(t => Convert.ToInt32(t)).ToList();
                 if (!is_cts)
                     function = string.Format("iBands(Symbol(),{0},{1},{2},{3},{4},{5},iBarShift(NULL,{0}, Time[ITS], false)+ {6})",
                      set[0], set[1], set[4], set[3], set[5], set[6], set[2]);
@@ -1748,19 +1747,19 @@ namespace BConstructor.Helpers.BlockConstr
             try
             {
                 // *CODE 14;0; 14;40;0;0;0;1
-                List<string> set = ((Indicator)envelopes).SettingsParam.Split(';').ToList();
-                List<double> resul_set = new List<double>();
+                List<string> set = envelopes.SettingsParam.Split(';').ToList();
+                List<double> values = new List<double>();
                 foreach (string s in set)
                 {
-                    resul_set.Add(Convert.ToDouble(s, CultureInfo.GetCultureInfo("en-Us")));
+                    values.Add(Convert.ToDouble(s, CultureInfo.GetCultureInfo("en-Us")));
                 }
 
                 if (!is_cts)
                     function = string.Format("iEnvelopes(Symbol(),{0},{1},{2},{3},{4},{5},{6},iBarShift(NULL,{0}, Time[ITS], false)+ {7})",
-                     resul_set[0], resul_set[2], resul_set[7], resul_set[5], resul_set[3], resul_set[6].ToString(CultureInfo.GetCultureInfo("en-Us")), resul_set[4] + 1, resul_set[1]);
+                     values[0], values[2], values[7], values[5], values[3], values[6].ToString(CultureInfo.GetCultureInfo("en-Us")), values[4] + 1, values[1]);
                 else
                  function = string.Format("iEnvelopes(Symbol(),{0},{1},{2},{3},{4},{5},{6},{7})",
-                   resul_set[0], resul_set[2], resul_set[7], resul_set[5], resul_set[3], resul_set[6].ToString(CultureInfo.GetCultureInfo("en-Us")), resul_set[4] + 1, resul_set[1]);
+                   values[0], values[2], values[7], values[5], values[3], values[6].ToString(CultureInfo.GetCultureInfo("en-Us")), values[4] + 1, values[1]);
             }
             catch (Exception)
             {
@@ -1772,14 +1771,14 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// AccumulationDistribution
         /// </summary>
-        private static string ADSettings(AccumulationDistribution envelopes, bool is_cts = false)
+        private static string ADSettings(AccumulationDistribution indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
                 // These indicators take the split pieces as strings and insert them unchanged,
                 // with no integer check.
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
 
                 if (!is_cts)
                     function = string.Format("iAD(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
@@ -1798,12 +1797,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// Volumes
         /// </summary>
-        private static string VolumesSettings(Volumes envelopes, bool is_cts = false)
+        private static string VolumesSettings(Volumes indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iVolume(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1]);
@@ -1821,12 +1820,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// MarketFacilitationIndex
         /// </summary>
-        private static string MarketFacilitiationIndexSettings(MarketFacilitationIndex envelopes, bool is_cts = false)
+        private static string MarketFacilitiationIndexSettings(MarketFacilitationIndex indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iBWMFI(Symbol(),{0},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1]);
@@ -1844,12 +1843,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// OnBalanceVolume
         /// </summary>
-        private static string OnBalanceVolumeSettings(OnBalanceVolume envelopes, bool is_cts = false)
+        private static string OnBalanceVolumeSettings(OnBalanceVolume indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iOBV(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1868,12 +1867,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// MoneyFlowIndex
         /// </summary>
-        private static string MoneyFlowIndexSettings(MoneyFlowIndex envelopes, bool is_cts = false)
+        private static string MoneyFlowIndexSettings(MoneyFlowIndex indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iMFI(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1891,12 +1890,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// DeMarker
         /// </summary>
-        private static string DeMarkerSettings(DeMarker envelopes, bool is_cts = false)
+        private static string DeMarkerSettings(DeMarker indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iDeMarker(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1914,12 +1913,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// WilliamsPrecentRange
         /// </summary>
-        private static string WilliamsPrecentRangeSettings(WilliamsPrecentRange envelopes, bool is_cts = false)
+        private static string WilliamsPrecentRangeSettings(WilliamsPrecentRange indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iWPR(Symbol(),{0},{2},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[1], set[2]);
@@ -1937,12 +1936,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// RelativeVigorIndex
         /// </summary>
-        private static string RelativeVigorIndexSettings(RelativeVigorIndex envelopes, bool is_cts = false)
+        private static string RelativeVigorIndexSettings(RelativeVigorIndex indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iRVI(Symbol(),{0},{2},{3},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[2], set[1], set[3]);
@@ -1960,12 +1959,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// ForceIndex
         /// </summary>
-        private static string ForceIndexSettings(ForceIndex envelopes, bool is_cts = false)
+        private static string ForceIndexSettings(ForceIndex indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iForce(Symbol(),{0},{2},{3},{4},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[4], set[1], set[2], set[3]);
@@ -1983,12 +1982,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// StandartDeviation
         /// </summary>
-        private static string StandartDeviationSettings(StandartDeviation envelopes, bool is_cts = false)
+        private static string StandartDeviationSettings(StandartDeviation indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iStdDev(Symbol(),{0},{2},{3},{4},{5},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[5], set[1], set[2], set[3], set[4]);
@@ -2006,12 +2005,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// MACD
         /// </summary>
-        private static string MACDSettings(MACD envelopes, bool is_cts = false)
+        private static string MACDSettings(MACD indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iMACD(Symbol(),{0},{2},{3},{4},{5},{6},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[6], set[1], set[2], set[3], set[4], set[5]);
@@ -2029,12 +2028,12 @@ namespace BConstructor.Helpers.BlockConstr
         /// <summary>
         /// GatorOscillator
         /// </summary>
-        private static string GatorOscillatorSettings(GatorOscillator envelopes, bool is_cts = false)
+        private static string GatorOscillatorSettings(GatorOscillator indicator, bool is_cts = false)
         {
             string function = "";
             try
             {
-                List<string> set = Regex.Split(envelopes.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                List<string> set = Regex.Split(indicator.SettingsParam, @"[^\d-]+").ToList();
                 if (!is_cts)
                     function = string.Format("iGator(Symbol(),{0},{2},{3},{4},{5},{6},{7},{8},{9},{10},iBarShift(NULL,{0}, Time[ITS], false)+ {1})",
                         set[0], set[10], set[1], set[2], set[3], set[4], set[5], set[6], set[7], set[8], set[9]);
@@ -2061,8 +2060,6 @@ namespace BConstructor.Helpers.BlockConstr
             // "(indicator call + its own children)" followed by its operator. For example two
             // blocks joined by More give "(A)>(B)". The last block gets no operator. A block with
             // no nested blocks returns an empty string.
-            string param = "";//обработанное условие блока
-
             string bodyLevel = "";//вложенная цепочка
 
             //попадает в тело
@@ -2123,7 +2120,7 @@ namespace BConstructor.Helpers.BlockConstr
                         }
                         if (nest.Indicator != null)
                         {
-                            nestblock = GetIndicator(nest.Indicator, is_cts);//условие
+                            nestblock = GetIndicatorCall(nest.Indicator, is_cts);//условие
                         }
 
                         // The child expression is appended right after this block's own call, with
@@ -2133,9 +2130,7 @@ namespace BConstructor.Helpers.BlockConstr
                 }
             }
 
-            param += bodyLevel;
-
-            return param;
+            return bodyLevel;
         }
     }
 }
