@@ -70,13 +70,13 @@ namespace BConstructor.UserControls.Indicators.Level
                     _tep = new List<string>();
                     foreach (var it in m_SettingList)
                     {
-                        _tep.Add(Convert.ToString(it));
+                        _tep.Add(it);
                     }
 
                     if (this._tep != null)
                     {
-                        Interval.Text = this._tep[0].ToString();
-                        Shift.Text = this._tep[1].ToString();
+                        Interval.Text = this._tep[0];
+                        Shift.Text = this._tep[1];
                         // WorkMode comes from the object itself, not from the settings string.
                         WorkModeBox.SelectedIndex = (int)_temp.WorkMode;
 
@@ -108,20 +108,20 @@ namespace BConstructor.UserControls.Indicators.Level
                         if (this._tep[4] == "1") LowPlusBox.IsChecked = true;
 
                         //toplevel
-                        TopLevel.Text = this._tep[5].ToString();
+                        TopLevel.Text = this._tep[5];
 
                         //top minus
                         if (this._tep[6] == "0") TopMinusBox.IsChecked = true;
                         if (this._tep[6] == "1") LowMinusBox.IsChecked = true;
 
                         //low level
-                        LowLevel.Text = this._tep[7].ToString();
+                        LowLevel.Text = this._tep[7];
 
                         //level orient
                         LevelOrient.SelectedIndex = Convert.ToInt16(this._tep[8]);                        
 
                         //OffsetLevel
-                        LevelNameBox.Text = this._tep[9].ToString();
+                        LevelNameBox.Text = this._tep[9];
                     }
                 }
                 catch (Exception)
@@ -282,9 +282,9 @@ namespace BConstructor.UserControls.Indicators.Level
             // Clear then refill keeps the same collection instance, so the ComboBox bound to it in
             // the constructor stays in sync.
             this.SaveCollection.Clear();
-            foreach (Levels rsi in list)
+            foreach (Levels saved in list)
             {
-                this.SaveCollection.Add(rsi);
+                this.SaveCollection.Add(saved);
             }
         }
 

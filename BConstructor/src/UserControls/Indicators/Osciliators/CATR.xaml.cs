@@ -81,9 +81,9 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                     try
                     {
                         BlockNameBox.Text = _temp.ScreenName;
-                        List<string> para_metres = _temp.SettingsParam.Split(';').ToList();
+                        List<string> fields = _temp.SettingsParam.Split(';').ToList();
                         _tep = new List<double>();
-                        foreach (string m in para_metres)
+                        foreach (string m in fields)
                         {
                             // The invariant culture is needed so a value saved as "0.5" parses the
                             // same on any system locale.
@@ -166,8 +166,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 return false;
             }
 
-            var f = PeriodBox.SelectedIndex;
-            TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(f);
+            TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             IndicatorWorkMode SelectWorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackAtr.WorkMode = SelectWorkMode;
             _callbackAtr.TimeFrame = SelectedTimeFrame;

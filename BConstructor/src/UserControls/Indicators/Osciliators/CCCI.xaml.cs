@@ -75,9 +75,9 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                     {
                         BlockNameBox.Text = _temp.ScreenName;
 
-                        List<string> para_metres = _temp.SettingsParam.Split(';').ToList();
+                        List<string> fields = _temp.SettingsParam.Split(';').ToList();
                         _tep = new List<int>();
-                        foreach (string m in para_metres)
+                        foreach (string m in fields)
                         {
                             // Every field must be a whole number, so a value like "1.5" throws and
                             // falls back to Reset through the catch.
@@ -128,8 +128,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 return false;
             }
 
-            var v = PeriodBox.SelectedIndex;
-            TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(v);
+            TimeFrameType SelectedTimeFrame = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             IndicatorWorkMode SelectWorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackCci.WorkMode = SelectWorkMode;
             _callbackCci.TimeFrame = SelectedTimeFrame;

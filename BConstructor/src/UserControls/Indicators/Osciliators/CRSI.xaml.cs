@@ -125,8 +125,7 @@ namespace BConstructor.UserControls.Indicators.Osciliators
 
             int index = PeriodBox.SelectedIndex;
             TimeFrameType type = ParserHelper.GetTradeTime(index);
-            IndicatorWorkMode w_m = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
-            _callbackRsi.WorkMode = w_m;
+            _callbackRsi.WorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackRsi.TimeFrame = type;
             // An empty block name stops the save before SettingsParam is built, so no callback
             // runs and no preset is written.

@@ -184,14 +184,14 @@ namespace BConstructor.UserControls.Indicators.Osciliators
                 MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Stop);
                 return false;
             }
-            IndicatorWorkMode w_m = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
+            IndicatorWorkMode workMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             TimeFrameType type = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             // This writes the timeframe onto the object that was passed in, which _temp refers to,
             // even when the name check below aborts. A preset loaded earlier is changed the same
             // way.
             if (_temp != null)
                 _temp.TimeFrame = type;
-            _callbackStohastic.WorkMode = w_m;
+            _callbackStohastic.WorkMode = workMode;
             _callbackStohastic.TimeFrame = type;
             if (!string.IsNullOrEmpty(BlockNameBox.Text)) _callbackStohastic.ScreenName = BlockNameBox.Text;
             else

@@ -145,19 +145,19 @@ namespace BConstructor.UserControls.Indicators.Price
         {
             string def = "";
 
-            int t1, t2, t3, t4, freq, levelM, levelm, shift;
+            int armTop, armLow, extTop, extLow, extCandles, levelMax, levelMin, shift;
             // A failed TryParse leaves the out value at 0, so a non-numeric shift, which has no
             // default, is stored as 0.
-            bool tt1 = int.TryParse(ArmTopLevel.Text, out t1);
-            bool tt2 = int.TryParse(ArmLowLevel.Text, out t2);
+            bool tt1 = int.TryParse(ArmTopLevel.Text, out armTop);
+            bool tt2 = int.TryParse(ArmLowLevel.Text, out armLow);
 
-            bool tt3 = int.TryParse(ExtTopLevel.Text, out t3);
-            bool tt4 = int.TryParse(ExtLowLevel.Text, out t4);
+            bool tt3 = int.TryParse(ExtTopLevel.Text, out extTop);
+            bool tt4 = int.TryParse(ExtLowLevel.Text, out extLow);
 
-            bool tt5 = int.TryParse(ExtCandle.Text, out freq);
+            bool tt5 = int.TryParse(ExtCandle.Text, out extCandles);
 
-            bool tt6 = int.TryParse(levelmax.Text, out levelM);
-            bool tt7 = int.TryParse(levelmin.Text, out levelm);
+            bool tt6 = int.TryParse(levelmax.Text, out levelMax);
+            bool tt7 = int.TryParse(levelmin.Text, out levelMin);
             bool tt8 = int.TryParse(Shift.Text, out shift);
             if (!tt1 || !tt2 || !tt3 || !tt4 || !tt5 || !tt6 || !tt7)
             {
@@ -165,12 +165,10 @@ namespace BConstructor.UserControls.Indicators.Price
                 return false;
             }
 
-            int period = PeriodBox.SelectedIndex;
-            var trPeriod = ParserHelper.GetTradeTime(period);
-            var trPerType = ParserHelper.GetWorkMode(WorkModeBox1.SelectedIndex);
+            var trPeriod = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             var grPeriod = ParserHelper.GetTradeTimeInt(ParserHelper.GetTradeTime(GraphPeriodBox.SelectedIndex));
 
-            _callbackPriceLevel.WorkMode = trPerType;
+            _callbackPriceLevel.WorkMode = ParserHelper.GetWorkMode(WorkModeBox1.SelectedIndex);
 
             _callbackPriceLevel.TimeFrame = trPeriod;
             def = ParserHelper.GetTradeTimeInt(trPeriod) + ";";
@@ -179,13 +177,13 @@ namespace BConstructor.UserControls.Indicators.Price
 
             def += PriceModeBox.SelectedIndex + ";";
 
-            def += t1 + ";";
-            def += t2 + ";";
+            def += armTop + ";";
+            def += armLow + ";";
 
-            def += freq + ";";
+            def += extCandles + ";";
 
-            def += t3 + ";";
-            def += t4 + ";";
+            def += extTop + ";";
+            def += extLow + ";";
 
             if (Intersection.IsChecked == true) def += "1;";
             else def += "0;";
@@ -194,8 +192,8 @@ namespace BConstructor.UserControls.Indicators.Price
             if (Locating.IsChecked == true) def += "1;";
             else def += "0;";
 
-            def += levelM + ";";
-            def += levelm + ";";
+            def += levelMax + ";";
+            def += levelMin + ";";
 
             def += grPeriod + ";";
 

@@ -123,7 +123,7 @@ namespace BConstructor.UserControls.Indicators.Price
         {
             string settings = "";
 
-            int indipack;
+            int channelSource;
             int startHour;
             int startMinute;
             int endHour;
@@ -138,17 +138,16 @@ namespace BConstructor.UserControls.Indicators.Price
             int minLimit;
             int maxLimit;
             int signalBar;
-            bool ext, ets, ffs, sgs, es, fss, ss, sbs;
 
             // If no source is checked, the time source (0) is saved.
             if (Time.IsChecked == true)
-                indipack = 0;
+                channelSource = 0;
             else if (Extremum.IsChecked == true)
-                indipack = 1;
+                channelSource = 1;
             else if (Fractal.IsChecked == true)
-                indipack = 2;
+                channelSource = 2;
             else
-                indipack = 0;
+                channelSource = 0;
 
             // SelectedIndex is -1 when nothing is selected, and -1 is stored as is.
             startHour = TimeStartHour.SelectedIndex;
@@ -158,14 +157,14 @@ namespace BConstructor.UserControls.Indicators.Price
             endMinute = TimeEndMinute.SelectedIndex;
 
             // The TryParse results are not checked, so empty or non-numeric text is stored as 0.
-            ext = Int32.TryParse(ExtremumBarsCount.Text, out barsCount);
-            ets = Int32.TryParse(ExtremumStartBar.Text, out startBars);
-            ffs = Int32.TryParse(FractalsBarsCount.Text, out barsFractalCount);
-            sgs = Int32.TryParse(FilterUpper.Text, out filterUpper);
-            es = Int32.TryParse(FilterLower.Text, out filterLower);
-            fss = Int32.TryParse(LimitMin.Text, out minLimit);
-            ss = Int32.TryParse(LimitMax.Text, out maxLimit);
-            sbs = Int32.TryParse(SignalsBarNumber.Text, out signalBar);
+            Int32.TryParse(ExtremumBarsCount.Text, out barsCount);
+            Int32.TryParse(ExtremumStartBar.Text, out startBars);
+            Int32.TryParse(FractalsBarsCount.Text, out barsFractalCount);
+            Int32.TryParse(FilterUpper.Text, out filterUpper);
+            Int32.TryParse(FilterLower.Text, out filterLower);
+            Int32.TryParse(LimitMin.Text, out minLimit);
+            Int32.TryParse(LimitMax.Text, out maxLimit);
+            Int32.TryParse(SignalsBarNumber.Text, out signalBar);
 
             // Combo index goes to a timeframe and then to its stored code. Fields 6, 9 and 17 all
             // use this round trip.
@@ -176,7 +175,7 @@ namespace BConstructor.UserControls.Indicators.Price
             timesFractal = ParserHelper.GetTradeTimeInt(fractalPeriod);
 
             settings =
-                $"{indipack};"
+                $"{channelSource};"
                 + $"{startHour};"
                 + $"{startMinute};"
                 + $"{endHour};"
@@ -268,15 +267,15 @@ namespace BConstructor.UserControls.Indicators.Price
         /// </summary>
         private void LoadSavedSettings()
         {
-            List<PriceChannel> consts = null;
+            List<PriceChannel> savedSettings = null;
             if (!is_cts)
-                consts = FileHelper.LoadIndicatorSettingsITS(new PriceChannel());
+                savedSettings = FileHelper.LoadIndicatorSettingsITS(new PriceChannel());
             SaveCollection.Clear();
 
-            if (consts == null)
+            if (savedSettings == null)
                 return;
 
-            foreach (PriceChannel c in consts)
+            foreach (PriceChannel c in savedSettings)
             {
                 SaveCollection.Add(c);
             }
@@ -303,15 +302,15 @@ namespace BConstructor.UserControls.Indicators.Price
         /// </summary>
         private void MenuItem_OnClick(object sender, RoutedEventArgs e)
         {
-            PriceChannel settingsTemSsl = SaveItemsControls.SelectionBoxItem as PriceChannel;
-            if (settingsTemSsl != null)
+            PriceChannel selected = SaveItemsControls.SelectionBoxItem as PriceChannel;
+            if (selected != null)
             {
                 bool res = false;
                 if (!is_cts)
-                    res = FileHelper.DeleteIndicatorSettingsITS(settingsTemSsl.UserName, new PriceChannel());
+                    res = FileHelper.DeleteIndicatorSettingsITS(selected.UserName, new PriceChannel());
 
                 if (res)
-                    SaveCollection.Remove(settingsTemSsl);
+                    SaveCollection.Remove(selected);
             }
         }
 

@@ -111,21 +111,19 @@ namespace BConstructor.UserControls.Indicators.Price
 
         /// <summary>
         /// The seven fields are: mode, point type, fixed, R count, percent, currency, signal type.
-        /// Variable names do not follow the field order (t3 is R count, t2 is percent), so edit the
-        /// appends by field, not by name.
         /// </summary>
         protected override bool Save(bool withSave = true)
         {
             string def = "";
 
-            int t1, t2, t3, t4;
-            bool tt1 = int.TryParse(FixedBox.Text, out t1);
+            int fixedValue, percent, rCount, currency;
+            bool tt1 = int.TryParse(FixedBox.Text, out fixedValue);
             // Unparsable text stops the save, and percent accepts whole numbers only.
-            bool tt2 = int.TryParse(RCountBox.Text, out t3);
+            bool tt2 = int.TryParse(RCountBox.Text, out rCount);
 
-            bool tt3 = int.TryParse(ProfitPrecentBox.Text, out t2);
+            bool tt3 = int.TryParse(ProfitPrecentBox.Text, out percent);
 
-            bool tt4 = int.TryParse(CurrencyBox.Text, out t4);
+            bool tt4 = int.TryParse(CurrencyBox.Text, out currency);
             if (!tt1 || !tt2 || !tt3 || !tt4)
             {
                 MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -133,16 +131,16 @@ namespace BConstructor.UserControls.Indicators.Price
             }
 
 
-            int s1 = InPointType.SelectedIndex;
+            int pointType = InPointType.SelectedIndex;
 
 
             // When no radio button is checked, mode 0 (points) is written.
-            int s2 = 0;
-            if (InPoint.IsChecked == true) s2 = 0;
-            else if (InPrecent.IsChecked == true) s2 = 1;
-            else if (InCurrency.IsChecked == true) s2 = 2;
+            int mode = 0;
+            if (InPoint.IsChecked == true) mode = 0;
+            else if (InPrecent.IsChecked == true) mode = 1;
+            else if (InCurrency.IsChecked == true) mode = 2;
 
-            int s3 = SignalType.SelectedIndex;
+            int signalType = SignalType.SelectedIndex;
 
             // An empty block name aborts before SettingsParam is written, and no preset is saved.
             if (!String.IsNullOrEmpty(BlockNameBox.Text)) _callbackProfit.ScreenName = BlockNameBox.Text;
@@ -154,19 +152,19 @@ namespace BConstructor.UserControls.Indicators.Price
 
 
 
-            def += s2 + ";";
+            def += mode + ";";
 
-            def += s1 + ";";
+            def += pointType + ";";
 
-            def += t1 + ";";
+            def += fixedValue + ";";
 
-            def += t3 + ";";
+            def += rCount + ";";
 
-            def += t2 + ";";
+            def += percent + ";";
 
-            def += t4 + ";";
+            def += currency + ";";
 
-            def += s3;
+            def += signalType;
 
             _callbackProfit.SettingsParam = def;
             if (withSave)

@@ -45,10 +45,10 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// <summary>
         ///     Метод установки пользовательских параметров окна
         /// </summary>
-        private void SetSettings(Adx @set = null)
+        private void SetSettings(Adx set = null)
         {
-            if (@set != null)
-                _temp = @set;
+            if (set != null)
+                _temp = set;
             if (_temp != null)
             {
                 if (_temp.SettingsParam == null)
@@ -73,9 +73,9 @@ namespace BConstructor.UserControls.Indicators.Trands
                     try
                     {
                         BlockNameBox.Text = _temp.ScreenName;
-                        var _arr = _temp.SettingsParam.Split(';').ToList();
+                        var fields = _temp.SettingsParam.Split(';').ToList();
                         _tep = new List<double>();
-                        foreach (var d in _arr)
+                        foreach (var d in fields)
                         {
                             // Fields are parsed with the en-US culture, so "-0.5" reads as minus
                             // one half whatever the user's locale is. A non-numeric field throws
@@ -162,12 +162,12 @@ namespace BConstructor.UserControls.Indicators.Trands
         /// <param name="withSave">Определяет производить ли отправку на сервер</param>
         protected override bool Save(bool withSave = true)
         {
-            int pin;
-            var T = "";
+            int barsCount;
+            var settingsParam = "";
             double pos_d = 0, neg_d = 0;
 
             int period;
-            int pos, neg, bc, auto_bc, shift;
+            int level1, level2, level3, auto_bc, shift;
 
             try
             {
@@ -186,11 +186,11 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
 
             // Empty or non-numeric text, and "1.5" in an integer field, stop the save.
-            if (!int.TryParse(BarsCount.Text, out pin)
+            if (!int.TryParse(BarsCount.Text, out barsCount)
                 || !int.TryParse(Period.Text, out period)
-                || !int.TryParse(NumOne.Text, out pos)
-                || !int.TryParse(NumTwo.Text, out neg)
-                || !int.TryParse(NumThree.Text, out bc)
+                || !int.TryParse(NumOne.Text, out level1)
+                || !int.TryParse(NumTwo.Text, out level2)
+                || !int.TryParse(NumThree.Text, out level3)
                 || !int.TryParse(AutoBarsCount.Text, out auto_bc)
                 || !int.TryParse(Shift.Text, out shift))
             {
@@ -200,11 +200,10 @@ namespace BConstructor.UserControls.Indicators.Trands
 
             TimeFrameType curtime;
             curtime = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
-            var _mode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
 
             // _callbackAdx is the single object handed to the callback and to preset saving. Each
             // Save overwrites its fields in place.
-            _callbackAdx.WorkMode = _mode;
+            _callbackAdx.WorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackAdx.TimeFrame = curtime;
 
             // A missing block name stops the save before SettingsParam is rebuilt, so the previous
@@ -222,52 +221,52 @@ namespace BConstructor.UserControls.Indicators.Trands
             // constant 1, 2 period, 3 price index, 5–6 positive and negative index, 7 bar count,
             // 8–10 levels 1–3, 11 auto flag, 12 auto bar count, 13 work mode, 14 condition, 15–16
             // between-from and between-to, 17 level, 18 direction, 19 shift.
-            T = ParserHelper.GetTradeTimeInt(curtime) + ";";
-            T += 1 + ";";
-            T += period + ";";
-            T += Price.SelectedIndex + ";";
-            T += 1 + ";";
+            settingsParam = ParserHelper.GetTradeTimeInt(curtime) + ";";
+            settingsParam += 1 + ";";
+            settingsParam += period + ";";
+            settingsParam += Price.SelectedIndex + ";";
+            settingsParam += 1 + ";";
             // The indexes are written with the en-US culture so that the dot separator survives
             // the en-US parse on reload. For example, -0.5 is written as "-0.5".
-            T += pos_d.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
-            T += neg_d.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
-            T += pin + ";";
-            T += pos + ";";
-            T += neg + ";";
-            T += bc + ";";
+            settingsParam += pos_d.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
+            settingsParam += neg_d.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
+            settingsParam += barsCount + ";";
+            settingsParam += level1 + ";";
+            settingsParam += level2 + ";";
+            settingsParam += level3 + ";";
             if (AutoCheck.IsChecked == true)
             {
-                T += 1 + ";";
+                settingsParam += 1 + ";";
             }
             else
             {
-                T += 0 + ";";
+                settingsParam += 0 + ";";
             }
-            T += auto_bc + ";";
+            settingsParam += auto_bc + ";";
 
             #region
 
-            T += WorkModeBox.SelectedIndex + ";";
+            settingsParam += WorkModeBox.SelectedIndex + ";";
 
             if (Down.IsChecked == true)
-                T += 0 + ";";
+                settingsParam += 0 + ";";
             else if (Up.IsChecked == true)
-                T += 1 + ";";
+                settingsParam += 1 + ";";
             else if (Locating.IsChecked == true)
-                T += 2 + ";";
+                settingsParam += 2 + ";";
             else if (Interseption.IsChecked == true)
-                T += 3 + ";";
-            T += BetweenFrom.SelectedIndex + ";";
-            T += BetweenTo.SelectedIndex + ";";
-            T += Level.SelectedIndex + ";";
-            T += Direction.SelectedIndex + ";";
+                settingsParam += 3 + ";";
+            settingsParam += BetweenFrom.SelectedIndex + ";";
+            settingsParam += BetweenTo.SelectedIndex + ";";
+            settingsParam += Level.SelectedIndex + ";";
+            settingsParam += Direction.SelectedIndex + ";";
             // Shift is the last field and has no trailing semicolon. Splitting on ';' therefore
             // gives exactly 20 entries.
-            T += shift;
+            settingsParam += shift;
 
             #endregion
 
-            _callbackAdx.SettingsParam = T;
+            _callbackAdx.SettingsParam = settingsParam;
 
 
             // When withSave is false, only _callbackAdx is filled, for preset saving. The callback
@@ -307,8 +306,7 @@ namespace BConstructor.UserControls.Indicators.Trands
         {
             if (block != null && block.Indicator != null)
             {
-                var pr = block.Indicator as Adx;
-                SetSettings(pr);
+                SetSettings(block.Indicator as Adx);
             }
         }
         /// <summary>

@@ -119,11 +119,9 @@ namespace BConstructor.UserControls.Indicators.Trands
             }
 
             
-            var timeFrame = PeriodBox.SelectedIndex;
-            TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
-            var tfm = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
+            TimeFrameType tf = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
 
-            _callbackGenesis.WorkMode = tfm;
+            _callbackGenesis.WorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackGenesis.TimeFrame = tf;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
@@ -210,19 +208,18 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void LoadSavedSettings()
         {
-            List<Genesis> blocks = null;
-            blocks = FileHelper.LoadIndicatorSettingsITS(new Genesis());
+            List<Genesis> savedSettings = null;
+            savedSettings = FileHelper.LoadIndicatorSettingsITS(new Genesis());
             SaveCollection.Clear();
-            foreach (Genesis block in blocks)
+            foreach (Genesis saved in savedSettings)
             {
-                SaveCollection.Add(block);
+                SaveCollection.Add(saved);
             }
         }
 
         private void LoadButton_OnClick( object sender, RoutedEventArgs e )
         {
-            Genesis genesis;
-            if ((genesis = SaveItemsControls.SelectionBoxItem as Genesis) != null)
+            if (SaveItemsControls.SelectionBoxItem is Genesis genesis)
             {
                 NameBox.Text = genesis.UserName;
                 _temp = genesis;
@@ -232,8 +229,7 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void MenuItem_OnClick( object sender, RoutedEventArgs e )
         {
-            Genesis genesis;
-            if ((genesis = SaveItemsControls.SelectionBoxItem as Genesis) != null)
+            if (SaveItemsControls.SelectionBoxItem is Genesis genesis)
             {
                 bool result = false;
                 result = FileHelper.DeleteIndicatorSettingsITS(genesis.UserName, new Genesis());

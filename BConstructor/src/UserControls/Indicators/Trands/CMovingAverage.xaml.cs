@@ -156,7 +156,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             int fmafast;
             int fmaoffset;
             int fshift;
-            int fslow;
+            int sslow;
             int smaoffset;
             int sshift;
             int fmin;
@@ -167,7 +167,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             bool isSuccess = int.TryParse(ffastMA.Text, out fmafast);
             bool isSuccess2 = int.TryParse(this.fmaoffset.Text, out fmaoffset);
             bool isSuccess3 = int.TryParse(this.fshift.Text, out fshift);
-            bool isSuccess4 = int.TryParse(this.sslowMA.Text, out fslow);
+            bool isSuccess4 = int.TryParse(this.sslowMA.Text, out sslow);
             bool isSuccess5 = int.TryParse(this.smaoffset.Text, out smaoffset);
             bool isSuccess6 = int.TryParse(this.sshift.Text, out sshift);
             bool isSuccess7 = int.TryParse(this.MinDistance.Text, out fmin);
@@ -192,7 +192,7 @@ namespace BConstructor.UserControls.Indicators.Trands
                 return false;
             }
             string setting = "";
-            setting += (int)ParserHelper.GetTradeTimeInt(fTf) + ";";
+            setting += ParserHelper.GetTradeTimeInt(fTf) + ";";
             // Position 1 is a constant and must stay there so that the later indexes keep their
             // meaning.
             setting += "1;";// FastMode
@@ -222,7 +222,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             setting += fshift + ";";
             setting += fmethod.SelectedIndex + ";";
             setting += fPrice.SelectedIndex + ";";
-            setting += fslow + ";";
+            setting += sslow + ";";
             setting += smaoffset + ";";
             setting += sshift + ";";
             setting += smethod.SelectedIndex + ";";

@@ -140,7 +140,7 @@ namespace BConstructor.UserControls.Indicators.Trands
             // The field order is time frame, step, max, work mode, mode flag, jump index, trend
             // index, shift. An example is "tf;0.02;0.2;0;0;1;-1;1", where -1 means nothing is
             // selected.
-            setting = ((int)ParserHelper.GetTradeTimeInt(fTf)).ToString(CultureInfo.InvariantCulture) + ";";
+            setting = ParserHelper.GetTradeTimeInt(fTf).ToString(CultureInfo.InvariantCulture) + ";";
              setting += fStep.ToString(CultureInfo.InvariantCulture) + ";";
             setting += max.ToString(CultureInfo.InvariantCulture) + ";";
             setting += this.WorkModeBox.SelectedIndex + ";";

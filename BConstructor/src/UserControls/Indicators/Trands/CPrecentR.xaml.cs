@@ -85,9 +85,9 @@ namespace BConstructor.UserControls.Indicators.Trands
                         // SettingsParam is the string Save builds:
                         // timeframe;period;overbuy;oversell;workmode;signal;intersection;intersectionSec;shift,
                         // so "5;14;80;20;0;1;2;3;1" gives period 14 and shift 1.
-                        var tmpMass = _temp.SettingsParam.Split(';').ToList();
+                        var fields = _temp.SettingsParam.Split(';').ToList();
                         _tep = new List<int>();
-                        foreach (var item in tmpMass)
+                        foreach (var item in fields)
                         {
 
                             // Any non-integer part, including an empty one from a trailing ';',

@@ -132,11 +132,9 @@ namespace BConstructor.UserControls.Indicators.Trands
                 return false;
             }
 
-            var timeFrame = PeriodBox.SelectedIndex;
-            TimeFrameType tf = ParserHelper.GetTradeTime(timeFrame);
-            var tfm = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
+            TimeFrameType tf = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
 
-            _callbackMacd.WorkMode = tfm;
+            _callbackMacd.WorkMode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackMacd.TimeFrame = tf;
 
             if (!string.IsNullOrEmpty(BlockNameBox.Text))
@@ -229,19 +227,18 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void LoadSavedSettings()
         {
-            List<MACD> blocks = null;
-            blocks = FileHelper.LoadIndicatorSettingsITS(new MACD());
+            List<MACD> savedSettings = null;
+            savedSettings = FileHelper.LoadIndicatorSettingsITS(new MACD());
             SaveCollection.Clear();
-            foreach (MACD block in blocks)
+            foreach (MACD saved in savedSettings)
             {
-                SaveCollection.Add(block);
+                SaveCollection.Add(saved);
             }
         }
 
         private void LoadButton_OnClick( object sender, RoutedEventArgs e )
         {
-            MACD macd;
-            if ((macd = SaveItemsControls.SelectionBoxItem as MACD) != null)
+            if (SaveItemsControls.SelectionBoxItem is MACD macd)
             {
                 NameBox.Text = macd.UserName;
                 _temp = macd;
@@ -251,8 +248,7 @@ namespace BConstructor.UserControls.Indicators.Trands
 
         private void MenuItem_OnClick( object sender, RoutedEventArgs e )
         {
-            MACD macd;
-            if ((macd = SaveItemsControls.SelectionBoxItem as MACD) != null)
+            if (SaveItemsControls.SelectionBoxItem is MACD macd)
             {
                 bool result = false;
                 result = FileHelper.DeleteIndicatorSettingsITS(macd.UserName, new MACD());

@@ -82,15 +82,12 @@ namespace BConstructor.UserControls.Indicators.Volumes
         {
             string s = "";
 
-            int i;
-            bool val = (Int32.TryParse(this.Candles.Text, out i));
-            if (!val)
+            if (!Int32.TryParse(this.Candles.Text, out int candleCount))
             {
                 MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
-            int x = PeriodBox.SelectedIndex;
-            TimeFrameType period = ParserHelper.GetTradeTime(x);
+            TimeFrameType period = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
 
             _callbackTimeBlock.TimeFrame = period;
             // An empty name returns before SettingsParam is set and before the callback, keeping
@@ -103,7 +100,7 @@ namespace BConstructor.UserControls.Indicators.Volumes
                 return false;
             }
             s = ParserHelper.GetTradeTimeInt(period) + ";";
-            s += i;
+            s += candleCount;
             _callbackTimeBlock.SettingsParam = s;
             if (withSave)
             {

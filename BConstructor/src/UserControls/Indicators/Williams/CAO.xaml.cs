@@ -126,15 +126,12 @@ namespace BConstructor.UserControls.Indicators.Williams
         {
             string s = "";
 
-            int i;
-            bool val = (Int32.TryParse(this.Shift.Text, out i));
-            if (!val)
+            if (!Int32.TryParse(this.Shift.Text, out int shift))
             {
                 MessageBox.Show("Введите корректное значение", "Ошибка", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
-            int x = PeriodBox.SelectedIndex;
-            TimeFrameType period = ParserHelper.GetTradeTime(x);
+            TimeFrameType period = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
 
             IndicatorWorkMode mode = ParserHelper.GetWorkMode(WorkModeBox.SelectedIndex);
             _callbackAcceleratorOscillator.WorkMode = mode;
@@ -149,7 +146,7 @@ namespace BConstructor.UserControls.Indicators.Williams
                 return false;
             }
             s = ParserHelper.GetTradeTimeInt(period) + ";";
-            s += i + ";";
+            s += shift + ";";
             s += WorkModeBox.SelectedIndex + ";";
 
             // Exactly one radio in the Mode group is checked, so one condition code is always
@@ -233,25 +230,25 @@ namespace BConstructor.UserControls.Indicators.Williams
 		private void LoadButton_OnClick(object sender, RoutedEventArgs e)
 		{
 			// Uses the combo's displayed selection; nothing happens when no preset is chosen.
-			var x = SaveItemsControls.SelectionBoxItem as AcceleratorOscillator;
-			if (x != null)
+			var selected = SaveItemsControls.SelectionBoxItem as AcceleratorOscillator;
+			if (selected != null)
 			{
-				NameBox.Text = x.UserName;
-				_temp = x;
+				NameBox.Text = selected.UserName;
+				_temp = selected;
 				SetSettings();
 			}
 		}
 
 		private void MenuItem_OnClick(object sender, RoutedEventArgs e)
 		{
-			var x = SaveItemsControls.SelectionBoxItem as AcceleratorOscillator;
-			if (x != null)
+			var selected = SaveItemsControls.SelectionBoxItem as AcceleratorOscillator;
+			if (selected != null)
 			{
 				bool res = false;
-				res = FileHelper.DeleteIndicatorSettingsITS<CTSModel.Models.Indicators.AcceleratorOscillator>(x.UserName, new CTSModel.Models.Indicators.AcceleratorOscillator());
+				res = FileHelper.DeleteIndicatorSettingsITS<CTSModel.Models.Indicators.AcceleratorOscillator>(selected.UserName, new CTSModel.Models.Indicators.AcceleratorOscillator());
 				// The preset leaves the list only when the file deletion reports success.
 				if (res)
-					SaveCollection.Remove(x);
+					SaveCollection.Remove(selected);
 			}
 		}
 
