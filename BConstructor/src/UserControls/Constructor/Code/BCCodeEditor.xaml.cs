@@ -137,26 +137,26 @@ namespace BConstructor.UserControls.Constructor.Code
             this.Close();
         }
 
-        int i = 1;
+        int _nextFunctionNumber = 1;
 
         private void UIElement_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Inserts before the last tab and caps the count at five, so i goes from 1 to 5 and
+            // Inserts before the last tab and caps the count at five, so _nextFunctionNumber goes from 1 to 5 and
             // each new tab is labelled "function N".
-            if (this.i < 6)
+            if (this._nextFunctionNumber < 6)
             {
-                this.MainTabControl.Items.Insert(this.MainTabControl.Items.Count - 1, new TabItem { Header = "function " + this.i });
-                this.i++;
+                this.MainTabControl.Items.Insert(this.MainTabControl.Items.Count - 1, new TabItem { Header = "function " + this._nextFunctionNumber });
+                this._nextFunctionNumber++;
             }
             else
                 MessageBox.Show("Количество функций не может превышать 5", "Ошибка");
         }
-        int a = 1;
+        int _nextVarNumber = 1;
 
         private void AddNewVar_OnClick(object sender, RoutedEventArgs e)
         {
-            this.Method1Vars.Add(new CTSModel.Models.Code.MethodParams { Name = "a" + a, Type = 0});
-            a = a + 1;
+            this.Method1Vars.Add(new CTSModel.Models.Code.MethodParams { Name = "a" + _nextVarNumber, Type = 0});
+            _nextVarNumber = _nextVarNumber + 1;
         }
 
         /// <summary>
@@ -165,7 +165,6 @@ namespace BConstructor.UserControls.Constructor.Code
         /// </summary>
         private string TypeConvert(int type)
         {
-            string newString = "void";
             switch (type)
             {
                 case 1:
@@ -177,7 +176,7 @@ namespace BConstructor.UserControls.Constructor.Code
                 case 4:
                     return "string";
             }
-            return newString;
+            return "void";
         }
 
         private void SetText()
@@ -186,22 +185,18 @@ namespace BConstructor.UserControls.Constructor.Code
 
         private string SetMethod()
         {
-            string method = "";
-
-            return method;
+            return "";
         }
 
         private string SetBody()
         {
-            string body = "";
-            body = String.Format("\n{{{0} \n}}", MethodBody);
-            return body;
+            return String.Format("\n{{{0} \n}}", MethodBody);
         }
 
         private string SetSignatire()
         {
             SetText();
-            string fot = "";
+            string signature = "";
             if (Method1Vars.Count > 0)
             {
                 for (int i = 0; i < Method1Vars.Count; i++)
@@ -211,11 +206,11 @@ namespace BConstructor.UserControls.Constructor.Code
                     {
                         // Adds 1 to Type before mapping, so Type 0 becomes int. A "void" parameter
                         // therefore appears only when Type + 1 is outside 1–4.
-                        fot += TypeConvert(((int)arg.Type) + 1) + " " + arg.Name + ",";
+                        signature += TypeConvert(arg.Type + 1) + " " + arg.Name + ",";
                     }
                     else
                     {
-                        fot += TypeConvert(((int)arg.Type) + 1) + " " + arg.Name;
+                        signature += TypeConvert(arg.Type + 1) + " " + arg.Name;
                     }
 
                 }
@@ -225,9 +220,9 @@ namespace BConstructor.UserControls.Constructor.Code
 
         private void LoadMenu_OnClick(object sender, RoutedEventArgs e)
         {
-            var collection = FileHelper.LoadCodeIndicatorITS();
-            if (collection != null)
-                this.SetITS(collection);
+            var block = FileHelper.LoadCodeIndicatorITS();
+            if (block != null)
+                this.SetITS(block);
         }
 
         /// <summary>
@@ -252,9 +247,9 @@ namespace BConstructor.UserControls.Constructor.Code
         /// block with neither NestedBlock nor Indicator is replaced by a new empty Block with a
         /// generated name.
         /// </summary>
-        private void SetITS(Block collection)
+        private void SetITS(Block block)
         {
-            this.ChangeBlock = collection;
+            this.ChangeBlock = block;
             this.SetBlocks();
         }
     }

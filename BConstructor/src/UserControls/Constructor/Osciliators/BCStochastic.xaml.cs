@@ -77,13 +77,13 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         /// </summary>
         private bool Save()
         {
-            int speriod;
-            int peerperiod;
-            int trigger;
+            int dPeriod;
+            int kPeriod;
+            int slowing;
             int shift;
-            bool speriodF = Int32.TryParse(PeriodD.Text, out speriod);
-            bool peerPeriodF = Int32.TryParse(PeriodK.Text, out peerperiod);
-            bool triggerF = Int32.TryParse(Slowing.Text, out trigger);
+            bool dPeriodF = Int32.TryParse(PeriodD.Text, out dPeriod);
+            bool kPeriodF = Int32.TryParse(PeriodK.Text, out kPeriod);
+            bool slowingF = Int32.TryParse(Slowing.Text, out slowing);
             bool shiftF = Int32.TryParse(Shift.Text, out shift);
 
             TimeFrameType Period = BConstructor.Helpers.ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
@@ -97,9 +97,9 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             // Twenty-one fields; zeros are placeholders that keep shift at 8, method at 15, price
             // at 16 and line at 20. Adding or removing one breaks SetSettings.
             save = "" + Period.GetTradeTimeInt() + ";";
-            save += "" + trigger + ";";
-            save += "" + peerperiod + ";";
-            save += "" + speriod + ";";
+            save += "" + slowing + ";";
+            save += "" + kPeriod + ";";
+            save += "" + dPeriod + ";";
             save += "0;";
             save += "0;";
             save += "0;";

@@ -77,22 +77,22 @@ namespace BConstructor.UserControls.Constructor.Osciliators
         private bool Save(bool withSave = true)
         {
             string save = "";
-            int speriod;
-            int peerperiod;
-            int trigger;
+            int fastPeriod;
+            int slowPeriod;
+            int signalPeriod;
             int shift;
-            bool speriodF = Int32.TryParse(FastEMA.Text, out speriod);
-            bool peerPeriodF = Int32.TryParse(SlowEMA.Text, out peerperiod);
-            bool triggerF = Int32.TryParse(MacdEMA.Text, out trigger);
+            bool fastPeriodF = Int32.TryParse(FastEMA.Text, out fastPeriod);
+            bool slowPeriodF = Int32.TryParse(SlowEMA.Text, out slowPeriod);
+            bool signalPeriodF = Int32.TryParse(MacdEMA.Text, out signalPeriod);
             bool shiftF = Int32.TryParse(Shift.Text, out shift);
             int periodBoxSelectIndex = PeriodBox.SelectedIndex;
             TimeFrameType Period = periodBoxSelectIndex.GetTradeTime();
             _callbackMacd.TimeFrame = Period;
             // Field order is fixed; SetSettings reads by position, so reordering breaks reloading.
             save = "" + Period.GetTradeTimeInt() + ";";
-            save += "" + speriod + ";";
-            save += "" + peerperiod + ";";
-            save += "" + trigger + ";";
+            save += "" + fastPeriod + ";";
+            save += "" + slowPeriod + ";";
+            save += "" + signalPeriod + ";";
             save += "" + Price.SelectedIndex + ";";
             save += "" + Line.SelectedIndex + ";";
             save += "" + shift;

@@ -71,7 +71,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             string save = "";
             int period;
             int shift;
-            bool speriod = Int32.TryParse(Period.Text, out period);
+            bool periodF = Int32.TryParse(Period.Text, out period);
             bool shiftF = Int32.TryParse(Shift.Text, out shift);
             int periodBoxSelectIndex = PeriodBox.SelectedIndex;
             TimeFrameType timeFrame = periodBoxSelectIndex.GetTradeTime();

@@ -69,7 +69,7 @@ namespace BConstructor.UserControls.Constructor.Osciliators
             int bar;
             int period;
             bool barF = Int32.TryParse(BarBox.Text, out bar);
-            bool speriod = Int32.TryParse(Period.Text, out period);
+            bool periodF = Int32.TryParse(Period.Text, out period);
             int periodBoxSelectIndex = PeriodBox.SelectedIndex;
             TimeFrameType timeFrame = periodBoxSelectIndex.GetTradeTime();
             // Layout: timeframe;bar;period, read back by position.

@@ -77,9 +77,9 @@ namespace BConstructor.UserControls.Constructor.Price
         private bool Save(bool withSave = true)
         {
             string set = "";
-            // On parse failure deviation is 0 and is still written, so the string always has three
+            // On parse failure bar is 0 and is still written, so the string always has three
             // fields.
-            int deviation; bool isNumeric1 = int.TryParse(BarNum.Text, out deviation);
+            int bar; bool isNumeric1 = int.TryParse(BarNum.Text, out bar);
 
             var iTimeIndex = PeriodBox.SelectedIndex;
 
@@ -88,7 +88,7 @@ namespace BConstructor.UserControls.Constructor.Price
             set = ParserHelper.GetTradeTimeInt(time) + ";";
 
             set += Price.SelectedIndex + ";";
-            set += deviation;
+            set += bar;
             _callbackBars.TimeFrame = time;
             // Without a name nothing is stored or returned and the window stays open.
             if (!string.IsNullOrEmpty(UserName.Text))

@@ -70,14 +70,14 @@ namespace BConstructor.UserControls.Constructor.Trands
 
         private bool Save()
         {
-            int shiftStohasticInt;
-            int deviationInt;
+            int shiftInt;
+            int periodInt;
             int shiftMaInt;
             // A value that does not parse is written as 0, because TryParse sets its out value to
             // 0 on failure.
-            var parsePeriodK = int.TryParse(PeriodK.Text, out deviationInt);
-            var parseShift = int.TryParse(Shift.Text, out shiftStohasticInt);
-            var parsemf = int.TryParse(mashift.Text, out shiftMaInt);
+            var parsePeriodK = int.TryParse(PeriodK.Text, out periodInt);
+            var parseShift = int.TryParse(Shift.Text, out shiftInt);
+            var parseMaShift = int.TryParse(mashift.Text, out shiftMaInt);
 
             var per = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
             _temp.TimeFrame = per;
@@ -86,11 +86,11 @@ namespace BConstructor.UserControls.Constructor.Trands
             GetSignalDierction();
 
             param = ParserHelper.GetTradeTimeInt(per) + ";";
-            param += deviationInt + ";";
+            param += periodInt + ";";
             param += shiftMaInt + ";";
             param += fmethod.SelectedIndex + ";";
             param += Price.SelectedIndex + ";";
-            param += shiftStohasticInt;
+            param += shiftInt;
 
             if (!string.IsNullOrEmpty(UserName.Text))
             {

@@ -74,15 +74,15 @@ namespace BConstructor.UserControls.Constructor.Trands
         {
   
             int period;
-            int shift1;
-            double deviation;
+            int shiftValue;
+            double deviationValue;
            
             var perParse = int.TryParse(Period.Text, out period);
-            var shiftParse = int.TryParse(shift.Text, out shift1);
+            var shiftParse = int.TryParse(shift.Text, out shiftValue);
             // A comma is turned into a point and read with en-US rules, so "0,1" and "0.1" both
             // give 0.1.
             string strValue = this.deviation.Text.Replace(",", ".");
-            var devParse = Double.TryParse(strValue, NumberStyles.Float, CultureInfo.GetCultureInfo("en-Us"), out deviation);
+            var devParse = Double.TryParse(strValue, NumberStyles.Float, CultureInfo.GetCultureInfo("en-Us"), out deviationValue);
             int barShift;
             var barParse = int.TryParse(Bar.Text, out barShift);
             if (!perParse || !shiftParse || !devParse || !barParse)
@@ -100,10 +100,10 @@ namespace BConstructor.UserControls.Constructor.Trands
             param += period + ";";
             param += Price.SelectedIndex + ";";
             param += Line.SelectedIndex + ";";
-            param += shift1 + ";";
+            param += shiftValue + ";";
             // Written with en-US rules so the stored value always uses a point, whatever the
             // system culture.
-            param += deviation.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
+            param += deviationValue.ToString(CultureInfo.GetCultureInfo("en-Us")) + ";";
             param += method.SelectedIndex;
            
 

@@ -54,22 +54,22 @@ namespace BConstructor.UserControls.Constructor.Users
                     // Splits on runs of characters other than digits and '-', so "5;2;-1;3"
                     // gives 5, 2, -1 and 3, while "0.5" gives 0 and 5 and breaks the position of
                     // every later field.
-                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").Select(t => Convert.ToString(t)).ToList();
+                    _tep = Regex.Split(_temp.SettingsParam, @"[^\d-]+").ToList();
 
                     if (_tep != null)
                     {
-                        var observabl = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
+                        var lines = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
                         if (_temp.Lines != null)
                         {
-                            observabl = _temp.Lines;
-                            line.ItemsSource = observabl;
-                            var observabl2 = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
+                            lines = _temp.Lines;
+                            line.ItemsSource = lines;
+                            var linesCopy = new ObservableCollection<CTSModel.Models.Line.IndicatorLine>();
 
                             // Lines are copied one by one so the result does not share line
                             // objects with the saved indicator.
-                            foreach (var item in observabl)
+                            foreach (var item in lines)
                             {
-                                observabl2.Add(new CTSModel.Models.Line.IndicatorLine()
+                                linesCopy.Add(new CTSModel.Models.Line.IndicatorLine()
                                 {
                                     Color = item.Color,
                                     Type = item.Type,
@@ -78,31 +78,31 @@ namespace BConstructor.UserControls.Constructor.Users
                                 });
                             }
 
-                            _callbackUserIndicator.Lines = observabl2;
+                            _callbackUserIndicator.Lines = linesCopy;
 
                             
                         }
                         else
                         {
-                            line.ItemsSource = observabl;
+                            line.ItemsSource = lines;
                             // The bound is inclusive, so LineCount 2 creates three entries, "линия
                             // 0" to "линия 2".
                             for (int i = 0; i <= _temp.LineCount; i++)
                             {
                                 if (i == 0)
                                     line.SelectedIndex = 0;
-                                observabl.Add(new CTSModel.Models.Line.IndicatorLine()
+                                lines.Add(new CTSModel.Models.Line.IndicatorLine()
                                 {
                                     Name = "линия " + i
                                 });
                             }
 
-                            _callbackUserIndicator.Lines = observabl;
+                            _callbackUserIndicator.Lines = lines;
                         }
                         // Position 0 holds the time frame, 1 the selected line and 2 the shift,
                         // matching the order written by Save.
-                        line.Text = _tep[1].ToString();
-                        shift.Text = _tep[2].ToString();
+                        line.Text = _tep[1];
+                        shift.Text = _tep[2];
 
                         // This replaces the text set above, and it must stay within the line list
                         // or the selection becomes -1.
@@ -154,9 +154,9 @@ namespace BConstructor.UserControls.Constructor.Users
         private bool Save()
         {
             var periodParamId = PeriodBox.SelectedIndex;
-            int shiftMaInt;
-            var parsePeriodK = Int32.TryParse(shift.Text, out shiftMaInt);
-            if (!parsePeriodK)
+            int shiftInt;
+            var parseShift = Int32.TryParse(shift.Text, out shiftInt);
+            if (!parseShift)
             {
                 MessageBox.Show("Введите корректное значение", "Ошибка");
                 return false;
@@ -170,7 +170,7 @@ namespace BConstructor.UserControls.Constructor.Users
 
             param = ParserHelper.GetTradeTimeInt(per) + ";";
             param += line.SelectedIndex + ";";
-            if (parsePeriodK) param += shiftMaInt + ";";
+            if (parseShift) param += shiftInt + ";";
 
             if (_callbackUserIndicator.ParamsDictionary != null)
             {

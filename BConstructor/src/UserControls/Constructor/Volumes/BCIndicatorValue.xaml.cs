@@ -54,10 +54,10 @@ namespace BConstructor.UserControls.Constructor.Volumes
                 // rules. With thousands separators, "1,000.5" becomes "1.000.5", which fails to
                 // parse.
                 string val = Level.Text.Replace(",", ".");
-                double tempStr = double.Parse(val, CultureInfo.GetCultureInfo("en-Us"));
+                double level = double.Parse(val, CultureInfo.GetCultureInfo("en-Us"));
                 // Stored re-formatted in en-US, so the saved string always uses "." whatever the
                 // UI culture.
-                _callbackIndicatorValue.SettingsParam = tempStr.ToString(CultureInfo.GetCultureInfo("en-Us"));
+                _callbackIndicatorValue.SettingsParam = level.ToString(CultureInfo.GetCultureInfo("en-Us"));
                 if (withSave) _callback?.Invoke(_callbackIndicatorValue);
                 // Close only on success. A parse error keeps the window open with the message
                 // shown.

@@ -76,40 +76,39 @@ namespace BConstructor.UserControls.Constructor.Williams
         private bool Save(bool withSave = true)
         {
             string settingsParam = "";
-            int valueP1;
-            int valueP2;
-            int valueP3;
-            int valueP4;
-            int valueP5;
-            int valueP6;
-            int valueP7;
+            int teethPeriod;
+            int jawPeriod;
+            int lipsPeriod;
+            int teethShift;
+            int jawShift;
+            int lipsShift;
+            int bar;
 
-            // The P numbers do not follow the write order below. P2 (jaw period) is written first,
-            // then P5, P1, P4, P3, P6. Changing the order breaks SetSettings.
-            bool resP1 = Int32.TryParse(teethperiod.Text, out valueP1);
-            bool resP2 = Int32.TryParse(jawperiod.Text, out valueP2);
-            bool resP3 = Int32.TryParse(lipsperiod.Text, out valueP3);
-            bool resP4 = Int32.TryParse(teethshift.Text, out valueP4);
-            bool resP5 = Int32.TryParse(jawshift.Text, out valueP5);
-            bool resP6 = Int32.TryParse(lipsshift.Text, out valueP6);
-            bool resP7 = Int32.TryParse(BarBox.Text, out valueP7);
+            // SetSettings reads the fields in the write order below; changing it breaks SetSettings.
+            bool resP1 = Int32.TryParse(teethperiod.Text, out teethPeriod);
+            bool resP2 = Int32.TryParse(jawperiod.Text, out jawPeriod);
+            bool resP3 = Int32.TryParse(lipsperiod.Text, out lipsPeriod);
+            bool resP4 = Int32.TryParse(teethshift.Text, out teethShift);
+            bool resP5 = Int32.TryParse(jawshift.Text, out jawShift);
+            bool resP6 = Int32.TryParse(lipsshift.Text, out lipsShift);
+            bool resP7 = Int32.TryParse(BarBox.Text, out bar);
 
             int index = PeriodBox.SelectedIndex;
             TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
             // Writes the format "tf;jawP;jawS;teethP;teethS;lipsP;lipsS;method;price;line;bars",
             // which is 11 values with bars at index 10.
             settingsParam = ParserHelper.GetTradeTimeInt(typePeriod) + ";";
-            settingsParam = settingsParam + valueP2 + ";";
-            settingsParam = settingsParam + valueP5 + ";";
-            settingsParam = settingsParam + valueP1 + ";";
-            settingsParam = settingsParam + valueP4 + ";";
-            settingsParam = settingsParam + valueP3 + ";";
-            settingsParam = settingsParam + valueP6 + ";";
+            settingsParam = settingsParam + jawPeriod + ";";
+            settingsParam = settingsParam + jawShift + ";";
+            settingsParam = settingsParam + teethPeriod + ";";
+            settingsParam = settingsParam + teethShift + ";";
+            settingsParam = settingsParam + lipsPeriod + ";";
+            settingsParam = settingsParam + lipsShift + ";";
             // An unselected combo writes -1, which reloads as no selection.
             settingsParam = settingsParam + fmethod.SelectedIndex + ";";
             settingsParam = settingsParam + fPrice.SelectedIndex + ";";
             settingsParam = settingsParam + Line.SelectedIndex + ";";
-            settingsParam += valueP7;
+            settingsParam += bar;
 
             _callbackGatorOscillator.TimeFrame = typePeriod;
 
