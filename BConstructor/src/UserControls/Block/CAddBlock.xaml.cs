@@ -99,14 +99,14 @@ namespace BConstructor.UserControls.Block
             if (is_cts)
             {
                 var userIndicators = BConstructor.Helpers.BlockConstr.BcHelper.GetBlocks();
-                foreach (var VARIABLE in userIndicators)
+                foreach (var block in userIndicators)
                 {
-                    if (VARIABLE != null)
+                    if (block != null)
                     {
                         this._userIndicators.Add(new UserIndicator()
                         {
-                            Name = VARIABLE.Name,
-                            ScreenName = VARIABLE.ScreenName,
+                            Name = block.Name,
+                            ScreenName = block.ScreenName,
                         });
                     }
                 }
@@ -119,14 +119,14 @@ namespace BConstructor.UserControls.Block
             else
             {
                 var userIndicators = BConstructor.Helpers.BlockConstr.BcHelper.GetITSBlocks();
-                foreach (var VARIABLE in userIndicators)
+                foreach (var block in userIndicators)
                 {
-                    if (VARIABLE != null)
+                    if (block != null)
                     {
                         this._userIndicators.Add(new UserIndicator()
                         {
-                            Name = VARIABLE.Name,
-                            ScreenName = VARIABLE.ScreenName,
+                            Name = block.Name,
+                            ScreenName = block.ScreenName,
                         });
                     }
                 }

@@ -66,27 +66,27 @@ namespace BConstructor.UserControls.Exit
                             // Any other value leaves both radios unset.
                             if (_tep[0] == 0) FullRadio.IsChecked = true;
                             if (_tep[0] == 1) PartRadio.IsChecked = true;
-                            int k = 0;
-                            var i = PrecentBox.Items;
-                            if (i.Count > 0)
+                            int selectedIndex = 0;
+                            var items = PrecentBox.Items;
+                            if (items.Count > 0)
                             {
-                                for (int j = 0; j < i.Count; j++)
+                                for (int j = 0; j < items.Count; j++)
                                 {
-                                    ComboBoxItem ox = i[j] as ComboBoxItem;
+                                    ComboBoxItem item = items[j] as ComboBoxItem;
                                     // Items are matched by their displayed text "N %", for example
-                                    // "25 %" for a stored 25. If no item matches, k stays 0 and
+                                    // "25 %" for a stored 25. If no item matches, selectedIndex stays 0 and
                                     // the first item is selected.
-                                    string sx = string.Format("{0} %", _tep[1]);
-                                    if (ox.Content.ToString().Trim() == sx.Trim())
+                                    string itemText = string.Format("{0} %", _tep[1]);
+                                    if (item.Content.ToString().Trim() == itemText.Trim())
                                     {
-                                        k = j;
+                                        selectedIndex = j;
                                         break;
                                     }
                                 }
                             }
                             if (_tep[2] == 0) CloseNew.IsChecked = false;
                             if (_tep[2] == 1) CloseNew.IsChecked = true;
-                            PrecentBox.SelectedIndex = k;
+                            PrecentBox.SelectedIndex = selectedIndex;
                             // Assumes the TimeFrame enum value equals the combo position in
                             // PeriodBox.
                             PeriodBox.SelectedIndex = (int)_temp.TimeFrame;
@@ -119,29 +119,29 @@ namespace BConstructor.UserControls.Exit
             TimeFrameType typePeriod = ParserHelper.GetTradeTime(index);
             _callbackExitParamsBlock.TimeFrame = typePeriod;
 
-            int k = 0;
+            int closeMode = 0;
             if (FullRadio.IsChecked == true)
             {
-                k = 0;
+                closeMode = 0;
                 _callbackExitParamsBlock.ScreenName = "Закрыть ордер";
             }
             if (PartRadio.IsChecked == true)
             {
-                k = 1;
+                closeMode = 1;
                 // The screen name embeds the raw combo text including "%", for example "Закрыть 25
                 // % от ордера".
                 _callbackExitParamsBlock.ScreenName = "Закрыть " + text + " от ордера";
             }
             // Writes the format "mode;percent;closeNew", which SetSettings reads back as indices
             // 0, 1 and 2. Unlike the indicator dialogs, no timeframe is written here.
-            settingsParam = k.ToString() + ";";
+            settingsParam = closeMode.ToString() + ";";
             settingsParam = settingsParam + val.ToString() + ";";
 
-            int l = 0;
-            if (CloseNew.IsChecked == true) l = 1;
-            // If IsChecked is null (indeterminate), l stays 0.
-            if (CloseNew.IsChecked == false) l = 0;
-            settingsParam += l.ToString();
+            int closeNew = 0;
+            if (CloseNew.IsChecked == true) closeNew = 1;
+            // If IsChecked is null (indeterminate), closeNew stays 0.
+            if (CloseNew.IsChecked == false) closeNew = 0;
+            settingsParam += closeNew.ToString();
 
             _callbackExitParamsBlock.SettingsParam = settingsParam;
 

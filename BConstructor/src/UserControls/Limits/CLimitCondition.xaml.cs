@@ -40,13 +40,10 @@ namespace BConstructor.UserControls.Limits
 
 		private void SaveSettings()
 		{
-			int i;
 			// Unparsable text leaves StartPower unchanged, so a previously stored value still
 			// counts in the check below.
-			bool val = (Int32.TryParse(StartScore.Text, out i));
-
-			if (val)
-				_callbackConditionLimit.StartPower = i;
+			if (Int32.TryParse(StartScore.Text, out int power))
+				_callbackConditionLimit.StartPower = power;
 
 			// Both a start block and a positive power are required; otherwise the window stays
 			// open with an error message.

@@ -18,7 +18,7 @@ namespace BConstructor.UserControls.Loaders
 			
 		public CMessage()
 		{
-			int temp = count;
+			int ticksLeft = count;
 			InitializeComponent();
 
 			Window window = Application.Current.MainWindow;
@@ -30,23 +30,23 @@ namespace BConstructor.UserControls.Loaders
 
 					      // The first 100 ticks keep full opacity; fading starts only after the
 					      // delay.
-					      if (i > delay)
+					      if (_tick > delay)
 					      {
-						      Root.Opacity = step;
+						      Root.Opacity = _opacity;
 					      }
 
-					      if (i == count)
+					      if (_tick == count)
 					      {
 						      _timer.Stop();
 						      Close();
 					      }
 
-					      // Opacity for the next tick: temp counts down from 160, so after tick
-					      // 100 step is 60/100 = 0.6, reaching 0.01 at tick 159 before the close
+					      // Opacity for the next tick: ticksLeft counts down from 160, so after tick
+					      // 100 _opacity is 60/100 = 0.6, reaching 0.01 at tick 159 before the close
 					      // at tick 160.
-					      step = (double) temp/(double) delay;
-					      temp--;
-					      i++;
+					      _opacity = (double) ticksLeft/(double) delay;
+					      ticksLeft--;
+					      _tick++;
 				      };
 			_timer.Start();
 
@@ -59,7 +59,7 @@ namespace BConstructor.UserControls.Loaders
 
 		private int count = 160;
 		private int delay = 100;
-		private int i = 0;
-		private double step = 1;
+		private int _tick = 0;
+		private double _opacity = 1;
 	}
 }

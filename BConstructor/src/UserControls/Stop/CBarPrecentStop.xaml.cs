@@ -18,13 +18,13 @@ namespace BConstructor.UserControls.Stop
     {
         private List<int> _tep;
         private readonly Indicator _temp = null;
-        public Indicator CallbackRsi = null;
+        public Indicator CallbackStop = null;
         public CBarPrecentStop(Indicator stop)
         {
             _temp = stop;
             InitializeComponent();
             SetSettings();
-            CallbackRsi = new BarPrecentStop();
+            CallbackStop = new BarPrecentStop();
         }
         private void SetSettings()
         {
@@ -61,14 +61,13 @@ namespace BConstructor.UserControls.Stop
             // Non-numeric text leaves precent at 0. Decimal percentages cannot be stored, because
             // the reader keeps only digits and minus signs.
             var ok = int.TryParse(PrecentBox.Text, out var precent);
-            var timeDayIndex = PeriodBox.SelectedIndex;
-            var time = ParserHelper.GetTradeTime(timeDayIndex);
-            CallbackRsi.TimeFrame = time;
+            var time = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
+            CallbackStop.TimeFrame = time;
             // The order here must match SetSettings: percent first, then the timeframe code.
             text = precent + ";";
             text += ParserHelper.GetTradeTimeInt(time);
-            CallbackRsi.SettingsParam = text;
-            return CallbackRsi;
+            CallbackStop.SettingsParam = text;
+            return CallbackStop;
         }
     }
 }

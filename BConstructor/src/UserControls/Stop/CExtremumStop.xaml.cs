@@ -18,13 +18,13 @@ namespace BConstructor.UserControls.Stop
     {
         private List<int> _tep;
         private readonly Indicator _temp = null;
-        public Indicator CallbackRsi = null;
+        public Indicator CallbackStop = null;
         public CExtremumStop(Indicator stop)
         {
             _temp = stop;
             InitializeComponent();
             SetSettings();
-            CallbackRsi = new ExtremumStop();
+            CallbackStop = new ExtremumStop();
         }
         private void SetSettings()
         {
@@ -60,15 +60,14 @@ namespace BConstructor.UserControls.Stop
             string text = "";
             // Unparseable text is saved as a count of 0.
             var ok = int.TryParse(CandleCount.Text, out var candle);
-            var timeDayIndex = PeriodBox.SelectedIndex;
-            var time = ParserHelper.GetTradeTime(timeDayIndex);
-            CallbackRsi.TimeFrame = time;
+            var time = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
+            CallbackStop.TimeFrame = time;
             // The timeframe code goes first, then the candle count, as SetSettings expects when it
             // reads the value back.
             text = ParserHelper.GetTradeTimeInt(time) + ";";
             text += candle;
-            CallbackRsi.SettingsParam = text;
-            return CallbackRsi;
+            CallbackStop.SettingsParam = text;
+            return CallbackStop;
         }
     }
 }

@@ -19,13 +19,13 @@ namespace BConstructor.UserControls.Stop
     {
         private List<int> _tep;
         private readonly Indicator _temp = null;
-        public Indicator CallbackRsi = null;
+        public Indicator CallbackStop = null;
         public CFractalStop(Indicator stop)
         {
             _temp = stop;
             InitializeComponent();
             SetSettings();
-            CallbackRsi = new FractalStop();
+            CallbackStop = new FractalStop();
         }
         private void SetSettings()
         {
@@ -61,14 +61,13 @@ namespace BConstructor.UserControls.Stop
             string text = "";
             // Unparseable text is saved as a bar count of 0.
             var ok = int.TryParse(BarsCount.Text, out var bars);
-            var timeDayIndex = PeriodBox.SelectedIndex;
-            var time = ParserHelper.GetTradeTime(timeDayIndex);
-            CallbackRsi.TimeFrame = time;
+            var time = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
+            CallbackStop.TimeFrame = time;
             // The timeframe code goes first, then the bar count, for example "<timeframe>;5".
             text = ParserHelper.GetTradeTimeInt(time) + ";";
             text += bars;
-            CallbackRsi.SettingsParam = text;
-            return CallbackRsi;
+            CallbackStop.SettingsParam = text;
+            return CallbackStop;
         }
     }
 }

@@ -18,13 +18,13 @@ namespace BConstructor.UserControls.Stop
     {
         private List<int> _tep;
         private readonly Indicator _temp = null;
-        public Indicator CallbackRsi = null;
+        public Indicator CallbackStop = null;
         public CatrStop(Indicator stop)
         {
             _temp = stop;
             InitializeComponent();
             SetSettings();
-            CallbackRsi = new AtrStop();
+            CallbackStop = new AtrStop();
         }
         private void SetSettings()
         {
@@ -61,14 +61,13 @@ namespace BConstructor.UserControls.Stop
             string text = "";
             // When parsing fails, period is 0 and "0" is stored.
             var ok = int.TryParse(Period.Text, out var period);
-            var timeDayIndex = PeriodBox.SelectedIndex;
-            var time = ParserHelper.GetTradeTime(timeDayIndex);
-            CallbackRsi.TimeFrame = time;
+            var time = ParserHelper.GetTradeTime(PeriodBox.SelectedIndex);
+            CallbackStop.TimeFrame = time;
             // The timeframe comes first, then the period: for example "<timeframe>;14".
             text = ParserHelper.GetTradeTimeInt(time) + ";";
             text += period;
-            CallbackRsi.SettingsParam = text;
-            return CallbackRsi;
+            CallbackStop.SettingsParam = text;
+            return CallbackStop;
         }
     }
 }

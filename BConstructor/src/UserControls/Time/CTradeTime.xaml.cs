@@ -49,29 +49,29 @@ namespace BConstructor.UserControls.Time
                 // Splitting on non-digit runs turns "09:30" into [9, 30]. A leading separator
                 // would produce an empty first piece, which Convert.ToInt32 rejects with an
                 // exception.
-                var temp = Regex.Split(ChangeTradeTime.StartHoursAndMinTrade, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                var startTime = Regex.Split(ChangeTradeTime.StartHoursAndMinTrade, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
                 // With fewer than two numbers the saved time is ignored and the boxes keep their
                 // default selection.
-                if (temp.Count > 1)
+                if (startTime.Count > 1)
                 {
                     // The parsed hour and minute are used directly as item indexes, so each box's
                     // items must start at 0 and run in steps of one.
-                    StartHour.SelectedIndex = temp[0];
-                    StartMinutes.SelectedIndex = temp[1];
+                    StartHour.SelectedIndex = startTime[0];
+                    StartMinutes.SelectedIndex = startTime[1];
                 }
 
-                var temp2 = Regex.Split(ChangeTradeTime.EndHoursAndMinTrade, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
-                if (temp2.Count > 1)
+                var endTime = Regex.Split(ChangeTradeTime.EndHoursAndMinTrade, @"\D+").Select(t => Convert.ToInt32(t)).ToList();
+                if (endTime.Count > 1)
                 {
-                    EndHour.SelectedIndex = temp2[0];
-                    EndMinutes.SelectedIndex = temp2[1];
+                    EndHour.SelectedIndex = endTime[0];
+                    EndMinutes.SelectedIndex = endTime[1];
                 }
             }
         }
         private void Save_OnClick(object sender, RoutedEventArgs e)
         {
-            var text = "";
-            var text1 = "";
+            var start = "";
+            var end = "";
             int startHour;
             int startMin;
             int endHour;
@@ -91,14 +91,14 @@ namespace BConstructor.UserControls.Time
                 ChangeTradeTime.TradeTimeType = CTSModel.Enums.TradeTimeType.TimeInterval;
                 ChangeTradeTime.StartTradeDays = fromDay;
                 ChangeTradeTime.EndTradeDays = tillDay;
-                text += StartOnDayofWeekBox.Text;
+                start += StartOnDayofWeekBox.Text;
                 // Start and End hold the weekday name, a tab, and a zero-padded time, for example
                 // "Monday\t09:05".
-                text = text + "\t" + $"{startHour:00}:{startMin:00}";
-                text1 += EndOnDayofWeekBox.Text;
-                text1 = text1 + "\t" + $"{endHour:00}:{endMin:00}";
-                ChangeTradeTime.Start = text;
-                ChangeTradeTime.End = text1;
+                start = start + "\t" + $"{startHour:00}:{startMin:00}";
+                end += EndOnDayofWeekBox.Text;
+                end = end + "\t" + $"{endHour:00}:{endMin:00}";
+                ChangeTradeTime.Start = start;
+                ChangeTradeTime.End = end;
                 // Stored without the weekday so that SetSettings can split it back into hour and
                 // minute on reopen.
                 ChangeTradeTime.StartHoursAndMinTrade = $"{startHour:00}:{startMin:00}";

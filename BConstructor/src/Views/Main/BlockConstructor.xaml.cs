@@ -61,7 +61,7 @@ namespace BConstructor.Views.Main
 
             this.name = name;
 
-            ChangeConditionAndCommand = new DelegateCommand(t =>
+            ChangeRelationAndCommand = new DelegateCommand(t =>
                                                             {
                                                                 if (t is Block block)
                                                                 {
@@ -69,7 +69,7 @@ namespace BConstructor.Views.Main
                                                                 }
                                                             });
 
-            ChangeRelationMoreCommand = new DelegateCommand(t =>
+            ChangeConditionMoreCommand = new DelegateCommand(t =>
                                                             {
                                                                 if (t is Block block)
                                                                 {
@@ -77,7 +77,7 @@ namespace BConstructor.Views.Main
                                                                 }
                                                             });
 
-            ChangeRelationMoreEqualCommand = new DelegateCommand(t =>
+            ChangeConditionMoreEqualCommand = new DelegateCommand(t =>
                                                                  {
                                                                      if (t is Block block)
                                                                      {
@@ -85,7 +85,7 @@ namespace BConstructor.Views.Main
                                                                      }
                                                                  });
 
-            ChangeRelationLessCommand = new DelegateCommand(t =>
+            ChangeConditionLessCommand = new DelegateCommand(t =>
                                                             {
                                                                 if (t is Block block)
                                                                 {
@@ -93,7 +93,7 @@ namespace BConstructor.Views.Main
                                                                 }
                                                             });
 
-            ChangeRelationLessEqualCommand = new DelegateCommand(t =>
+            ChangeConditionLessEqualCommand = new DelegateCommand(t =>
                                                                  {
                                                                      if (t is Block block)
                                                                      {
@@ -101,7 +101,7 @@ namespace BConstructor.Views.Main
                                                                      }
                                                                  });
 
-            ChangeRelationEqualCommand = new DelegateCommand(t =>
+            ChangeConditionEqualCommand = new DelegateCommand(t =>
                                                              {
                                                                  if (t is Block block)
                                                                  {
@@ -109,7 +109,7 @@ namespace BConstructor.Views.Main
                                                                  }
                                                              });
 
-            ChangeRelationNotEqualCommand = new DelegateCommand(t =>
+            ChangeConditionNotEqualCommand = new DelegateCommand(t =>
                                                                 {
                                                                     if (t is Block block)
                                                                     {
@@ -117,7 +117,7 @@ namespace BConstructor.Views.Main
                                                                     }
                                                                 });
 
-            ChangeConditionOrCommand = new DelegateCommand(t =>
+            ChangeRelationOrCommand = new DelegateCommand(t =>
                                                            {
                                                                if (t is Block block)
                                                                {
@@ -240,7 +240,7 @@ namespace BConstructor.Views.Main
                                                                                                                                         {
                                                                                                                                             if (bbb.NestedBlock != null)
                                                                                                                                             {
-                                                                                                                                                _blocks[i] = GetCurrentBlock(indicator, ttt, _blocks[i]);
+                                                                                                                                                _blocks[i] = ReplaceIndicator(indicator, ttt, _blocks[i]);
                                                                                                                                             }
                                                                                                                                         }
                                                                                                                                     }
@@ -267,7 +267,7 @@ namespace BConstructor.Views.Main
                                                                                                                                             {
                                                                                                                                                 if (bbb.NestedBlock != null)
                                                                                                                                                 {
-                                                                                                                                                    _blocks[i] = GetCurrentBlock(ind, ttt, _blocks[i]);
+                                                                                                                                                    _blocks[i] = ReplaceIndicator(ind, ttt, _blocks[i]);
                                                                                                                                                 }
                                                                                                                                             }
                                                                                                                                         }
@@ -424,7 +424,6 @@ namespace BConstructor.Views.Main
         /// </summary>
         private void ChangeBlockcondition(Block block, RelationType relation, MathType math, ConditionType condition)
         {
-            var temp = block;
             if (_blocks != null)
             {
                 for (var i = 0; i < _blocks.Count; i++)
@@ -441,7 +440,7 @@ namespace BConstructor.Views.Main
                         }
                         else
                         {
-                            _blocks[i].NestedBlock[j] = GetCurrentRelationBlock(_blocks[i].NestedBlock[j], block, math, relation, condition);
+                            _blocks[i].NestedBlock[j] = ChangeNestedBlockCondition(_blocks[i].NestedBlock[j], block, math, relation, condition);
                         }
                     }
                 }
@@ -452,9 +451,8 @@ namespace BConstructor.Views.Main
         /// Recursive search for current below block; the match is changed in place and block itself
         /// is returned unchanged as a reference.
         /// </summary>
-        private Block GetCurrentRelationBlock(Block block, Block current, MathType math = MathType.None, RelationType relation = RelationType.None, ConditionType condition = ConditionType.None)
+        private Block ChangeNestedBlockCondition(Block block, Block current, MathType math = MathType.None, RelationType relation = RelationType.None, ConditionType condition = ConditionType.None)
         {
-            var temp = block;
             if (block.NestedBlock != null)
             {
                 for (var i = 0; i < block.NestedBlock.Count; i++)
@@ -468,10 +466,10 @@ namespace BConstructor.Views.Main
 
                     }
                     else
-                        GetCurrentRelationBlock(nestedBlock, current, math, relation, condition);
+                        ChangeNestedBlockCondition(nestedBlock, current, math, relation, condition);
                 }
             }
-            return temp;
+            return block;
         }
 
         /// <summary>
@@ -479,9 +477,8 @@ namespace BConstructor.Views.Main
         /// below it. Returns the same block instance. A block whose own indicator matches is not
         /// searched further.
         /// </summary>
-        private Block GetCurrentBlock(Indicator old_indicator, Indicator new_indicator, Block block)
+        private Block ReplaceIndicator(Indicator old_indicator, Indicator new_indicator, Block block)
         {
-            var temp = block;
             if (block.Indicator == old_indicator)
             {
                 block.Indicator = new_indicator;
@@ -492,12 +489,12 @@ namespace BConstructor.Views.Main
                 {
                     foreach (var bl in block.NestedBlock)
                     {
-                        GetCurrentBlock(old_indicator, new_indicator, bl);
+                        ReplaceIndicator(old_indicator, new_indicator, bl);
                     }
                 }
             }
 
-            return temp;
+            return block;
         }
 
         private void SetBlocks()
@@ -531,9 +528,7 @@ namespace BConstructor.Views.Main
 
         private void LoadUserIndicators()
         {
-            List<UserIndicator> temp = null;
-
-            temp = FileHelper.GetUserIndicatosITS();
+            List<UserIndicator> temp = FileHelper.GetUserIndicatosITS();
 
 
             if (temp != null)
@@ -695,26 +690,19 @@ namespace BConstructor.Views.Main
                 {
                     if (i == 0)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         newBlock.Condition = type;
                         temp.NestedBlock.Add(newBlock);
                     }
                     else if (i == indicators.Count - 1)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         temp.NestedBlock.Add(newBlock);
 
                     }
                     else
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
-                        newBlock.Condition = type;
+                        var newBlock = indicators[i];
                         newBlock.Condition = type;
                         temp.NestedBlock.Add(newBlock);
                     }
@@ -748,25 +736,19 @@ namespace BConstructor.Views.Main
 
                     if (i == 0)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         newBlock.MathType = type;
                         temp.NestedBlock.Add(newBlock);
                     }
                     else if (i == indicators.Count - 1)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         temp.NestedBlock.Add(newBlock);
 
                     }
                     else
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         newBlock.MathType = type;
                         temp.NestedBlock.Add(newBlock);
                     }
@@ -784,9 +766,6 @@ namespace BConstructor.Views.Main
         /// </summary>
         private bool HaveNested(Block block)
         {
-            var res = false;
-
-
             if (block.NestedBlock != null)
             {
                 if (block.NestedBlock.Count > 1)
@@ -801,7 +780,7 @@ namespace BConstructor.Views.Main
                 }
             }
 
-            return res;
+            return false;
         }
 
         /// <summary>
@@ -932,25 +911,19 @@ namespace BConstructor.Views.Main
                 {
                     if (i == 0)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         newBlock.NextRelationType = type == RelationType.And ? RelationType.And : RelationType.Or;
                         temp.NestedBlock.Add(newBlock);
                     }
                     else if (i == indicators.Count - 1)
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         temp.NestedBlock.Add(newBlock);
 
                     }
                     else
                     {
-                        var conv = indicators[i];
-                        var newBlock = new Block();
-                        newBlock = conv;
+                        var newBlock = indicators[i];
                         newBlock.NextRelationType = type == RelationType.And ? RelationType.And : RelationType.Or;
                         temp.NestedBlock.Add(newBlock);
                     }
@@ -1054,8 +1027,7 @@ namespace BConstructor.Views.Main
                     {
                         // Template indicators are deduplicated by ScreenName against the user
                         // list; only new ones are added and saved.
-                        var first = _userIndicators.Any(tt => tt.ScreenName == userIndicator.ScreenName);
-                        if (!first)
+                        if (!_userIndicators.Any(tt => tt.ScreenName == userIndicator.ScreenName))
                         {
                             _userIndicators.Add(userIndicator);
                             if (is_cts)
@@ -1086,9 +1058,7 @@ namespace BConstructor.Views.Main
         /// </summary>
         private void LoadSavedSettings()
         {
-            List<Block> temp = null;
-
-            temp = FileHelper.LoadUserIndicatorSettingsITS();
+            List<Block> temp = FileHelper.LoadUserIndicatorSettingsITS();
 
             SaveCollection.Clear();
             if (temp != null)
@@ -1138,18 +1108,16 @@ namespace BConstructor.Views.Main
             }
         }
 
-        private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
+        private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
             SaveSetting();
         }
 
-        private void MenuItem_OnClick(object sender, RoutedEventArgs e)
+        private void DeleteSettingButton_OnClick(object sender, RoutedEventArgs e)
         {
             if (SaveItemsControls.SelectionBoxItem is Block item)
             {
-                bool result = false;
-
-                result = FileHelper.DeleteUserIndicatorSettingsITS(item.Name);
+                bool result = FileHelper.DeleteUserIndicatorSettingsITS(item.Name);
 
                 // The preset leaves the combo box only when the file deletion reported success.
                 if (result)
@@ -1175,16 +1143,16 @@ namespace BConstructor.Views.Main
         /// with_clear=false appends the loaded block to the current ones ("add to current").
         /// Otherwise the list is replaced and the name box takes the block's ScreenName.
         /// </summary>
-        private void SetITS(Block collection, bool with_clear = true)
+        private void SetITS(Block block, bool with_clear = true)
         {
-            if (collection != null)
+            if (block != null)
             {
                 if (with_clear)
                 {
-                    NameBox.Text = collection.ScreenName;
+                    NameBox.Text = block.ScreenName;
                     _blocks.Clear();
                 }
-                _blocks.Add(collection);
+                _blocks.Add(block);
             }
 
         }
@@ -1353,21 +1321,21 @@ namespace BConstructor.Views.Main
         private bool can_save = false;
         public ICommand DeleteUserCommand { get; set; }
 
-        public ICommand ChangeConditionAndCommand { get; set; }
+        public ICommand ChangeRelationAndCommand { get; set; }
 
-        public ICommand ChangeConditionOrCommand { get; set; }
+        public ICommand ChangeRelationOrCommand { get; set; }
 
-        public ICommand ChangeRelationMoreCommand { get; set; }
+        public ICommand ChangeConditionMoreCommand { get; set; }
 
-        public ICommand ChangeRelationMoreEqualCommand { get; set; }
+        public ICommand ChangeConditionMoreEqualCommand { get; set; }
 
-        public ICommand ChangeRelationLessCommand { get; set; }
+        public ICommand ChangeConditionLessCommand { get; set; }
 
-        public ICommand ChangeRelationLessEqualCommand { get; set; }
+        public ICommand ChangeConditionLessEqualCommand { get; set; }
 
-        public ICommand ChangeRelationEqualCommand { get; set; }
+        public ICommand ChangeConditionEqualCommand { get; set; }
 
-        public ICommand ChangeRelationNotEqualCommand { get; set; }
+        public ICommand ChangeConditionNotEqualCommand { get; set; }
 
 
         public ICommand ChangeMathPlusCommand { get; set; }

@@ -99,10 +99,10 @@ namespace BConstructor.Views.Main
                             // The owning block is looked up before the settings dialog opens, so
                             // the callback knows which block to give the new indicator.
                             tempBlock = Searchindicator(indicator, _blocks);
-                            ParserHelper.GetSetingsFromBlock(indicator as Indicator,
+                            ParserHelper.GetSetingsFromBlock(indicator,
                                     tt =>
                                     {
-                                        SetBlockIndicator(tt as Indicator, tempBlock, _blocks);
+                                        SetBlockIndicator(tt, tempBlock, _blocks);
                                     }, is_cts
                                 );
                         }
@@ -117,21 +117,19 @@ namespace BConstructor.Views.Main
                             );
                         // Both definition windows get empty result callbacks, so nothing edited in
                         // them is applied to this block here.
-                        if (block.Indicator is UserIndicator)
+                        if (block.Indicator is UserIndicator userIndicator)
                         {
-                            UserIndicator userIndicator = block.Indicator as UserIndicator;
                             // The saved definition is looked up by ScreenName. If nothing is saved
                             // under that name, no window opens.
                             Block userBlock = FileHelper.GetItsUserIndicator(userIndicator.ScreenName);
                             if(userBlock != null)
                             {
-                                if (userBlock.Indicator is UserIndicator)
+                                if (userBlock.Indicator is UserIndicator savedIndicator)
                                 {
-                                    UserIndicator userIndicatorBlock = userBlock.Indicator as UserIndicator;
                                     // The code editor opens only for a definition with non-empty
                                     // Code. A definition holding a UserIndicator with empty Code
                                     // opens nothing.
-                                    if (!String.IsNullOrEmpty(userIndicatorBlock.Code))
+                                    if (!String.IsNullOrEmpty(savedIndicator.Code))
                                     {
                                         BCCodeEditor bcCodeEditor = new BCCodeEditor(result =>
                                         {
@@ -188,7 +186,7 @@ namespace BConstructor.Views.Main
             {
                 foreach (var block in _blocks)
                 {
-                    ResetBlockEnabled(block);
+                    ResetBlockSelection(block);
                 }
             }
         }
@@ -445,7 +443,7 @@ namespace BConstructor.Views.Main
                                     // neither its own link nor the deleted child's link is Or, or
                                     // when the deleted child is last. For example, deleting C from
                                     // A And B And C sets B's relation to None.
-                                    if(!(block.NestedBlock[i - 1].NextRelationType == RelationType.@Or || block.NestedBlock[i].NextRelationType == RelationType.@Or) || i == block.NestedBlock.Count - 1)
+                                    if(!(block.NestedBlock[i - 1].NextRelationType == RelationType.Or || block.NestedBlock[i].NextRelationType == RelationType.Or) || i == block.NestedBlock.Count - 1)
                                         block.NestedBlock[i - 1].NextRelationType = RelationType.None;
                                 }
                             }
@@ -491,12 +489,12 @@ namespace BConstructor.Views.Main
         /// Collects selected blocks exactly one level down, that is, children of top-level groups.
         /// Selections at top level or deeper are not included.
         /// </summary>
-        private List<Block> GetSelectedBlockList(List<Block> block)
+        private List<Block> GetSelectedBlockList(List<Block> blocks)
         {
             List<Block> temp = new List<Block>();
-            if (block != null)
+            if (blocks != null)
             {
-                foreach (var t in block)
+                foreach (var t in blocks)
                 {
                     if (t.NestedBlock != null)
                     {
@@ -546,7 +544,7 @@ namespace BConstructor.Views.Main
                             // so the next command starts from an empty selection.
                             foreach (var t in temp)
                             {
-                                ResetBlockEnabled(t);
+                                ResetBlockSelection(t);
                             }
                         }
                     }
@@ -568,7 +566,7 @@ namespace BConstructor.Views.Main
                         }
                         foreach (var t in temp)
                         {
-                            ResetBlockEnabled(t);
+                            ResetBlockSelection(t);
                         }
                     }
                     break;
@@ -581,7 +579,7 @@ namespace BConstructor.Views.Main
             }
         }
 
-        private void ResetBlockEnabled(Block block)
+        private void ResetBlockSelection(Block block)
         {
             if (block != null)
             {
@@ -590,7 +588,7 @@ namespace BConstructor.Views.Main
                 {
                     foreach (var t in block.NestedBlock)
                     {
-                        ResetBlockEnabled(t);
+                        ResetBlockSelection(t);
                     }
                 }
             }
@@ -640,7 +638,7 @@ namespace BConstructor.Views.Main
                 block.NestedBlock = new ObservableCollection<Block>();
                 // This requires at least one top-level group. First throws
                 // InvalidOperationException when no top-level block has NestedBlock.
-                var outlier = indicators.First(r => r.NestedBlock != null);
+                var firstGroup = indicators.First(r => r.NestedBlock != null);
 
                 // Outliers are top-level blocks carrying an indicator, whether selected or not.
                 // The branches below depend on their count.
@@ -651,12 +649,12 @@ namespace BConstructor.Views.Main
                 if (outliers.Count == 0)
                 {
                     var toAdd = GetSelectedBlockList(indicators).FirstOrDefault();
-                    if (toAdd != null && outlier != null)
+                    if (toAdd != null && firstGroup != null)
                     {
                         for (int i = 0; i < indicators.Count; i++)
                         {
                             var item = indicators[i];
-                            if (outlier == item)
+                            if (firstGroup == item)
                             {
                                 if (item.NestedBlock != null)
                                 {
@@ -875,7 +873,7 @@ namespace BConstructor.Views.Main
                         for (int i = 0; i < outliers.Count; i++)
                         {
                             var tt = outliers[i];
-                            outlier.NestedBlock.Last().NextRelationType = type;
+                            firstGroup.NestedBlock.Last().NextRelationType = type;
 
                             if (i == 0)
                             {
@@ -886,12 +884,12 @@ namespace BConstructor.Views.Main
                                 else
                                     copy.NextRelationType = type == RelationType.And
                                         ? RelationType.And : RelationType.Or;
-                                outlier.NestedBlock.Add(copy);
+                                firstGroup.NestedBlock.Add(copy);
                             }
                             else if (i == outliers.Count - 1)
                             {
                                 Block copy = DuplicateBlock(tt);
-                                outlier.NestedBlock.Add(copy);
+                                firstGroup.NestedBlock.Add(copy);
                             }
                             else
                             {
@@ -901,7 +899,7 @@ namespace BConstructor.Views.Main
                                 else
                                     copy.NextRelationType = type == RelationType.And
                                         ? RelationType.And : RelationType.Or;
-                                outlier.NestedBlock.Add(copy);
+                                firstGroup.NestedBlock.Add(copy);
                             }
                         }
                     }
@@ -1042,7 +1040,7 @@ namespace BConstructor.Views.Main
             {
                 // The caller receives the block with all selection flags cleared, nested ones
                 // included.
-                ResetBlockEnabled(block);
+                ResetBlockSelection(block);
                 // The window closes only after a block was handed over. A null result from the
                 // check keeps it open.
                 CallbackAction?.Invoke(block);
@@ -1065,7 +1063,7 @@ namespace BConstructor.Views.Main
             {
                 foreach (var block in _blocks)
                 {
-                    ResetBlockEnabled(block);
+                    ResetBlockSelection(block);
                 }
             }
             Close();
@@ -1097,9 +1095,8 @@ namespace BConstructor.Views.Main
         /// разгруппировать
         /// </summary>
         /// <param name="temp"></param>
-        /// <param name="lol"></param>
 
-        private void Ungroup(List<Block> temp, string lol)
+        private void Ungroup(List<Block> temp)
         {
             foreach (var t in temp)
             {
@@ -1229,11 +1226,11 @@ namespace BConstructor.Views.Main
             // Selection is cleared on the whole tree so the next command starts fresh.
             foreach (var block in temp)
             {
-                ResetBlockEnabled(block);
+                ResetBlockSelection(block);
             }
         }
 
-        private void Ungrpoup_OnClick(object sender, RoutedEventArgs e)
+        private void Ungroup_OnClick(object sender, RoutedEventArgs e)
         {
             ObservableCollection<Block> temp = BlockList.Items.SourceCollection as ObservableCollection<Block>;
             Ungroup(temp);
